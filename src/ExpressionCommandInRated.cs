@@ -1,0 +1,22 @@
+using System.ComponentModel;
+using System.Collections.Generic;
+using Expression;
+using UnityEngine;
+
+[Description("#rated")]
+public class ExpressionCommandInRated : ExpressionCommand
+{
+	#region implemented abstract members of ExpressionBase
+
+	protected override void OnExecute (IEnumerable<IParameter> input, IParameter result)
+	{
+		// Marking the game rated is skipped when the owner has no rate template.
+		TemplateInRate inRatedTemplate = Owner.FindTemplate<TemplateInRate>();
+		if (inRatedTemplate != null)
+		{
+			inRatedTemplate.IsRated = true;
+		}
+	}
+
+	#endregion
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members; only a component placeholder for now.
+/// </summary>
+public class FeedbackLoadingController : MonoBehaviour {
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class TEST : MonoBehaviour 
+{
+    public float HeightButton = 100F;
+    public float WidthButton = 60F;
+    public float Y_offset = 100.0f;
+    
+    void OnGUI()
+    {
+        // Rect takes width then height, so HeightButton is used as the width and WidthButton as
+        // the height.
+        if (GUI.Button(new Rect(Screen.width / 3 - WidthButton / 2, Screen.height - Y_offset, HeightButton, WidthButton), "Shuffle"))
+        {
+            ShuffleController.Instance.ShufflePux();
+        }
+
+        if (GUI.Button(new Rect(Screen.width / 1.5f - WidthButton / 2, Screen.height - Y_offset, HeightButton, WidthButton), "Nudge"))
+        {
+            NudgeController.Instance.PlayNudge();
+        }
+    }
+}
