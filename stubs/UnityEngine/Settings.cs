@@ -1,11 +1,11 @@
-// The stand-ins' settings: read from environment variables at start, and settable by the player
+// The stand-ins' settings (one partial class; each stand-in adds its own beside its code): read from environment variables at start, and settable by the player
 // and the tests. They take the place of the device and of the outside world.
 using System;
 using System.IO;
 
 namespace UnityEngine.StandIn
 {
-    public static class Settings
+    public static partial class Settings
     {
         static string Env(string name, string fallback) =>
             string.IsNullOrEmpty(Environment.GetEnvironmentVariable(name)) ? fallback : Environment.GetEnvironmentVariable(name);
