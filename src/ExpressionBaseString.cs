@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Expression;
+using static Expression;
 using UnityEngine;
 
 /// <summary>

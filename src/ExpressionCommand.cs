@@ -1,4 +1,4 @@
-using Expression;
+using static Expression;
 
 public class ExpressionCommand : ExpressionBase
 {

@@ -1,5 +1,5 @@
 using System.Linq;
-using Expression;
+using static Expression;
 using Alvonor.Core;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using Expression;
+using static Expression;
 using System.Linq;
 
 /// <summary>

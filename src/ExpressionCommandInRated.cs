@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Collections.Generic;
-using Expression;
+using static Expression;
 using UnityEngine;
 
 [Description("#rated")]

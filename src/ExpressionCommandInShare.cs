@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Expression;
+using static Expression;
 using Alvonor.Core;
 
 [Description("#share")]

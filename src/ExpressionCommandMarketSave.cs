@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Expression;
+using static Expression;
 using Alvonor.Core;
 
 [Description("#marketSave")]

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Expression;
+using static Expression;
 using Xtension;
 using Alvonor.Core;
 

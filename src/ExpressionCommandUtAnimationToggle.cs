@@ -1,9 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Expression;
+using static Expression;
 using Xtension;
 using Alvonor.Core;
+using static Alvonor.Core.XGameObject;
 
 /// <summary>
 /// Plays an animation forward and backward on alternate calls. The direction is remembered per key

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
-using Expression;
+using static Expression;
 using UnityEngine;
 using Xtension;
 using Alvonor.Core;

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Expression;
+using static Expression;
 using Xtension;
 using Alvonor.Core;
 

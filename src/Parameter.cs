@@ -19,19 +19,18 @@ public static class Parameter
             return value;
         }
 
-        // Order matters: an all-digit string becomes a long before the integer test is reached, so
-        // plain digits never parse as int.
+        // Order matters: digits that fit an int parse as int, and only longer ones as long.
         if (parameter.IsBoolean())
         {
             value = parameter.AsBoolean();
         }
+        else if (parameter.IsInteger() && parameter.AsInteger().HasValue)
+        {
+            value = parameter.AsInteger();
+        }
         else if (ParameterBase.CheckLong(parameter))
         {
             value = ParameterBase.StringToLong(parameter);
-        }
-        else if (parameter.IsInteger())
-        {
-            value = parameter.AsInteger();
         }
         else if (parameter.IsFloat())
         {

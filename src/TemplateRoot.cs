@@ -41,7 +41,7 @@ public class TemplateRoot : TemplateBase
         // through TemplateRoot.Instance during setup.
         mIntance = this;
 
-        var parser = new UTXmlParser();
+        var parser = new UTXmlParser.XmlParser();
         parser.Load(Configuration.text);
         BuildChildren(parser.Root);
         

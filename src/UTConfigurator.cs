@@ -12,7 +12,7 @@ public class UTConfigurator
         Load(fileName);
     }
 
-    private UTXmlParser mXmlParser = new UTXmlParser();
+    private UTXmlParser.XmlParser mXmlParser = new UTXmlParser.XmlParser();
 
     public  UTXmlParser.Tag Root { get { return mXmlParser.Root; } }
 

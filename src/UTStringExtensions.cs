@@ -242,7 +242,7 @@ public static class UTStringExtensions
 	/// <param name='toCheck'>
 	/// To check.
 	/// </param>
-	public static bool Contains(this string source, string[] toCheck) 
+	public static bool Contains(this string source, params string[] toCheck) 
 	{
 		// Each part uses the ordinal Contains; true as soon as any part is found.
 		return toCheck.Where(s => source.Contains(s)).Any();
@@ -276,10 +276,11 @@ public static class UTStringExtensions
 					}
 
 					result.Add(separators[j]);
-					// i skips past the separator, and the loop's i++ then skips one more
-					// character, which is never checked for a separator.
-					i = i + separators[j].Length;
-					last = i;
+					// i moves to the separator's last character, so the loop's i++ checks the
+					// character right after it.
+					i = i + separators[j].Length - 1;
+					last = i + 1;
+					break;
 				}
 			}
 		}

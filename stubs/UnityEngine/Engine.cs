@@ -12,9 +12,9 @@ namespace UnityEngine.StandIn
     {
         #region Scene
 
-        static readonly List<GameObject> sObjects = new List<GameObject>();
-        static readonly List<Component> sComponents = new List<Component>();
-        static readonly List<Object> sToDestroy = new List<Object>();
+        static List<GameObject> sObjects = new List<GameObject>();
+        static List<Component> sComponents = new List<Component>();
+        static List<Object> sToDestroy = new List<Object>();
 
         internal static void Register(GameObject go) => sObjects.Add(go);
 
@@ -165,7 +165,7 @@ namespace UnityEngine.StandIn
 
         #region Messages
 
-        static readonly Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
+        static Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
 
         /// <summary>The most derived method of that name, whatever its access.</summary>
         internal static MethodInfo FindMethod(Type type, string name)
@@ -233,7 +233,7 @@ namespace UnityEngine.StandIn
             public long Order;
         }
 
-        static readonly List<Timed> sTimed = new List<Timed>();
+        static List<Timed> sTimed = new List<Timed>();
         static long sOrder;
 
         internal static void AddInvoke(MonoBehaviour target, string method, float delay, float repeat)
@@ -284,7 +284,7 @@ namespace UnityEngine.StandIn
 
         #region Coroutines
 
-        static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
+        static List<Coroutine> sCoroutines = new List<Coroutine>();
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -379,7 +379,7 @@ namespace UnityEngine.StandIn
         public static float FrameTime = 0.02f;
         public const float FixedTime = 0.02f;
         static float sFixedAccumulator;
-        static readonly List<MonoBehaviour> sNotStarted = new List<MonoBehaviour>();
+        static List<MonoBehaviour> sNotStarted = new List<MonoBehaviour>();
 
         /// <summary>Called after each fixed step with its length: the physics of the stand-in.</summary>
         public static event Action<float> PhysicsStep;

@@ -48,7 +48,7 @@ namespace UnityEngine
         public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
 
         /// <summary>Exceptions that scripts threw; the frame loop goes on as the engine does.</summary>
-        public static readonly List<Exception> Exceptions = new List<Exception>();
+        public static List<Exception> Exceptions = new List<Exception>();
 
         public static void LogException(Exception exception)
         {
@@ -192,7 +192,7 @@ namespace UnityEngine
     /// <summary>Assets by path: text from the game's Resources folder; art and sound are blank placeholders.</summary>
     public static class Resources
     {
-        static readonly Dictionary<(string, Type), Object> sCache = new Dictionary<(string, Type), Object>();
+        static Dictionary<(string, Type), Object> sCache = new Dictionary<(string, Type), Object>();
 
         public static Object Load(string path) => Load(path, typeof(Object));
 

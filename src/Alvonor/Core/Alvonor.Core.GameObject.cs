@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 
@@ -90,13 +91,29 @@ namespace Alvonor.Core
 
 			return null;
 		}
+
+		/// <summary> Runs a coroutine on a hidden object that lives for the whole run. </summary>
+		public static Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (mCoroutineHost == null) {
+				mCoroutineHost = new GameObject(typeof(XGameObject).Name).AddComponent<CoroutineHost>();
+				UnityEngine.Object.DontDestroyOnLoad(mCoroutineHost.gameObject);
+			}
+			return mCoroutineHost.StartCoroutine(routine);
+		}
+
+		class CoroutineHost : MonoBehaviour
+		{
+		}
+
+		static CoroutineHost mCoroutineHost;
 	#endregion
 
 	#region Animation
 
 		public static AnimationClip Play(this GameObject gameObject, string animationName)
 		{
-			var clip = XString.Load<AnimationClip>(animationName);
+			var clip = animationName.Load<AnimationClip>();
 
 			return gameObject.Play(clip);
 		}

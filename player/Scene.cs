@@ -1,0 +1,77 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+/// <summary>
+/// What the game's scene held, built in code: the objects, their components and the inspector
+/// values that the code reads. Art is blank. The roots are built inactive and activated together
+/// at the end, so every inspector value is in place before Awake, as when the engine loads a scene.
+/// </summary>
+public static partial class Scene
+{
+    static readonly List<GameObject> sRoots = new List<GameObject>();
+
+    public static void Build()
+    {
+        sRoots.Clear();
+        BuildCanvas();
+        foreach (GameObject root in sRoots)
+            root.SetActive(true);
+    }
+
+    /// <summary>Any object by name, active or not: the first made.</summary>
+    public static GameObject Find(string name) =>
+        Engine.Components<Transform>(true).Select(t => t.gameObject).FirstOrDefault(go => go.name == name);
+
+    #region Builders
+
+    /// <summary>A root object, inactive until the whole scene is built.</summary>
+    static GameObject Root(string name)
+    {
+        var go = new GameObject(name);
+        go.SetActive(false);
+        sRoots.Add(go);
+        return go;
+    }
+
+    static GameObject Node(GameObject parent, string name, params Type[] components)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform, false);
+        go.AddComponent<RectTransform>();
+        foreach (Type type in components)
+            go.AddComponent(type);
+        return go;
+    }
+
+    static GameObject Button(GameObject parent, string name) => Node(parent, name, typeof(Image), typeof(Button));
+
+    static GameObject Text(GameObject parent, string name) => Node(parent, name, typeof(Text));
+
+    #endregion
+
+    #region The canvas: the template tree and the UI nodes that the XML binds
+
+    static void BuildCanvas()
+    {
+        GameObject canvas = Root("Canvas");
+        canvas.AddComponent<RectTransform>();
+
+        GameObject main = Node(canvas, "Menu.Main");
+        Button(main, "Button.Play");
+
+        GameObject options = Node(canvas, "Menu.Options");
+        Button(options, "Button.Sound");
+
+        GameObject loose = Node(canvas, "Menu.Loose");
+        Button(loose, "Button.Restart");
+
+        var root = canvas.AddComponent<TemplateRoot>();
+        root.Configuration = Resources.Load<TextAsset>("Configuration");
+    }
+
+    #endregion
+}

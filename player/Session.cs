@@ -1,0 +1,129 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+/// <summary>
+/// One run of the game: the scene, started as the engine starts it, and the typed commands that
+/// stand for time passing and for the player's fingers.
+/// </summary>
+public class Session
+{
+    /// <summary>Builds the scene and runs its first frame: Awake, OnEnable, then Start.</summary>
+    public void Start()
+    {
+        Scene.Build();
+        Engine.Frame();
+    }
+
+    public void Execute(string line)
+    {
+        line = line.Trim();
+        if (line.Length == 0 || line.StartsWith("#")) return;
+
+        string[] words = line.Split((char[])null, 3, StringSplitOptions.RemoveEmptyEntries);
+        string command = words[0].ToLowerInvariant();
+        string argument = line.Substring(words[0].Length).Trim();
+        switch (command)
+        {
+            case "wait":
+                Engine.Run(Number(words[1]));
+                break;
+            case "press":
+                Engine.SetTouch(true, Number(words[1]), Number(words[2]));
+                Engine.Frame();
+                break;
+            case "drag":
+                Engine.SetTouch(true, Number(words[1]), Number(words[2]));
+                Engine.Frame();
+                break;
+            case "release":
+                Engine.SetTouch(false, Engine.TouchPosition.x, Engine.TouchPosition.y);
+                Engine.Frame();
+                break;
+            case "click":
+                Click(argument);
+                break;
+            case "type":
+                Type(words[1], words.Length > 2 ? words[2] : "");
+                break;
+            case "print":
+                Console.WriteLine(Print(argument));
+                break;
+            case "pause":
+                Engine.SetApplicationPause(true);
+                Engine.Frame();
+                break;
+            case "resume":
+                Engine.SetApplicationPause(false);
+                Engine.Frame();
+                break;
+            case "quit":
+                Engine.Quit();
+                break;
+            default:
+                Console.WriteLine("Unknown command: " + line);
+                break;
+        }
+    }
+
+    static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+
+    /// <summary>Presses the UI button on the object; a name with no such button is a GUI button's label.</summary>
+    static void Click(string name)
+    {
+        GameObject target = Scene.Find(name);
+        Button button = target != null ? target.GetComponent<Button>() : null;
+        if (button == null)
+        {
+            Engine.GuiClick = name;
+        }
+        else if (!target.activeInHierarchy || !button.interactable || !button.enabled)
+        {
+            Console.WriteLine("Cannot click " + name + ": the button is not active");
+        }
+        else
+        {
+            button.onClick.Invoke();
+        }
+        Engine.Frame();
+    }
+
+    static void Type(string name, string text)
+    {
+        GameObject target = Scene.Find(name);
+        InputField field = target != null ? target.GetComponent<InputField>() : null;
+        if (field == null)
+            Console.WriteLine("No input field: " + name);
+        else
+            field.text = text;
+        Engine.Frame();
+    }
+
+    /// <summary>A template parameter's value, or an object's active state.</summary>
+    public static string Print(string name)
+    {
+        IParameter parameter = TemplateRoot.Instance == null ? null :
+            (IParameter)TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(name) ?? TemplateRoot.Instance.FindTemplate<IParameter>(name);
+        if (parameter != null)
+            return name + " = " + Format(parameter.Value);
+
+        GameObject target = Scene.Find(name);
+        if (target != null)
+            return name + " is " + (target.activeInHierarchy ? "active" : "inactive");
+        return name + " is not found";
+    }
+
+    static string Format(object value)
+    {
+        switch (value)
+        {
+            case null: return "null";
+            case bool b: return b ? "true" : "false";
+            case float f: return f.ToString(CultureInfo.InvariantCulture);
+            default: return Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+    }
+}
