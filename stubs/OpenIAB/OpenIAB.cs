@@ -1,6 +1,7 @@
 // Stand-in for the OpenIAB billing plugin (namespace OnePF and the global OpenIABEventManager).
-// Billing answers unpaid: init succeeds (billingSupportedEvent), the inventory holds no purchase,
-// and a purchase raises purchaseFailedEvent (code 3, billing unavailable).
+// Billing answers unpaid: init succeeds (billingSupportedEvent), the inventory holds nothing bought,
+// and a purchase raises purchaseFailedEvent (code 3, billing unavailable); consumeProduct consumes
+// an owned purchase (consumePurchaseSucceededEvent) and fails for any other.
 // TEST HOOK: UnityEngine.StandIn.Billing.ApproveNextPurchase() is for tests only: each call lets
 // exactly one following purchaseProduct succeed (purchaseSucceededEvent; the purchase is owned
 // until consumed). Nothing else (no setting, start or date) makes a purchase succeed.
@@ -16,8 +17,6 @@ namespace OnePF
 {
     public enum OptionsVerifyMode
     {
-        VERIFY_EVERYTHING,
-        VERIFY_SKIP,
         VERIFY_ONLY_KNOWN
     }
 
