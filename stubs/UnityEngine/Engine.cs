@@ -205,10 +205,13 @@ namespace UnityEngine.StandIn
             value == null ? Call(script, name) : Call(script, name, value);
 
         /// <summary>Sends a message to every live script of the object.</summary>
-        public static void SendToObject(GameObject go, string name, object arg)
+        public static void SendToObject(GameObject go, string name, object arg) => SendToObject(go, name, arg, false);
+
+        /// <summary>With includeDisabled, disabled scripts get it too, as physics messages do in Unity.</summary>
+        public static void SendToObject(GameObject go, string name, object arg, bool includeDisabled)
         {
             foreach (Component component in go.mComponents.ToList())
-                if (component is MonoBehaviour script && script.mLive && !script.mDestroyed)
+                if (component is MonoBehaviour script && !script.mDestroyed && (script.mLive || includeDisabled && script.mAwoken))
                     Call(script, name, arg);
         }
 
