@@ -34,6 +34,7 @@ namespace UnityEngine
             mTransform.mGameObject = this;
             mComponents.Add(mTransform);
             Engine.Register(this);
+            Engine.Register(mTransform);
         }
 
         public Transform transform => mTransform;
@@ -110,6 +111,7 @@ namespace UnityEngine
             mComponents[mComponents.IndexOf(old)] = replacement;
             mTransform = replacement;
             old.mDestroyed = true;
+            Engine.Register(replacement);
         }
 
         internal IEnumerable<Component> LiveComponents => mComponents.Where(c => !c.mDestroyed);
