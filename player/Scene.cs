@@ -49,6 +49,14 @@ public static partial class Scene
 
     static GameObject Button(GameObject parent, string name) => Node(parent, name, typeof(Image), typeof(Button));
 
+    /// <summary>A menu, dialog or panel: hidden until a command shows it.</summary>
+    static GameObject Menu(GameObject parent, string name)
+    {
+        GameObject go = Node(parent, name);
+        go.SetActive(false);
+        return go;
+    }
+
     static GameObject Text(GameObject parent, string name) => Node(parent, name, typeof(Text));
 
     #endregion
@@ -60,13 +68,11 @@ public static partial class Scene
         GameObject canvas = Root("Canvas");
         canvas.AddComponent<RectTransform>();
 
-        GameObject main = Node(canvas, "Menu.Main");
+        GameObject main = Menu(canvas, "Menu.Main");
         Button(main, "Button.Play");
+        Button(main, "Button.Sound");
 
-        GameObject options = Node(canvas, "Menu.Options");
-        Button(options, "Button.Sound");
-
-        GameObject loose = Node(canvas, "Menu.Loose");
+        GameObject loose = Menu(canvas, "Menu.Loose");
         Button(loose, "Button.Restart");
 
         var root = canvas.AddComponent<TemplateRoot>();

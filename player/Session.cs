@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
+using UTXmlParser;
 
 /// <summary>
 /// One run of the game: the scene, started as the engine starts it, and the typed commands that

@@ -17,10 +17,15 @@ public static class Isolated
 {
     static readonly string[] Fresh = { "Game", "Stubs", "Player", "Tests" };
 
-    /// <summary>The body is a lambda or method without captured variables.</summary>
-    public static void Run(Action body)
+    /// <summary>
+    /// The body is a lambda or method without captured variables; settings are passed as
+    /// environment variables for the run ("NAME=value").
+    /// </summary>
+    public static void Run(Action body, params string[] settings)
     {
         var context = new Context();
+        foreach (string setting in settings)
+            Environment.SetEnvironmentVariable(setting.Split('=')[0], setting.Substring(setting.IndexOf('=') + 1));
         try
         {
             Assembly tests = context.LoadFromAssemblyName(typeof(Isolated).Assembly.GetName());
@@ -35,6 +40,8 @@ public static class Isolated
         }
         finally
         {
+            foreach (string setting in settings)
+                Environment.SetEnvironmentVariable(setting.Split('=')[0], null);
             context.Unload();
         }
     }

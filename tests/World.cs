@@ -13,9 +13,11 @@ public sealed class World : IDisposable
 
     public Session Session { get; }
 
-    public World(string prefsFile = null)
+    /// <summary>PlayerPrefs start empty unless the run names a file (GAME_PREFS).</summary>
+    public World()
     {
-        Settings.PlayerPrefsFile = prefsFile ?? NewPrefsFile();
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_PREFS")))
+            Settings.PlayerPrefsFile = NewPrefsFile();
         UnityEngine.Random.InitState(1);
         Console.SetOut(mOutput);
         Session = new Session();

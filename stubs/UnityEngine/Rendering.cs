@@ -64,6 +64,7 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";
+        public Material material { get; set; } = new Material();
     }
 
     public sealed class SpriteRenderer : Renderer
