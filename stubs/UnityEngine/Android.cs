@@ -13,31 +13,32 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args)
         {
             mClassName = className;
-            Log("new", args);
+            Log("new", "", args);
         }
 
-        public void Call(string methodName, params object[] args) => Log(methodName, args);
+        public void Call(string methodName, params object[] args) => Log("Call", methodName, args);
 
-        public T Call<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
+        public T Call<T>(string methodName, params object[] args) => Answer<T>("Call", methodName, args);
 
-        public void CallStatic(string methodName, params object[] args) => Log(methodName, args);
+        public void CallStatic(string methodName, params object[] args) => Log("CallStatic", methodName, args);
 
-        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>(methodName, args);
+        public T CallStatic<T>(string methodName, params object[] args) => Answer<T>("CallStatic", methodName, args);
 
-        public T GetStatic<T>(string fieldName) => Answer<T>(fieldName, null);
+        public T GetStatic<T>(string fieldName) => Answer<T>("GetStatic", fieldName, null);
 
         public void Dispose()
         {
         }
 
-        void Log(string member, object[] args) =>
-            Debug.Log("AndroidJavaObject " + mClassName + "." + member + "(" + string.Join(", ", (args ?? new object[0]).Select(a => a ?? "null")) + ")");
+        void Log(string kind, string member, object[] args) =>
+            Debug.Log("AndroidJavaObject(" + mClassName + ")." + kind + (member == "" ? "" : " " + member)
+                + (args == null ? "" : "(" + string.Join(", ", args.Select(a => a ?? "null")) + ")"));
 
-        T Answer<T>(string member, object[] args)
+        T Answer<T>(string kind, string member, object[] args)
         {
-            Log(member, args);
+            Log(kind, member, args);
             if (typeof(T) == typeof(string)) return (T)(object)"";
-            if (typeof(AndroidJavaObject).IsAssignableFrom(typeof(T))) return (T)(object)new AndroidJavaObject(typeof(T) == typeof(AndroidJavaClass) ? member : mClassName + "." + member);
+            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(mClassName + "." + member);
             return default(T);
         }
     }

@@ -105,7 +105,7 @@ namespace UnityEngine
         public float length => clip != null ? clip.length : 0f;
 
         float mTime, mStamp, mSpeed = 1f;
-        internal bool mPlaying;
+        bool mPlaying;
 
         float Raw => mPlaying ? mTime + (Time.time - mStamp) * mSpeed : mTime;
 
@@ -344,7 +344,7 @@ namespace UnityEngine.StandIn
     /// </summary>
     public static class AnimationEvents
     {
-        public sealed class Entry
+        internal sealed class Entry
         {
             internal int Hash;
             internal float Delay;

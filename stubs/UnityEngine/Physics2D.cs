@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine's 2D physics: rigidbodies that integrate their velocity with
 // linear drag, circle and box colliders, trigger and collision messages, bounces with the
 // materials' bounciness, IgnoreCollision and a point query. It runs after each fixed step of the
-// frame loop (UnityEngine.StandIn.Engine.PhysicsStep). Bodies do not rotate; boxes may be rotated
-// about z when a circle meets them, box against box uses their unrotated extents.
+// frame loop (UnityEngine.StandIn.Engine.PhysicsStep). Bodies do not rotate and there is no
+// friction (a material's friction is only kept); boxes may be rotated about z when a circle meets
+// them, box against box uses their unrotated extents.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,13 +30,20 @@ namespace UnityEngine
             Physics2D.Attach();
         }
 
-        public Vector2 velocity { get; set; }
+        // motion is not part of the component: a clone starts at rest
+        [NonSerialized] Vector2 mVelocity;
+        [NonSerialized] internal Vector2 mForce;
+
+        public Vector2 velocity
+        {
+            get { return mVelocity; }
+            set { mVelocity = value; }
+        }
+
         public float drag { get; set; }
         public float mass { get; set; } = 1f;
         public float gravityScale { get; set; } = 1f;
         public bool isKinematic { get; set; }
-
-        [NonSerialized] internal Vector2 mForce;
 
         /// <summary>An impulse changes the velocity at once; a force acts during the next step.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode)
@@ -186,7 +194,7 @@ namespace UnityEngine
                 return Mathf.Abs(local.x) <= Half.x && Mathf.Abs(local.y) <= Half.y;
             }
 
-            /// <summary>The largest extent, for the choice of sub-steps.</summary>
+            /// <summary>The smallest half extent, for the choice of sub-steps.</summary>
             public float Size => Circle ? Radius : Mathf.Min(Half.x, Half.y);
         }
 
@@ -323,8 +331,9 @@ namespace UnityEngine
             Test(a.Shape, b.Shape, out Vector2 normal, out float depth, out Vector2 point);
             if (trigger ? depth <= 0f : depth <= -ContactOffset) return;
 
-            Vector2 velocityA = a.Body != null ? a.Body.velocity : Vector2.zero;
-            Vector2 velocityB = b.Body != null ? b.Body.velocity : Vector2.zero;
+            // a kinematic body keeps its velocity but stands still
+            Vector2 velocityA = dynamicA ? a.Body.velocity : Vector2.zero;
+            Vector2 velocityB = dynamicB ? b.Body.velocity : Vector2.zero;
             if (!touched.ContainsKey(key))
             {
                 bool ordered = key.Item1 == a.Collider.GetInstanceID();
@@ -382,16 +391,17 @@ namespace UnityEngine
                 Deliver(contact.B, "OnTrigger" + phase + "2D", contact.A.Collider);
                 return;
             }
-            Deliver(contact.A, "OnCollision" + phase + "2D", Seen(contact, contact.A, contact.B, -contact.Normal, contact.RelativeVelocity));
-            Deliver(contact.B, "OnCollision" + phase + "2D", Seen(contact, contact.B, contact.A, contact.Normal, -contact.RelativeVelocity));
+            Deliver(contact.A, "OnCollision" + phase + "2D", Seen(contact.B, contact.Point, -contact.Normal, contact.RelativeVelocity));
+            Deliver(contact.B, "OnCollision" + phase + "2D", Seen(contact.A, contact.Point, contact.Normal, -contact.RelativeVelocity));
         }
 
-        static Collision2D Seen(Contact contact, Part self, Part other, Vector2 normal, Vector2 relativeVelocity) => new Collision2D
+        /// <summary>The collision as the receiver sees it: the other part, the normal towards the receiver.</summary>
+        static Collision2D Seen(Part other, Vector2 point, Vector2 normal, Vector2 relativeVelocity) => new Collision2D
         {
             collider = other.Collider,
             rigidbody = other.Body,
             relativeVelocity = relativeVelocity,
-            contacts = new[] { new ContactPoint2D { point = contact.Point, normal = normal } }
+            contacts = new[] { new ContactPoint2D { point = point, normal = normal } }
         };
 
         /// <summary>To the collider's object and, if it is elsewhere, the body's; disabled scripts too.</summary>

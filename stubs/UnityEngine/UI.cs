@@ -232,22 +232,25 @@ namespace UnityEngine.StandIn
     public static class UiInput
     {
         /// <summary>
-        /// Clicks the button (or flips the toggle) on the object, if it is active, enabled and
-        /// interactable; says whether anything was clicked.
+        /// Clicks the object as a tap does: each active, enabled and interactable toggle on it
+        /// flips and each such button fires onClick. Says whether anything took the click.
         /// </summary>
         public static bool Click(GameObject target)
         {
             if (target == null || !target.activeInHierarchy) return false;
-            Toggle toggle = target.GetComponent<Toggle>();
-            if (toggle != null && toggle.IsActive() && toggle.IsInteractable())
+            bool clicked = false;
+            foreach (Selectable selectable in target.GetComponents<Selectable>())
             {
-                toggle.isOn = !toggle.isOn;
-                return true;
+                if (!selectable.IsActive() || !selectable.IsInteractable()) continue;
+                if (selectable is Toggle toggle)
+                    toggle.isOn = !toggle.isOn;
+                else if (selectable is Button button)
+                    button.onClick.Invoke();
+                else
+                    continue;
+                clicked = true;
             }
-            Button button = target.GetComponent<Button>();
-            if (button == null || !button.IsActive() || !button.IsInteractable()) return false;
-            button.onClick.Invoke();
-            return true;
+            return clicked;
         }
 
         /// <summary>Types into the input field on the object; says whether there was one.</summary>
