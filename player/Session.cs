@@ -72,34 +72,22 @@ public class Session
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-    /// <summary>Presses the UI button on the object; a name with no such button is a GUI button's label.</summary>
+    /// <summary>Presses the UI button on the object; a name with no such object is a GUI button's label.</summary>
     static void Click(string name)
     {
         GameObject target = Scene.Find(name);
-        Button button = target != null ? target.GetComponent<Button>() : null;
-        if (button == null)
-        {
+        if (target == null)
             Engine.GuiClick = name;
-        }
-        else if (!target.activeInHierarchy || !button.interactable || !button.enabled)
-        {
-            Console.WriteLine("Cannot click " + name + ": the button is not active");
-        }
-        else
-        {
-            button.onClick.Invoke();
-        }
+        else if (!UiInput.Click(target))
+            Console.WriteLine("Cannot click " + name + ": no active button takes the click");
         Engine.Frame();
     }
 
     static void Type(string name, string text)
     {
         GameObject target = Scene.Find(name);
-        InputField field = target != null ? target.GetComponent<InputField>() : null;
-        if (field == null)
+        if (target == null || !UiInput.Type(target, text))
             Console.WriteLine("No input field: " + name);
-        else
-            field.text = text;
         Engine.Frame();
     }
 
