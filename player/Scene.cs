@@ -18,9 +18,19 @@ public static partial class Scene
     {
         sRoots.Clear();
         BuildCanvas();
+        BuildGame();
         foreach (GameObject root in sRoots)
             root.SetActive(true);
     }
+
+    /// <summary>The game's objects: cameras, singletons, pools and their prefabs (Scene.Game.cs).</summary>
+    static partial void BuildGame();
+
+    /// <summary>The menus, dialogs and panels of the canvas (Scene.Menus.cs).</summary>
+    static partial void BuildMenus(GameObject canvas);
+
+    /// <summary>The game's own UI nodes on the canvas (Scene.Game.cs).</summary>
+    static partial void BuildGameUi(GameObject canvas);
 
     /// <summary>Any object by name, active or not: the first made.</summary>
     public static GameObject Find(string name) =>
@@ -68,12 +78,8 @@ public static partial class Scene
         GameObject canvas = Root("Canvas");
         canvas.AddComponent<RectTransform>();
 
-        GameObject main = Menu(canvas, "Menu.Main");
-        Button(main, "Button.Play");
-        Button(main, "Button.Sound");
-
-        GameObject loose = Menu(canvas, "Menu.Loose");
-        Button(loose, "Button.Restart");
+        BuildMenus(canvas);
+        BuildGameUi(canvas);
 
         var root = canvas.AddComponent<TemplateRoot>();
         root.Configuration = Resources.Load<TextAsset>("Configuration");
