@@ -12,9 +12,13 @@ using UTXmlParser;
 /// </summary>
 public class Session
 {
-    /// <summary>Builds the scene and runs its first frame: Awake, OnEnable, then Start.</summary>
+    /// <summary>
+    /// Starts the local server for the game's hosts (GAME_SERVER), then builds the scene and runs
+    /// its first frame: Awake, OnEnable, then Start.
+    /// </summary>
     public void Start()
     {
+        GameServer.Start();
         Scene.Build();
         Engine.Frame();
     }
