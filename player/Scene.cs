@@ -19,6 +19,8 @@ public static partial class Scene
         sRoots.Clear();
         BuildCanvas();
         BuildGame();
+        if (!sRoots.Any(r => r.GetComponentsInChildren<Camera>(true).Any(c => c.CompareTag("MainCamera"))))
+            MainCamera();
         foreach (GameObject root in sRoots)
             root.SetActive(true);
     }
@@ -68,6 +70,14 @@ public static partial class Scene
     }
 
     static GameObject Text(GameObject parent, string name) => Node(parent, name, typeof(Text));
+
+    /// <summary>The camera tagged MainCamera (sounds play at its place), when the game's part builds none.</summary>
+    static void MainCamera()
+    {
+        GameObject camera = Root("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+    }
 
     #endregion
 

@@ -126,9 +126,9 @@ public class ExpressionCommandUiDialogShow : ExpressionCommand {
 
             }
 
-            // Building a stack from an enumeration pushes items in the order they come out, which
-            // reverses the order relative to the old stack.
-            var newStack = new Stack<TemplateUiDialog> (mDialogStack.Except (removed));
+            // A stack built from an enumeration pushes the items in the order they come out (top
+            // first), so they are reversed to keep the old order.
+            var newStack = new Stack<TemplateUiDialog> (mDialogStack.Except (removed).Reverse ());
 
             foreach (var dial in newStack) {
                 Alvonor.Core.XLog.Out("dialog = " + dial.name);

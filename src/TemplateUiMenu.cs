@@ -117,12 +117,11 @@ public class TemplateUiMenu : TemplateBase
 			if (scale1610>0)
 				this.gameObject.transform.localScale = Vector3.one * scale1610;
 
-			// Later assignments overwrite earlier ones: x-only and y-only scales replace the
-			// uniform scale and each other, setting the other axes to 1.
+			// The x-only and y-only scales replace their own axis of the uniform scale.
 			if (scale1610x>0)
-				this.gameObject.transform.localScale = new Vector3(scale1610x,1,1);
+				this.gameObject.transform.localScale = new Vector3(scale1610x,this.gameObject.transform.localScale.y,this.gameObject.transform.localScale.z);
 			if (scale1610y>0)
-				this.gameObject.transform.localScale = new Vector3(1,scale1610y,1);
+				this.gameObject.transform.localScale = new Vector3(this.gameObject.transform.localScale.x,scale1610y,this.gameObject.transform.localScale.z);
 
 			break;
 		// 16:9 screens keep the existing scale.
@@ -136,23 +135,23 @@ public class TemplateUiMenu : TemplateBase
 				this.gameObject.transform.localScale = Vector3.one * scale32;
 
 			if (scale32x>0)
-				this.gameObject.transform.localScale = new Vector3(scale32x,1,1);
+				this.gameObject.transform.localScale = new Vector3(scale32x,this.gameObject.transform.localScale.y,this.gameObject.transform.localScale.z);
 			if (scale32y>0)
-				this.gameObject.transform.localScale = new Vector3(1,scale32y,1);
+				this.gameObject.transform.localScale = new Vector3(this.gameObject.transform.localScale.x,scale32y,this.gameObject.transform.localScale.z);
 
 			break;			
 
-		// Example: scale43xy 0.8 gives (0.8, 0.8, 0.8), but adding scale43y 0.9 ends with (1, 0.9,
-		// 1).
+		// Example: scale43xy 0.8 gives (0.8, 0.8, 0.8), and adding scale43y 0.9 gives (0.8, 0.9,
+		// 0.8).
 		case UTCoroutine.ScreenSize.Res4to3:
 
 			if (scale43>0)
 				this.gameObject.transform.localScale = Vector3.one * scale43;
 
 			if (scale43x>0)
-				this.gameObject.transform.localScale = new Vector3(scale43x,1,1);
+				this.gameObject.transform.localScale = new Vector3(scale43x,this.gameObject.transform.localScale.y,this.gameObject.transform.localScale.z);
 			if (scale43y>0)
-				this.gameObject.transform.localScale = new Vector3(1,scale43y,1);
+				this.gameObject.transform.localScale = new Vector3(this.gameObject.transform.localScale.x,scale43y,this.gameObject.transform.localScale.z);
 
 			break;	
 		}

@@ -31,7 +31,6 @@ public class UtLocalization
                 languageTag = DEFAULT;
             }
 
-            languageTag = DEFAULT;
             languageInit = true;
         }
     }

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using UTXmlParser;
 using Xunit;
 
@@ -71,4 +72,311 @@ public class FrameworkTests
         Assert.Equal(new[] { "Set", "(", "'", "x", "'", ",", "1", ")" }, literals);
         Assert.Equal(new[] { "{", "x", "}", "{", "y", "}" }, "{x}{y}".Separate("{", "}"));
     }
+    #region Menus, dialogs and panels
+
+    [Fact]
+    public void DialogsStackAndHideFromTheTopOrById() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Info", "click Button.Info.Credits", "click Button.Info.Close", "wait 0.1");
+        Assert.Equal("Dialog.Info is inactive", world.Print("Dialog.Info"));
+        Assert.Equal("Dialog.Credits is active", world.Print("Dialog.Credits"));
+
+        world.Do("click Button.Credits.Close", "wait 0.1");
+        Assert.Equal("Dialog.Credits is inactive", world.Print("Dialog.Credits"));
+    });
+
+    [Fact]
+    public void HidingADialogByIdKeepsTheOrderOfTheOthers() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Info", "click Button.Info.Credits", "click Button.Quit");
+        Expression.Create(TemplateRoot.Instance, "Ui.Dialog.Hide('Dialog.Info','Animation.Hide'); Ui.Dialog.Hide('Animation.Hide')").Execute();
+        world.Do("wait 0.1");
+
+        Assert.Equal("Dialog.Quit is inactive", world.Print("Dialog.Quit"));
+        Assert.Equal("Dialog.Credits is active", world.Print("Dialog.Credits"));
+    });
+
+    [Fact]
+    public void PanelsBackgroundAndItemsShowAndHideFromTheirButtons() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Tips");
+        Assert.Equal("Panel.Main.Tips is active", world.Print("Panel.Main.Tips"));
+        world.Do("click Button.Tips", "wait 0.1");
+        Assert.Equal("Panel.Main.Tips is inactive", world.Print("Panel.Main.Tips"));
+
+        world.Do("click Button.Top", "click Button.Top.Info");
+        Assert.Equal("Panel.Top.Info is active", world.Print("Panel.Top.Info"));
+        world.Do("click Button.Top.Info.Close", "wait 0.1");
+        Assert.Equal("Panel.Top.Info is inactive", world.Print("Panel.Top.Info"));
+
+        world.Do("click Button.Top.Back", "click Button.Rate", "click Button.Play", "wait 0.1");
+        Assert.Equal("Button.Rate is inactive", world.Print("Button.Rate"));
+        Assert.Equal(0f, Scene.Find("Background.Menu").GetComponent<CanvasGroup>().alpha);
+        Expression.Create(TemplateRoot.Instance, "Ui.Menu.Show('Menu.Loose')").Execute();
+        world.Do("click Button.Home");
+        Assert.Equal(1f, Scene.Find("Background.Menu").GetComponent<CanvasGroup>().alpha);
+    });
+
+    [Fact]
+    public void OptionsApplyKeepsAndCancelRestoresTheSettings() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Options", "click Toggle.Music", "click Button.Options.Cancel");
+        Assert.Equal("Parameter.System.Volume.Music = 1", world.Print("Parameter.System.Volume.Music"));
+
+        world.Do("click Button.Options", "click Toggle.Sound", "click Button.Options.Back");
+        Assert.Equal("Parameter.System.Volume.Sound = 1", world.Print("Parameter.System.Volume.Sound"));
+
+        world.Do("click Button.Options", "click Toggle.Music", "click Button.Options.Apply", "click Button.Options");
+        Assert.Equal("Parameter.System.Volume.Music = 0", world.Print("Parameter.System.Volume.Music"));
+        Assert.False(Scene.Find("Toggle.Music").GetComponent<Toggle>().isOn);
+    });
+
+    [Fact]
+    public void AMenusXAndYScalesCombine() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Quit");
+        Assert.Equal(new Vector3(0.9f, 0.8f, 1f), Scene.Find("Dialog.Quit").transform.localScale);
+    });
+
+    #endregion
+
+    #region UI bound to parameters
+
+    [Fact]
+    public void TextsSlidersAndToggleButtonsFollowTheirParametersBothWays() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.BestScore").Value = 512;
+        Assert.Equal("512", Scene.Find("Text.Main.Best").GetComponent<Text>().text);
+
+        world.Do("click Button.Options");
+        Slider slider = Scene.Find("Slider.Effects").GetComponent<Slider>();
+        Assert.Equal(1f, slider.value);
+        slider.value = 0.25f;
+        Assert.Equal("Parameter.System.Volume.Effects = 0.25", world.Print("Parameter.System.Volume.Effects"));
+
+        world.Do("click Button.Options.Apply", "click Button.Sound");
+        Assert.Equal("Parameter.System.Volume.Sound = 0", world.Print("Parameter.System.Volume.Sound"));
+        Assert.True(Scene.Find("Image.Sound.Off").GetComponent<Image>().enabled);
+        Assert.False(Scene.Find("Image.Sound.On").GetComponent<Image>().enabled);
+    });
+
+    [Fact]
+    public void TheScoresCountUpWhenShown() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.Score").Value = 200;
+        world.Do("click Button.Scores", "wait 0.5");
+        int shown = int.Parse(Scene.Find("Text.Scores.Score").GetComponent<Text>().text);
+        Assert.InRange(shown, 1, 199);
+
+        world.Do("wait 1");
+        Assert.Equal("200", Scene.Find("Text.Scores.Score").GetComponent<Text>().text);
+    });
+
+    [Fact]
+    public void TheTopShowsARowPerLineOfItsTable() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Top", "click Button.Top.Back", "click Button.Top", "wait 0.1");
+
+        Transform[] rows = Scene.Find("Top.Rows").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.StartsWith("Top.Item")).ToArray();
+        Assert.Equal(5, rows.Length);
+        Assert.Equal("Crown Collector", rows[0].Find("Name").GetComponent<Text>().text);
+        Assert.Equal("4096", rows[4].Find("Score").GetComponent<Text>().text);
+    });
+
+    [Fact]
+    public void TextsAndImagesTakeTheSystemLanguage()
+    {
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            Assert.Equal("PUCKS", Scene.Find("Text.Main.Title").GetComponent<Text>().text);
+            Assert.Equal("Logo", Scene.Find("Image.Main.Logo").GetComponent<Image>().sprite.name);
+        });
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            Assert.Equal("ШАЙБЫ", Scene.Find("Text.Main.Title").GetComponent<Text>().text);
+            Assert.Equal("LogoRussian", Scene.Find("Image.Main.Logo").GetComponent<Image>().sprite.name);
+        }, "GAME_LANGUAGE=Russian");
+    }
+
+    #endregion
+
+    #region Animation, objects and transforms
+
+    [Fact]
+    public void ButtonsPlayAndToggleAnimations() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Play");
+        Assert.Equal("Press", Scene.Find("Button.Play").GetComponent<Animation>().clip.name);
+
+        world.Do("click Button.Menu");
+        Assert.Equal(1f, Scene.Find("Group.Main.Side").GetComponent<Animation>()["Slide"].speed);
+        world.Do("click Button.Menu");
+        Assert.Equal(-1f, Scene.Find("Group.Main.Side").GetComponent<Animation>()["Slide"].speed);
+    });
+
+    [Fact]
+    public void TheSavedNoticeShowsAndHidesAfterItsDelays() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        GameObject notice = Scene.Find("Notice.Main.Saved");
+        world.Do("click Button.Options", "click Button.Options.Apply");
+        Assert.False(notice.activeSelf);
+        world.Do("wait 1");
+        Assert.True(notice.activeSelf);
+        world.Do("wait 2");
+        Assert.False(notice.activeSelf);
+    });
+
+    [Fact]
+    public void TransformsMoveAndScaleOverTime() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Top", "click Button.Top.Zoom", "wait 1");
+        Assert.Equal(1.5f, Scene.Find("Top.Rows").transform.localScale.x, 3);
+        Assert.Equal(-300f, Scene.Find("Top.Player").transform.position.y, 1);
+
+        world.Do("click Button.Top.Me", "wait 1");
+        Assert.Equal(0f, Scene.Find("Top.Player").transform.position.y, 1);
+
+        world.Do("click Button.Top.Back", "click Button.Scores", "wait 0.5");
+        Assert.InRange(Scene.Find("Bar.Scores").transform.localScale.y, 0.1f, 0.9f);
+        world.Do("wait 1");
+        Assert.Equal(1f, Scene.Find("Bar.Scores").transform.localScale.y);
+    });
+
+    #endregion
+
+    #region Timers, routes and storages
+
+    [Fact]
+    public void TheTipTimerShowsOneTipADayAndStoresItsState() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Tips", "click Button.Tips.GotIt", "click Button.Tips");
+        Assert.Equal("Parameter.Tip = Fling a puck into one of the same score: they merge", world.Print("Parameter.Tip"));
+        Assert.Equal("Tip.Crown", PlayerPrefs.GetString("Timer.Timer.Tips.Action"));
+        Assert.Equal("False", PlayerPrefs.GetString("Timer.Timer.Tips.Tip.Welcome"));
+    });
+
+    [Fact]
+    public void ADueTimerRunsItsStoredNextAction() => Isolated.Run(() =>
+    {
+        PlayerPrefs.SetString("Timer.Timer.Tips.Time", System.DateTime.UtcNow.AddDays(-1).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString("Timer.Timer.Tips.Action", "Tip.Undo");
+        using var world = new World();
+        world.Do("click Button.Tips");
+        Assert.Equal("Parameter.Tip = Lost? Undo your last fling", world.Print("Parameter.Tip"));
+        Assert.Equal("Tip.Welcome", PlayerPrefs.GetString("Timer.Timer.Tips.Action"));
+    }, "GAME_PREFS=" + World.NewPrefsFile());
+
+    [Fact]
+    public void TheTopsBackButtonFollowsTheStoredRoute() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Scores", "click Button.Scores.Top", "click Button.Top.Back");
+        Assert.Equal("Menu.Scores is active", world.Print("Menu.Scores"));
+        world.Do("click Button.Scores.Back", "click Button.Top", "click Button.Top.Back");
+        Assert.Equal("Menu.Main is active", world.Print("Menu.Main"));
+        Assert.Equal("main", PlayerPrefs.GetString("Route.Route.Back"));
+    });
+
+    [Fact]
+    public void ChainedStoragesKeepValuesInTheNextRun()
+    {
+        string prefs = "GAME_PREFS=" + World.NewPrefsFile();
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.BestScore").Value = 300;
+            world.Do("click Button.Tips", "quit");
+        }, prefs);
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            Assert.Equal("Parameter.Gameplay.BestScore = 300", world.Print("Parameter.Gameplay.BestScore"));
+            Assert.Equal("Tip.Crown", TemplateRoot.Instance.FindTemplate<TemplateUtStorage>("Storage.Secure").GetValue("Timer.Timer.Tips.Action"));
+        }, prefs);
+    }
+
+    #endregion
+
+    #region Sound and music
+
+    [Fact]
+    public void SoundsPlayAtTheirVolumeAndMusicFadesWithItsParameter() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("wait 2");
+        AudioSource menu = Scene.Find("Music.Menu").GetComponent<AudioSource>();
+        Assert.True(menu.isPlaying);
+        Assert.Equal(1f, menu.volume);
+
+        Assert.Contains("Audio play at point: Click volume 1", world.Do("click Button.Options"));
+        world.Do("click Button.Options.Cancel", "click Button.Music", "wait 0.5");
+        Assert.InRange(menu.volume, 0.1f, 0.9f);
+        world.Do("wait 1");
+        Assert.Equal(0f, menu.volume);
+    }, "GAME_LOG_AUDIO=1");
+
+    [Fact]
+    public void AnotherTrackCrossFadesWithTheCurrentOne() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Expression.Create(TemplateRoot.Instance, "Ut.Music.Play('Music.Gameplay.One')").Execute();
+        world.Do("wait 3");
+        Assert.Equal(0f, Scene.Find("Music.Menu").GetComponent<AudioSource>().volume);
+        Assert.Equal(1f, Scene.Find("Music.Gameplay.One").GetComponent<AudioSource>().volume);
+
+        Expression.Create(TemplateRoot.Instance, "Ui.Menu.Show('Menu.Loose')").Execute();
+        world.Do("click Button.Home", "wait 0.5");
+        Assert.InRange(Scene.Find("Music.Gameplay.One").GetComponent<AudioSource>().volume, 0.1f, 0.9f);
+        world.Do("wait 3");
+        Assert.Equal(1f, Scene.Find("Music.Menu").GetComponent<AudioSource>().volume);
+    });
+
+    #endregion
+
+    #region Browser, quit, load and more games
+
+    [Fact]
+    public void TheSideButtonsOpenLinksLoadAndQuitAfterADelay() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Assert.Contains("Application.OpenURL: market://details?id=com.example.game", world.Do("click Button.Rate"));
+        world.Do("click Button.Info");
+        Assert.Contains("Application.OpenURL: https://www.example.com", world.Do("click Button.Info.Website"));
+        Assert.Contains("Application.LoadLevelAdditive: Credits", world.Do("click Button.Info.Credits", "click Button.Credits.Play"));
+
+        Assert.DoesNotContain("Application.Quit", world.Do("click Button.Quit", "click Button.Quit.Yes"));
+        Assert.Contains("Application.Quit", world.Do("wait 1"));
+    });
+
+    [Fact]
+    public void MoreGamesShowsTheCachedList() => Isolated.Run(() =>
+    {
+        PlayerPrefs.SetString("version.last.json", "{\"Version\":\"2\",\"Collection\":[" +
+            "{\"GameId\":\"1\",\"GameName\":\"Stars\",\"GameUrl\":\"market://details?id=stars\",\"ImageUrl\":\"\"}," +
+            "{\"GameId\":\"2\",\"GameName\":\"Blocks\",\"GameUrl\":\"market://details?id=blocks\",\"ImageUrl\":\"\"}]}");
+        PlayerPrefs.SetString("version.last.save.date", System.DateTime.Now.ToString());
+        using var world = new World();
+        world.Do("click Button.MoreGames", "wait 0.1");
+        Assert.Equal("Text.MoreGames.Name = Blocks", world.Print("Text.MoreGames.Name"));
+
+        world.Do("click Button.MoreGames.Next");
+        Assert.Equal("Text.MoreGames.Name = Stars", world.Print("Text.MoreGames.Name"));
+        Assert.Contains("Application.OpenURL: market://details?id=stars", world.Do("click Image.MoreGames.Game"));
+    }, "GAME_PREFS=" + World.NewPrefsFile());
+
+    #endregion
 }
