@@ -13,6 +13,8 @@ public class FrameworkTests
         using var world = new World();
 
         Assert.NotNull(TemplateRoot.Instance.FindTemplate<TemplateUtStorage>("Storage.Local"));
+        Assert.Equal("comexamplegame", TemplateRoot.Instance.FindTemplate<TemplateUtIdentity>().ProductIdNormalized);
+        Assert.Equal("https://twitter.com/example", TemplateRoot.Instance.FindTemplate<TemplateUtField>("Field.Social").Pairs["twitter"]);
         // Ut.Trigger onstart: Ui.Menu.Show('Menu.Main')
         Assert.Equal("Menu.Main is active", world.Print("Menu.Main"));
         Assert.Equal("Menu.Loose is inactive", world.Print("Menu.Loose"));
@@ -216,13 +218,14 @@ public class FrameworkTests
     public void ButtonsPlayAndToggleAnimations() => Isolated.Run(() =>
     {
         using var world = new World();
-        world.Do("click Button.Play");
-        Assert.Equal("Press", Scene.Find("Button.Play").GetComponent<Animation>().clip.name);
-
         world.Do("click Button.Menu");
         Assert.Equal(1f, Scene.Find("Group.Main.Side").GetComponent<Animation>()["Slide"].speed);
         world.Do("click Button.Menu");
         Assert.Equal(-1f, Scene.Find("Group.Main.Side").GetComponent<Animation>()["Slide"].speed);
+
+        world.Do("click Button.Play", "wait 0.1");
+        Assert.Equal("Press", Scene.Find("Button.Play").GetComponent<Animation>().clip.name);
+        Assert.Equal("Menu.Main is inactive", world.Print("Menu.Main"));
     });
 
     [Fact]
