@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -53,6 +54,9 @@ public class Session
             case "print":
                 Console.WriteLine(Print(argument));
                 break;
+            case "board":
+                Console.Write(Board());
+                break;
             case "pause":
                 Engine.SetApplicationPause(true);
                 Engine.Frame();
@@ -103,6 +107,28 @@ public class Session
         if (target != null)
             return name + " is " + (target.activeInHierarchy ? "active" : "inactive");
         return name + " is not found";
+    }
+
+    /// <summary>
+    /// The screen's stand-in: each active piece on the board, with its kind, score (a multiplier's
+    /// factor, a coin's coins), position in the world and in screen pixels (for press), and state.
+    /// </summary>
+    public static string Board()
+    {
+        var text = new StringBuilder();
+        Camera camera = MainCameraController.Instance.GameplayCamera;
+        foreach (GenerateBase piece in PoolManagerPuck.Instance.GetComponentsInChildren<GenerateBase>())
+        {
+            Vector3 world = piece.transform.position;
+            Vector3 screen = camera.WorldToScreenPoint(world);
+            string value = piece is PuckGeneric puck ? puck.Score.ToString() : piece is MultiplyGeneric multiply ? "x" + multiply.XBonusCount
+                : piece is ItemGeneric item ? item.CoinsCount + "c" : "-";
+            object state = piece.GetType().GetField("State").GetValue(piece);
+            text.AppendLine(string.Format(CultureInfo.InvariantCulture, "{0} {1} at ({2:0.00}, {3:0.00}) screen ({4:0}, {5:0}) {6}{7}",
+                piece.GetType().Name.Replace("Generic", ""), value, world.x, world.y, screen.x, screen.y, state,
+                piece is PuckGeneric phantom && phantom.IsPhantomState ? " phantom" : ""));
+        }
+        return text.Length > 0 ? text.ToString() : "The board is empty\n";
     }
 
     static string Format(object value)

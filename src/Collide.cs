@@ -44,4 +44,15 @@ public class Collide : MonoBehaviour
 	{
 		mAnim.enabled = false;
 	}
+
+	/// <summary>
+	/// OffCollideTime after Restart the bumper stops colliding.
+	/// </summary>
+	void OffCollide()
+	{
+		foreach (Collider2D c in GetComponents<Collider2D>())
+		{
+			c.enabled = false;
+		}
+	}
 }

@@ -12,6 +12,7 @@ using UnityEngine;
 /// </summary>
 public static class Lib
 {
+	public const int ONE = 1;
 
 	//Данный метод позволяет сериализировать объект. Важно. объект должен быть либо [Serializable] либо Enum
 	public static string SerializeToString(this System.Object obj)

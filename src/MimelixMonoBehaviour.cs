@@ -6,6 +6,8 @@ using Alvonor.Core;
 /// </summary>
 public class MimelixMonoBehaviour : MonoBehaviour
 {
+    protected const int ZERO = 0;
+
     private Transform mTransform;
     private Rigidbody mRigidbody;
     private Rigidbody2D mRigidbody2D;

@@ -58,7 +58,7 @@ public class RockGeneric : GenerateBase {
 	/// Once 3 or more walls are under the pool, this rock deactivates and skips setup.
 	/// </summary>
 	public override void SetInitState() {
-		WallGeneric[] walls = PoolManagerPuck.Instance.gameObject.GetComponentsInChildren<WallGeneric>();
+		RockGeneric[] walls = PoolManagerPuck.Instance.gameObject.GetComponentsInChildren<RockGeneric>();
 		if(walls.Length >= MaxCountOfWalls) {
 			SetActive(false);
 			return;

@@ -273,6 +273,17 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
     #region Data balance
 
     /// <summary>
+    /// A puck of the previous move: where it was, its score, whether it was a phantom, and whether
+    /// a dummy of the current board has been matched to it.
+    /// </summary>
+    [System.Serializable] public class PositionInfo {
+        public Vector2 Position;
+        public int Score;
+        public bool IsPhantom;
+        public bool IsHaveEquals;
+    }
+
+    /// <summary>
     /// Pairs a previous-move record with the dummy that moves onto it.
     /// </summary>
     [System.Serializable] public class EqualsObject{

@@ -276,7 +276,7 @@ namespace UnityEngine
     /// <summary>The engine's random numbers; InitState makes a run repeatable.</summary>
     public static class Random
     {
-        static System.Random sRandom = new System.Random();
+        static System.Random sRandom = StandIn.Settings.Seed != 0 ? new System.Random(StandIn.Settings.Seed) : new System.Random();
 
         public static void InitState(int seed) { sRandom = new System.Random(seed); }
 
@@ -296,5 +296,14 @@ namespace UnityEngine
                 return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
             }
         }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    public static partial class Settings
+    {
+        /// <summary>GAME_SEED=N: the random numbers start from this seed (default: a new seed each run).</summary>
+        public static int Seed = int.TryParse(Env("GAME_SEED", "0"), out int seed) ? seed : 0;
     }
 }
