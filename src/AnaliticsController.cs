@@ -110,12 +110,11 @@ public class AnaliticsController : MimelixMonoBehaviour
 	private float timeFromLastUndoToCloseUndo = 0;
 
 	/// <summary>
-	/// Raises the stored counter by one over the value read at Init, then checks the gameplay
-	/// thresholds against the new value.
+	/// Raises the stored counter by one, then checks the gameplay thresholds against the new value.
 	/// </summary>
 	public void PlaySession()
 	{
-		GamePlaySession.Value = gamePlaySession + 1;
+		GamePlaySession.Value = ++gamePlaySession;
 		OnChangeGamePlaySessionData();
 	}
 	

@@ -127,8 +127,7 @@ public class EdgeGenerator : MimelixMonoBehaviour {
         UndoTimeMovingController.Instance.PositionateTop();
         Edges[1] = PoolManagerEdge.Instance.GetObjectByHash(HashEdge);
         size = Edges[1].GetComponent<BoxCollider2D>().size;
-        // The bottom height is not multiplied by the collider size, unlike the other three edges.
-        Edges[1].SelfTransform.localScale = new Vector2(FindTricknessOfEdgeX(100 - mThicknessInPercentX * 2) * size.x, FindTricknessOfEdgeY(mThicknessInPercentBottomBorder - 1));
+        Edges[1].SelfTransform.localScale = new Vector2(FindTricknessOfEdgeX(100 - mThicknessInPercentX * 2) * size.x, FindTricknessOfEdgeY(mThicknessInPercentBottomBorder - 1) * size.y);
         Edges[1].SelfTransform.position = MainCameraController.Instance.GameplayCamera.ScreenToWorldPoint(new Vector3(Screen.width / 2, 0, 1)) + new Vector3(0f, Edges[1].SelfTransform.localScale.y / 2, 0);
         UndoTimeMovingController.Instance.BottomBorder = Edges[1].SelfTransform;
         UndoTimeMovingController.Instance.PositionateBottom();

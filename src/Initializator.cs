@@ -116,7 +116,7 @@ public class Initializator : MimelixMonoBehaviour
         }
     }
 
-    void OnApplicaitonQuit()
+    void OnApplicationQuit()
     {
         GoogleAnalyticsV3.instance.StopSession();
     }

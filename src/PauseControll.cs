@@ -63,7 +63,7 @@ public class PauseControll : MimelixMonoBehaviour
 		{
 			// Scanning from the end puts the new entry after any with the same due time, so equal
 			// timers run in the order they were added.
-			if (node.Value.timer < taim)
+			if (node.Value.timer <= taim)
 			{
                 invokeObj.AddAfter(node, new InvokeObject(mono, action, taim));
 				return;
@@ -80,7 +80,7 @@ public class PauseControll : MimelixMonoBehaviour
 
         while (node != null)
         {
-            if (node.Value.timer < taim)
+            if (node.Value.timer <= taim)
             {
                 invokeObj.AddAfter(node, new InvokeObject(gameObj, action, taim));
                 return;

@@ -93,14 +93,16 @@ public class PuckController: MimelixMonoBehaviour {
         IsPuckCanMoving = true;
 
         // Passing true includes inactive pooled discs, so discs taken from the pool later already
-        // report their stop. Repeated Init calls add the handler again.
+        // report their stop. A handler from an earlier Init is taken off first, so each is added
+        // once.
         pucks = PoolManagerPuck.Instance.transform.GetComponentsInChildren<PuckGeneric>( true );
         foreach( var c in pucks ) {
+            c.OnPuckStop -= OnPuckStop;
             c.OnPuckStop += OnPuckStop;
         }
 
-        // These handlers are added on every Init and never removed, so calling Init twice
-        // subscribes the analytics handlers twice.
+        this.OnPucksStartMove -= AnaliticsController.Instance.AnaliticsTemplate.OnEventDisabled;
+        this.OnPucksStopMove -= AnaliticsController.Instance.AnaliticsTemplate.OnEventEnabled;
         this.OnPucksStartMove += AnaliticsController.Instance.AnaliticsTemplate.OnEventDisabled;
         this.OnPucksStopMove += AnaliticsController.Instance.AnaliticsTemplate.OnEventEnabled;
     }

@@ -127,9 +127,7 @@ public class SpriteCrown : MimelixMonoBehaviour
         shadeCurvesScale[1] = new AnimationCurve();
         shadeCurvesScale[1].AddKey(0, shade.transform.localScale.y);
         shadeCurvesScale[1].AddKey(CROWN_TIME * UP_CROWN_PERCENT_TIME, shade.transform.localScale.y * CROWN_UP_SCALE_SHADOW);
-        // The y end key leaves out CROWN_UP_SCALE_SHADOW, unlike x; with both starting at 1 they
-        // end near 2.66 on x and 2.54 on y.
-        shadeCurvesScale[1].AddKey(CROWN_TIME, shade.transform.localScale.y * CROWN_SCALE_SHADOW_SCALE* CROWN_SCALE);
+        shadeCurvesScale[1].AddKey(CROWN_TIME, shade.transform.localScale.y * CROWN_UP_SCALE_SHADOW * CROWN_SCALE_SHADOW_SCALE* CROWN_SCALE);
 
         alphaShade = new AnimationCurve();
         alphaShade.AddKey(0, shade_Sprite.color.a);
