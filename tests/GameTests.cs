@@ -79,6 +79,7 @@ public class GameTests
         Assert.Equal(-50f, Camera.main.transform.position.z);
         Assert.True(Timer.Instance.Pause);
         Assert.Equal(GameStatus.Start, LevelGenerator.Instance.StatusGame);
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -101,6 +102,7 @@ public class GameTests
             Assert.Equal(Pieces().Length, world.Do("board").Trim().Split('\n').Length);
             Assert.True(Pieces().Length >= 5);
             world.Do("quit");
+            Assert.Empty(Debug.Exceptions);
         }, prefs);
         Isolated.Run(() =>
         {
@@ -110,6 +112,7 @@ public class GameTests
             Assert.Equal("Menu.Hud is active", world.Print("Menu.Hud"));
             Assert.False(Timer.Instance.Pause);
             Assert.NotEmpty(Pieces());
+            Assert.Empty(Debug.Exceptions);
         }, prefs);
     }
 
@@ -134,6 +137,7 @@ public class GameTests
             Assert.Matches(debug, Value("Parameter.Debug"));
             Assert.Equal(best, Value("Parameter.Gameplay.BestScoreForDisplaying"));
         }
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -160,6 +164,7 @@ public class GameTests
         world.Do("wait 3");
         Assert.Equal(2, Pieces().Length);
         Assert.True(puck.Rigidbody.velocity.magnitude < 1);
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -184,6 +189,7 @@ public class GameTests
         Assert.Equal("2", Value("Parameter.Total.Merge"));
         Assert.Equal("Panel.Praise is active", world.Print("Panel.Praise"));
         Assert.Contains("Puck 8 at", world.Do("board"));
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -203,6 +209,7 @@ public class GameTests
         Assert.Equal("1", Value("Parameter.Gameplay.Crowns"));
         Assert.Equal("Panel.Crown is active", world.Print("Panel.Crown"));
         Assert.Equal("1", Value("Parameter.BestGameCrowns"));
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -223,6 +230,7 @@ public class GameTests
         Assert.Equal(12, puck.Score);
         Assert.Equal("12", Value("Parameter.Gameplay.Score"));
         Assert.Single(Pieces());
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -252,6 +260,7 @@ public class GameTests
         }
         world.Do("wait 1");
         Assert.False(zero.gameObject.activeSelf);
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -274,6 +283,7 @@ public class GameTests
         Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
         Assert.Equal(GameStatus.Loose, LevelGenerator.Instance.StatusGame);
         Assert.Equal("NEW                                                                          RECORD", Value("Parameter.Loose.Phrase"));
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -290,6 +300,7 @@ public class GameTests
         Assert.Equal("Menu.Loose is inactive", world.Print("Menu.Loose"));
         world.Do("wait 1.5");
         Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -311,6 +322,7 @@ public class GameTests
         Assert.Equal("Menu.Loose is inactive", world.Print("Menu.Loose"));
         world.Do("wait 2.5");
         Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -325,6 +337,7 @@ public class GameTests
         world.Do("wait 20");
         Assert.Equal("12", Value("Parameter.Gameplay.PucksLeft"));
         Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -354,6 +367,7 @@ public class GameTests
         Assert.Equal("2", Value("Parameter.GamePlay.GamePlaySession"));
         Assert.Equal("0", Value("Parameter.Gameplay.Score"));
         Assert.True(Pieces().Length >= 5);
+        Assert.Empty(Debug.Exceptions);
     });
 
     [Fact]
@@ -367,6 +381,7 @@ public class GameTests
             PuckGeneric[] pucks = Lay(8, -3, 0, 16, 3, 5);
             Fling(world, pucks[0], 0, -2f);
             world.Do("wait 1", "quit");
+            Assert.Empty(Debug.Exceptions);
         }, prefs);
         Isolated.Run(() =>
         {
@@ -376,6 +391,7 @@ public class GameTests
             Assert.Contains("Puck 8 at (-3.00, 0.00)", board);
             Assert.Contains("Puck 16 at (3.00, 5.00)", board);
             Assert.Equal(2, Pieces().Length);
+            Assert.Empty(Debug.Exceptions);
         }, prefs);
     }
 }
