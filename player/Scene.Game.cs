@@ -171,8 +171,9 @@ public static partial class Scene
         analytics.UndoTimeAnalyzer = analytics.gameObject.AddComponent<UndoTimeDelayAnalyzer>();
         Single<AchievementsController>(game);
         Single<Save2Controller>(game).Data_Saver = new[] { new DataSaver(), new DataSaver(), new DataSaver() };
-        Single<Initializator>(game);
     }
+
+    static partial void BuildStart() => Single<Initializator>(Find("Game"));
 
     #region Objects and prefabs
 

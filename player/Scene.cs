@@ -19,14 +19,32 @@ public static partial class Scene
         sRoots.Clear();
         BuildCanvas();
         BuildGame();
-        if (!sRoots.Any(r => r.GetComponentsInChildren<Camera>(true).Any(c => c.CompareTag("MainCamera"))))
-            MainCamera();
+        BuildFeatures();
+        BuildServices();
+        BuildMarket();
+        BuildWeb();
+        BuildStart();
         foreach (GameObject root in sRoots)
             root.SetActive(true);
     }
 
     /// <summary>The game's objects: cameras, singletons, pools and their prefabs (Scene.Game.cs).</summary>
     static partial void BuildGame();
+
+    /// <summary>Undo, shuffle, nudge, pause, tutorial and the other game features (Scene.Features.cs).</summary>
+    static partial void BuildFeatures();
+
+    /// <summary>Sign-in, cloud save, leaderboards, achievements and analytics (Scene.Services.cs).</summary>
+    static partial void BuildServices();
+
+    /// <summary>The market, ads, share and notifications (Scene.Market.cs).</summary>
+    static partial void BuildMarket();
+
+    /// <summary>Feedback, the update check and the offline texts (Scene.Web.cs).</summary>
+    static partial void BuildWeb();
+
+    /// <summary>What starts the game, made last so that it starts last (Scene.Game.cs).</summary>
+    static partial void BuildStart();
 
     /// <summary>The menus, dialogs and panels of the canvas (Scene.Menus.cs).</summary>
     static partial void BuildMenus(GameObject canvas);
@@ -70,14 +88,6 @@ public static partial class Scene
     }
 
     static GameObject Text(GameObject parent, string name) => Node(parent, name, typeof(Text));
-
-    /// <summary>The camera tagged MainCamera (sounds play at its place), when the game's part builds none.</summary>
-    static void MainCamera()
-    {
-        GameObject camera = Root("Main Camera");
-        camera.tag = "MainCamera";
-        camera.AddComponent<Camera>();
-    }
 
     #endregion
 
