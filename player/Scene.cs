@@ -23,6 +23,7 @@ public static partial class Scene
         BuildServices();
         BuildMarket();
         BuildWeb();
+        BuildDebug();
         BuildStart();
         foreach (GameObject root in sRoots)
             root.SetActive(true);
@@ -42,6 +43,14 @@ public static partial class Scene
 
     /// <summary>Feedback, the update check and the offline texts (Scene.Web.cs).</summary>
     static partial void BuildWeb();
+
+    /// <summary>The debug screens' GUI buttons.</summary>
+    static void BuildDebug()
+    {
+        GameObject game = Find("Game");
+        Obj(game, "TEST", typeof(TEST));
+        Obj(game, "Test", typeof(Test));
+    }
 
     /// <summary>What starts the game, made last so that it starts last (Scene.Game.cs).</summary>
     static partial void BuildStart();

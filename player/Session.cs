@@ -80,15 +80,20 @@ public class Session
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
 
-    /// <summary>Presses the UI button on the object; a name with no such object is a GUI button's label.</summary>
+    /// <summary>Presses the UI button on the object NAME, else the debug GUI button labelled NAME.</summary>
     static void Click(string name)
     {
         GameObject target = Scene.Find(name);
-        if (target == null)
-            Engine.GuiClick = name;
-        else if (!UiInput.Click(target))
-            Console.WriteLine("Cannot click " + name + ": no active button takes the click");
+        if (target != null && UiInput.Click(target))
+        {
+            Engine.Frame();
+            return;
+        }
+        Engine.GuiClick = name;
+        Engine.GuiClickTaken = false;
         Engine.Frame();
+        if (!Engine.GuiClickTaken)
+            Console.WriteLine("Cannot click " + name + ": no active button takes the click");
     }
 
     static void Type(string name, string text)

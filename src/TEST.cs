@@ -8,14 +8,12 @@ public class TEST : MonoBehaviour
     
     void OnGUI()
     {
-        // Rect takes width then height, so HeightButton is used as the width and WidthButton as
-        // the height.
-        if (GUI.Button(new Rect(Screen.width / 3 - WidthButton / 2, Screen.height - Y_offset, HeightButton, WidthButton), "Shuffle"))
+        if (GUI.Button(new Rect(Screen.width / 3 - WidthButton / 2, Screen.height - Y_offset, WidthButton, HeightButton), "Shuffle"))
         {
             ShuffleController.Instance.ShufflePux();
         }
 
-        if (GUI.Button(new Rect(Screen.width / 1.5f - WidthButton / 2, Screen.height - Y_offset, HeightButton, WidthButton), "Nudge"))
+        if (GUI.Button(new Rect(Screen.width / 1.5f - WidthButton / 2, Screen.height - Y_offset, WidthButton, HeightButton), "Nudge"))
         {
             NudgeController.Instance.PlayNudge();
         }

@@ -454,6 +454,9 @@ namespace UnityEngine.StandIn
         /// <summary>The label of the GUI button that is clicked during the next OnGUI.</summary>
         public static string GuiClick;
 
+        /// <summary>Whether a GUI button took the click of GuiClick.</summary>
+        public static bool GuiClickTaken;
+
         public static bool QuitRequested;
 
         public static void SetTouch(bool down, float x, float y)

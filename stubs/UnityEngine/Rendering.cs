@@ -141,7 +141,12 @@ namespace UnityEngine
     public class GUI
     {
         /// <summary>True when the host clicks the button with this label (Engine.GuiClick).</summary>
-        public static bool Button(Rect position, string text) => text != null && Engine.GuiClick == text;
+        public static bool Button(Rect position, string text)
+        {
+            bool clicked = text != null && Engine.GuiClick == text;
+            Engine.GuiClickTaken |= clicked;
+            return clicked;
+        }
     }
 }
 
