@@ -38,9 +38,7 @@ public class JsonDocumentReader
                         str_dict.Add(key.ToString(), dict[key].ToString());
                     }
 
-                    // The cast requires "score" to be stored as a JSON string, e.g. "42", not as a
-                    // number.
-                    int score = int.Parse((string)dict["score"]);
+                    int score = int.Parse(str_dict["score"]);
 
                     SetScore( score );
                 }

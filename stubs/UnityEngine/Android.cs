@@ -1,8 +1,11 @@
 // Stand-in for the Unity engine's bridge to Android's Java classes (the game's native plugins):
-// every call is logged and answers with a default: "" for a string, a new (logged) object for an
-// object, the type's default otherwise.
+// every call is logged and answers what the host registered for that class and method
+// (StandIn.AndroidPlugins), else a default: "" for a string, a new (logged) object for an object,
+// the type's default otherwise.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -37,6 +40,7 @@ namespace UnityEngine
         T Answer<T>(string kind, string member, object[] args)
         {
             Log(kind, member, args);
+            if (AndroidPlugins.sAnswers.TryGetValue(mClassName + "." + member, out Func<object> answer)) return (T)answer();
             if (typeof(T) == typeof(string)) return (T)(object)"";
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(mClassName + "." + member);
             return default(T);
@@ -48,5 +52,22 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className)
         {
         }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>The host's part: what a plugin's method answers, registered by the player.</summary>
+    public static class AndroidPlugins
+    {
+        internal static readonly Dictionary<string, Func<object>> sAnswers = new Dictionary<string, Func<object>>();
+
+        public static void Answer(string className, string method, Func<object> answer) => sAnswers[className + "." + method] = answer;
+    }
+
+    public static partial class Settings
+    {
+        /// <summary>GAME_DEEP_LINK: the link that opened the app, as Android hands it over. Default: none ("").</summary>
+        public static string DeepLink = Env("GAME_DEEP_LINK", "");
     }
 }
