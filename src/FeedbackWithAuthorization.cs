@@ -84,11 +84,11 @@ public class FeedbackWithAuthorization : MonoBehaviour
 	private void Send(string body, string toEmail, bool isFeedback, string accessToken, System.Action<string, string> callback)
 	{
         
-		string data = "{ \"Body\": \"" + body + "\", \"ToEmail\": \"" + toEmail + "\", \"IsFeedback\":\"" + isFeedback + "\" }";
+		string data = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "Body", body }, { "ToEmail", toEmail }, { "IsFeedback", isFeedback.ToString() } });
 		var headers = new Dictionary<string, string> ();
 		headers.Add("Content-Type", "application/json");
 		headers.Add("Authorization", "Bearer " + accessToken);
-		byte[] bytes = System.Text.Encoding.ASCII.GetBytes(data.ToCharArray());
+		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(data.ToCharArray());
 		var www = new WWW(_hostAPI + "api/sendfeedback", bytes, headers);
 		StartCoroutine(WaitForRequest(www, callback));
 	}

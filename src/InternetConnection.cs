@@ -87,7 +87,9 @@ public class InternetConnection : MonoBehaviour {
                 }
             }));
 
-        // After 5 seconds StopCore reports the result; a failed probe never reports on its own.
+        // After 5 seconds StopCore reports the result; a failed probe never reports on its own. The
+        // timeout of an earlier call is dropped with its probes, so each call is answered once.
+        this.CancelInvoke("StopCore");
         this.Invoke("StopCore", 5);
     }
 
@@ -98,7 +100,6 @@ public class InternetConnection : MonoBehaviour {
             ClearCore();
             isConnect = false;
         }
-        // This runs even when a probe already succeeded, so action can be called again.
         mAction(isConnect);
     }
 

@@ -44,10 +44,6 @@ public class StorageBalance : MonoBehaviour, IStorage
     /// </summary>
     public bool Load()
     {
-        // The stored check date is removed on every Load, so the update branch below runs whenever
-        // cached parameters exist.
-        PlayerPrefs.DeleteKey(PARAMETERS_LAST_CHECK_DATE);
-
         if (!isParametersLoaded)
         {
             // Cached JSON makes the parameters usable at once; a server request then only
@@ -312,7 +308,7 @@ public class ParametersGame
     }
 
     /// <summary>
-    /// Values are tried as boolean, then float, then integer, then string, so the first matching
+    /// Values are tried as boolean, then integer, then float, then string, so the first matching
     /// kind sets the returned type.
     /// </summary>
     public object GetValue(string key)
@@ -325,13 +321,13 @@ public class ParametersGame
             {
                 return param.Value.AsBoolean().Value;
             }
-            else if (param.Value.IsFloat())
-            {
-                return param.Value.AsFloat().Value;
-            }
             else if (param.Value.IsInteger())
             {
                 return param.Value.AsInteger().Value;
+            }
+            else if (param.Value.IsFloat())
+            {
+                return param.Value.AsFloat().Value;
             }
             else if (param.Value.IsString())
             {

@@ -122,6 +122,16 @@ public class TemplateUiMoreGames : TemplateUiMenu
 
 	public override void OnShown ()
 	{
+		StartCoroutine(ShowWhenLoaded());
+	}
+
+	// The list may still be on its way (or its request failed and the next Ut.Get.Version()
+	// asks again): it is shown once it has come.
+	private System.Collections.IEnumerator ShowWhenLoaded ()
+	{
+		while (!mMoreGamesData.IsGamesVersionLoaded)
+			yield return null;
+
 		// more games list updates at each scene loaded so dirty 
 		this.length = mMoreGamesData.GamesVersion.Collection.Count;
 

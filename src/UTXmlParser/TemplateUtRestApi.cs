@@ -42,8 +42,10 @@ namespace UTXmlParser
         {
             WWW www = new WWW(request);
             yield return www;
-            // onResponse is called even when the request fails, so the response text may be empty.
-            onResponse(www.text);
+            // A failed request is not answered, so nothing is cached from it and the next call asks
+            // again.
+            if (string.IsNullOrEmpty(www.error))
+                onResponse(www.text);
         }
 
         public static void DownloadImage(string url, Action<Texture2D> onTextureDownload)
