@@ -74,6 +74,7 @@ public class WebTests
         Assert.Empty(answers);
         world.Do("wait 5");
         Assert.Equal(new[] { "second False" }, answers);
+        Assert.Empty(Debug.Exceptions);
     }, "GAME_SERVER=0");
 
     [Fact]
@@ -123,6 +124,7 @@ public class WebTests
             world.Do("wait 1", "click Button.MoreGames", "wait 0.5");
             Assert.Equal("Text.MoreGames.Name = Example Words", world.Print("Text.MoreGames.Name"));
             Assert.Contains("\"value\":\"3\"", PlayerPrefs.GetString(StorageBalance.LAST_PARAMETERS_JSON));
+            Assert.Empty(Debug.Exceptions);
         }, prefs);
     }
 
@@ -156,5 +158,6 @@ public class WebTests
         world.Do("wait 1");
         Assert.Equal(5, AdsForUndo());
         Assert.Equal(cached, PlayerPrefs.GetString(StorageBalance.LAST_PARAMETERS_JSON));
+        Assert.Empty(Debug.Exceptions);
     }, "GAME_PREFS=" + World.NewPrefsFile());
 }
