@@ -213,9 +213,9 @@ public class AchievementsController : MimelixMonoBehaviour {
     }
     /// <summary>
     /// Reports progress 100 for the achievement with the given id when the value reaches count and
-    /// the tier's parameter is not yet true. Nothing here sets that parameter, so a qualifying
-    /// change can report the same tier again. The achievements template is looked up on every call,
-    /// even when nothing is reported.
+    /// the tier's parameter is not yet true. A successful report sets that parameter, so a tier is
+    /// reported once. The achievements template is looked up on every call, even when nothing is
+    /// reported.
     /// </summary>
     void CheckAchievement(int parameter,string URL,int count,TemplateUtParameter param)
     {
@@ -224,7 +224,7 @@ public class AchievementsController : MimelixMonoBehaviour {
         // boolean decides here.
         if (parameter >= count && param.ValueAsBoolean == false)
         {
-            achievements.Report(URL, 100);
+            achievements.Report(URL, 100, param);
         }
     }
     /// <summary>

@@ -120,6 +120,7 @@ public class DataSaver
         PlayerPrefs.DeleteKey(KEY_FOR_SAVING_SPAWN_INFO + Counter.ToString());
         PlayerPrefs.DeleteKey(KEY_FOR_SAVING_CURRENT_SCORE + Counter.ToString());
         PlayerPrefs.DeleteKey(KEY_FOR_SAVING_PUX_INFO + Counter.ToString());
+        PlayerPrefs.DeleteKey(KEY_FOR_SAVING_MULTIPLY_INFO + Counter.ToString());
         PlayerPrefs.DeleteKey(KEY_FOR_SAVING_STATE_OF_MOVING + Counter.ToString());
 
         Counter = 0;
@@ -131,12 +132,13 @@ public class DataSaver
     }
 
     /// <summary>
-    /// Reads the slot named by `counter`. Only fields whose stored string is non-empty are
-    /// overwritten; missing keys leave the current values. Counter is not taken from the argument,
-    /// so later Set calls write under this object's own Counter.
+    /// Reads the slot named by `counter`, which becomes this object's Counter, so later Set and
+    /// ResetSave calls use the same slot. Only fields whose stored string is non-empty are
+    /// overwritten; missing keys leave the current values.
     /// </summary>
     public DataSaver LoadData(string counter)
     {
+        Counter = int.Parse(counter);
         int score = PlayerPrefs.GetInt(KEY_FOR_SAVING_CURRENT_SCORE + counter);
         CurrentScore = score;
 

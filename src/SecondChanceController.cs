@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The undo reward after a loss: the mode's spent resource is given back, the undo dialog closes,
-/// the game resumes and the last move is taken back.
+/// the game resumes under its HUD and the last move is taken back.
 /// </summary>
 public class SecondChanceController : MimelixMonoBehaviour
 {
@@ -32,6 +32,7 @@ public class SecondChanceController : MimelixMonoBehaviour
         }
         GUIWrapper.Instance.CommandDialogUndoHide.Execute();
         GUIController.Instance.SetPauseOff();
+        GUIWrapper.Instance.CommandMenuHudShow.Execute();
         UndoTimeRevertController.Instance.StartLoadUndo();
     }
 }

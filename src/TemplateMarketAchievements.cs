@@ -1,12 +1,27 @@
 using UnityEngine;
+using Alvonor.Core;
 
 /// <summary>
-/// Market.Achievements: reports an achievement's progress to the social platform.
+/// Market.Achievements: reports an achievement's progress to the social platform, as
+/// ServiceCenter.ReportAchievement does; nothing is reported while the player is not signed in. A
+/// report that succeeds sets the reached parameter, if one is given, to true.
 /// </summary>
 public class TemplateMarketAchievements : TemplateBase
 {
-    public void Report(string id, int progress)
+    public void Report(string id, int progress, IParameter reached = null)
     {
-        Social.ReportProgress(id, progress, success => Alvonor.Core.XLog.Out("Achievement " + id + ": " + success));
+        if (!Social.localUser.authenticated)
+        {
+            XLog.Out("TemplateMarketAchievements.Report: failed - user not authenticated");
+            return;
+        }
+        Social.ReportProgress(id, progress, success =>
+        {
+            XLog.Out("TemplateMarketAchievements.Report: " + (success ? "succeeded" : "failed"));
+            if (success && reached != null)
+            {
+                reached.Value = true;
+            }
+        });
     }
 }

@@ -14,21 +14,21 @@ public class GameTests
 {
     #region Helpers
 
-    static void Set(string name, object value) => TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(name).Value = value;
+    internal static void Set(string name, object value) => TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(name).Value = value;
 
-    static string Value(string name) => Session.Print(name).Substring(name.Length + 3);
+    internal static string Value(string name) => Session.Print(name).Substring(name.Length + 3);
 
     /// <summary>Starts a round from the main menu with the mode's button; the board comes 0.2 s later.</summary>
-    static void Round(World world, string mode)
+    internal static void Round(World world, string mode)
     {
         Expression.Create(TemplateRoot.Instance, "Ui.Menu.Show('Menu.Main')").Execute();
         world.Do("click Button.Mode." + mode, "wait 1");
     }
 
-    static GenerateBase[] Pieces() => PoolManagerPuck.Instance.GetComponentsInChildren<GenerateBase>();
+    internal static GenerateBase[] Pieces() => PoolManagerPuck.Instance.GetComponentsInChildren<GenerateBase>();
 
     /// <summary>Empties the board and lays pucks (score, x, y) as a restored save does; they come back in that order.</summary>
-    static PuckGeneric[] Lay(params float[] pucks)
+    internal static PuckGeneric[] Lay(params float[] pucks)
     {
         foreach (GenerateBase piece in Pieces())
             piece.SetActive(false);
@@ -51,7 +51,7 @@ public class GameTests
     }
 
     /// <summary>Presses the puck, drags the finger (dx, dy) world units away and lets go: it flies the other way.</summary>
-    static void Fling(World world, Component puck, float dx, float dy)
+    internal static void Fling(World world, Component puck, float dx, float dy)
     {
         Camera camera = Camera.main;
         Vector3 from = camera.WorldToScreenPoint(puck.transform.position);
