@@ -54,7 +54,7 @@ public class FeatureTests
     });
 
     [Fact]
-    public void ResumeIsRefusedWhileThePauseMenuIsOpenAndHomeLeavesTheGamePausedForPlay() => Isolated.Run(() =>
+    public void ResumeIsRefusedWhileThePauseMenuIsOpenAndHomeResetsTheUndoOfferAndLeavesTheGamePausedForPlay() => Isolated.Run(() =>
     {
         using var world = new World();
         Set("Parameter.SecondGame", true);
@@ -66,9 +66,12 @@ public class FeatureTests
         Notify("ClosingLoadCloudEvent");
         Assert.True(Timer.Instance.Pause);
 
+        // Home also resets the undo offer before a loss
+        GUIController.Instance.ShowUndoBeforeLoseGame = false;
         world.Do("click Button.Pause.Home", "wait 1");
         Assert.Equal("Menu.Main is active", world.Print("Menu.Main"));
         Assert.True(Timer.Instance.Pause);
+        Assert.True(GUIController.Instance.ShowUndoBeforeLoseGame);
         world.Do("click Button.Play", "wait 1");
         Assert.False(Timer.Instance.Pause);
         Assert.Equal("Menu.Hud is active", world.Print("Menu.Hud"));
@@ -195,7 +198,7 @@ public class FeatureTests
     });
 
     [Fact]
-    public void AStartAfterAQuitRestoresTheSavedBoardAndScoreAndARestartClearsTheWholeSave()
+    public void AStartAfterAQuitRestoresTheSavedBoardScoreAndHistoryAndARestartClearsTheWholeSave()
     {
         string prefs = "GAME_PREFS=" + World.NewPrefsFile();
         Isolated.Run(() =>
@@ -217,6 +220,7 @@ public class FeatureTests
             Assert.Contains("Puck 8 at (-3.00, 0.00)", board);
             Assert.Contains("Puck 16 at (3.00, 5.00)", board);
             Assert.Equal("4", Value("Parameter.Gameplay.Score"));
+            Assert.NotNull(Save2Controller.Instance.GetLastSave());
 
             // every slot loaded at the start is cleared, its multipliers too
             world.Do("click Button.Pause", "click Button.Pause.Restart", "wait 1");
