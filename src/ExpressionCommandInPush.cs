@@ -36,13 +36,12 @@ public class ExpressionCommandInPush : ExpressionCommand
         switch (input.Count())
         {
             case 1:
-                // The text is taken from the parameter's ToString(), not from ValueAsString.
-                SendNotification(input.ElementAt<IParameter>(0).ToString());
+                SendNotification(input.ElementAt<IParameter>(0).Value.ToString());
                 break;
             case 2:
                 // The second argument is read as a float and passed as the delay to the
                 // two-argument PushNotification overload.
-                SendNotification(input.ElementAt<IParameter>(0).ToString(), input.ElementAt<IParameter>(1).ValueAsFloat);
+                SendNotification(input.ElementAt<IParameter>(0).Value.ToString(), input.ElementAt<IParameter>(1).ValueAsFloat);
                 break;
             default:
                 XLog.OutError("ExpressionCommandInPNSendNotification has wrong number of parameters ");

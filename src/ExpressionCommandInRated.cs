@@ -11,7 +11,7 @@ public class ExpressionCommandInRated : ExpressionCommand
 	protected override void OnExecute (IEnumerable<IParameter> input, IParameter result)
 	{
 		// Marking the game rated is skipped when the owner has no rate template.
-		TemplateInRate inRatedTemplate = Owner.FindTemplate<TemplateInRate>();
+		TemplateRate inRatedTemplate = Owner.FindTemplate<TemplateRate>();
 		if (inRatedTemplate != null)
 		{
 			inRatedTemplate.IsRated = true;

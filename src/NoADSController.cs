@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The "no ads" button: once ads are bought off (Parameter.BuyOffADS), it is hidden.
+/// The "no ads" button: once ads are bought off (Parameter.BuyOffADS), it is hidden, from then on
+/// and at each start.
 /// </summary>
 public class NoADSController : MimelixMonoBehaviour
 {
@@ -10,6 +11,11 @@ public class NoADSController : MimelixMonoBehaviour
     void Awake()
     {
         Instance = this;
+    }
+
+    void Start()
+    {
+        ChangeButton();
     }
 
     public void ChangeButton()

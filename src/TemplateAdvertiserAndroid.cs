@@ -6,6 +6,8 @@ using Alvonor.Core;
 /// </summary>
 public class TemplateAdvertiserAndroid : TemplateBase
 {
+	public NativeXAndroid NativeXAndroid { get; private set; }
+
 	/// <summary>
 	/// Event called when setting up advertiser template
 	/// </summary>
@@ -32,5 +34,6 @@ public class TemplateAdvertiserAndroid : TemplateBase
 		{
 			publisherName = iPublisherName.Value;
 		}
+		NativeXAndroid = new NativeXAndroid(applicationId, publisherName);
 	}
 }

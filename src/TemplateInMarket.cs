@@ -148,8 +148,6 @@ public class TemplateInMarket : TemplateUiMenu
 
         if (storeType == StoreTypes.OpenIAB)
         {
-            
-            // The SKU list is collected but not used further here.
             List<String> listSkus = new List<String>();
 
             foreach (TemplateUiMarketTabItem item in templates)
@@ -159,6 +157,8 @@ public class TemplateInMarket : TemplateUiMenu
                     listSkus.Add(item.GooglePlay_SKU);
                 }
             }
+
+            mPayment.Initialize(new OpenIABKeys { Key = OpenIABKeys.Markets.GooglePlay, APIKey = googlePlayKey }, listSkus);
         }
 
         foreach (TemplateUiMarketTabItem template in templates)

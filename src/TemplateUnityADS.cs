@@ -188,7 +188,7 @@ public class TemplateUnityADS : TemplateBase
 					if (mOnReward != null) {
 						// The ad button mode picks the reward. Shake and Shuffle also move the
 						// mode to UNDO, so the extra action runs once until the mode is set again.
-						if (adsButton == ADSButton.Default) {
+						if (adsButton == ADSButton.Default || adsButton == ADSButton.UNDO) {
 							mOnReward.Execute();
 						} else if (adsButton == ADSButton.Shake) {
 							mOnRewardShake.Execute();

@@ -1,8 +1,10 @@
 // Stand-in for the NativeX ads plugin (the global NativeX* types): initialisation succeeds; a
 // fetched placement loads after a second and a shown ad completes (e_actionCompleted). With
 // Settings.Ads off (GAME_NO_ADS=1) a fetch answers e_noAdLoaded after ten seconds and a show fails
-// (e_actionFailed). No offer is ever completed, so redeemRewards transfers nothing. The events are
-// raised from the frame loop, as the plugin's messages to its handler object came.
+// (e_actionFailed). No offer is ever completed, so redeemRewards transfers nothing.
+// TEST HOOK: UnityEngine.StandIn.NativeXOffers.Complete(name, amount) is for tests only: it stands
+// for an offer the player completed, which the next redeemRewards transfers (e_rewardTransferred).
+// The events are raised from the frame loop, as the plugin's messages to its handler object came.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -57,6 +59,7 @@ public class NativeXHandler : MonoBehaviour
     public static event Action<string> e_adDidExpire;
     public static event Action<bool> e_willPlayAudio;
 
+    internal static void RewardTransferred(NativeXRewardData rewards) => e_rewardTransferred?.Invoke(rewards);
     internal static void DidSDKInitialize(bool result) => e_didSDKinitialize?.Invoke(result);
     internal static void DidAdLoad(string placement) => e_didAdLoad?.Invoke(placement);
     internal static void NoAdLoaded(string placement) => e_noAdLoaded?.Invoke(placement);
@@ -105,10 +108,31 @@ public static class NativeXCore
         else Engine.Schedule(0f, () => NativeXHandler.ActionFailed(placement));
     }
 
-    /// <summary>No offer is ever completed here, so there is nothing to transfer.</summary>
+    internal static readonly NativeXRewardData sCompleted = new NativeXRewardData();
+
+    /// <summary>Transfers the offers completed since the last call (only a test completes one).</summary>
     public static void redeemRewards()
     {
+        if (sCompleted.Count == 0) return;
+        var rewards = new NativeXRewardData();
+        rewards.AddRange(sCompleted);
+        sCompleted.Clear();
+        Engine.Schedule(0f, () => NativeXHandler.RewardTransferred(rewards));
     }
 
-    internal static void Reset() => sLoaded.Clear();
+    internal static void Reset()
+    {
+        sLoaded.Clear();
+        sCompleted.Clear();
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>For tests only: an offer the player completed, transferred at the next redeemRewards.</summary>
+    public static class NativeXOffers
+    {
+        public static void Complete(string name, double amount) =>
+            NativeXCore.sCompleted.Add(new NativeXReward { RewardId = name, RewardName = name, Amount = amount });
+    }
 }
