@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 
 //-----------------------------------------------------------------------------	
 public class SoomlaPayment : MonoBehaviour
