@@ -30,14 +30,9 @@ public class MarketTests
 
     static bool Interactable(string name) => Scene.Find(name).GetComponent<Button>().interactable;
 
-    /// <summary>
-    /// Loses a blitz round (no move for five seconds) and opens the undo window. Granting the undo
-    /// is the undo feature's own part of the scene; a plain one stands in while it is absent.
-    /// </summary>
+    /// <summary>Loses a blitz round (no move for five seconds) and opens the undo window.</summary>
     static void LoseAndOpenUndo(World world)
     {
-        if (SecondChanceController.Instance == null)
-            new GameObject("SecondChanceController").AddComponent<SecondChanceController>();
         world.Do("click Button.Mode.Blitz", "wait 6.5", "click Button.Loose.Undo", "wait 0.1");
         Assert.Equal("Dialog.Undo is active", world.Print("Dialog.Undo"));
     }

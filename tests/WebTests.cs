@@ -91,6 +91,17 @@ public class WebTests
     }, "GAME_VERSION=0.9");
 
     [Fact]
+    public void AnUpdateFoundDuringPlayWaitsForTheHomeButton() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        world.Do("click Button.Mode.Normal", "wait 5");
+        Assert.Equal("Dialog.Update is inactive", world.Print("Dialog.Update"));
+        world.Do("click Button.Pause", "click Button.Pause.Home", "wait 1");
+        Assert.Equal("Dialog.Update is active", world.Print("Dialog.Update"));
+        Assert.Empty(Debug.Exceptions);
+    }, "GAME_VERSION=0.9");
+
+    [Fact]
     public void MoreGamesDownloadsCachesAndShowsTheListWithItsImages() => Isolated.Run(() =>
     {
         using var world = new World();
