@@ -13,10 +13,10 @@ using static GameTests;
 /// </summary>
 public class FeatureTests
 {
-    static void Notify(string name) => TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(name).Notify();
+    internal static void Notify(string name) => TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(name).Notify();
 
     /// <summary>The pucks on the board: score and place, a tenth of a unit near.</summary>
-    static string Pucks() => string.Join(" ", PoolManagerPuck.Instance.GetComponentsInChildren<PuckGeneric>()
+    internal static string Pucks() => string.Join(" ", PoolManagerPuck.Instance.GetComponentsInChildren<PuckGeneric>()
         .Select(p => FormattableString.Invariant($"{p.Score}@{p.transform.position.x:0.0},{p.transform.position.y:0.0}")).OrderBy(p => p));
 
     [Fact]
