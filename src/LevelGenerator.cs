@@ -72,10 +72,12 @@ public class LevelGenerator : MimelixMonoBehaviour
             DayInYear = DateTime.UtcNow.DayOfYear;
             GUIWrapper.Instance.ParameterCurrentDay.Value = DayInYear;
         }
-        // A new day closes the previous day's count. The stored day is not changed here.
+        // A new day closes the previous day's count and becomes the stored day.
         if (DayInYear != DateTime.UtcNow.DayOfYear)
         {
             SendSessionPerDay();
+            DayInYear = DateTime.UtcNow.DayOfYear;
+            GUIWrapper.Instance.ParameterCurrentDay.Value = DayInYear;
         }
         
         StatusGame = GameStatus.Playing;

@@ -277,7 +277,7 @@ public class GUIController : MimelixMonoBehaviour
         this.IsPauseActive = false;
         WithoutIgnoringPauseController.Instance.InvokeTimer(this, CameraMainMakeDepthForGameplay, 1);
 
-        LevelGenerator.Instance.StatusGame = GameStatus.Playing;
+        LevelGenerator.Instance.StartGame();
         // Resets the loss phrase one timer tick after resuming. SetPhrase relies on this exact
         // "AWESOME!" text, so change both together.
         OtherPauseController.Instance.InvokeTimer(this.gameObject, setAwesome, 1);

@@ -258,4 +258,25 @@ public class ServiceTests
             Assert.Empty(Debug.Exceptions);
         }, prefs);
     }
+    [Fact]
+    public void LossesAreCountedPerDayTheThirdSendsItsEventAndANewDaySendsTheCountOnce() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        string Lose() => world.Do("click Button.Mode.Blitz", "wait 6.5", "click Button.Restart", "wait 0.5");
+        int Sent(string text) => Regex.Matches(world.Output, "Analytics.CustomEvent: " + text).Count;
+
+        Lose();
+        Lose();
+        Assert.Equal(0, Sent("User play more than two session per day"));
+        Lose();
+        Assert.Equal(1, Sent("User play more than two session per day"));
+        Assert.Equal(0, Sent("Count Of Session Per Day"));
+
+        Set("Parameter.CurrentDay", System.DateTime.UtcNow.DayOfYear % 365 + 1);
+        Lose();
+        Lose();
+        Assert.Equal(1, Sent("Count Of Session Per Day"));
+        Assert.Equal("2", Value("Parameter.Loose.SessionDayCount"));
+        Assert.Empty(Debug.Exceptions);
+    });
 }
