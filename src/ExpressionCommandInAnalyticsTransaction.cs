@@ -21,9 +21,8 @@ public class ExpressionCommandInAnalyticsTransaction : ExpressionCommand {
 
     protected override void OnExecute( System.Collections.Generic.IEnumerable<IParameter> input, IParameter result ) {
         if ( input.Count() == 3 ) {
-            // The amount is read as an integer and converted implicitly to decimal, so it always
-            // reaches LogTransaction as a whole number.
-            AppAnalyticsTransaction( input.ElementAt( 0 ).ValueAsString, input.ElementAt( 1 ).ValueAsInteger, input.ElementAt( 2 ).ValueAsString );
+            IParameter amount = input.ElementAt( 1 );
+            AppAnalyticsTransaction( input.ElementAt( 0 ).ValueAsString, amount.IsFloat ? ( decimal )amount.ValueAsFloat : amount.ValueAsInteger, input.ElementAt( 2 ).ValueAsString );
         }
         else {
             Alvonor.Core.XLog.OutError( string.Format( "ExpressionCommandAppAnalyticsTransaction '{0}' has incorrect parameters", name ) );

@@ -184,12 +184,12 @@ public class ServiceTests
     {
         using var world = new World();
         world.Do("wait 1");
-        string now = Run(world, "In.Analytics.Log('Tapped',3); In.Analytics.SendUserId('ann'); In.Analytics.Transaction('undo',2,'USD'); Analytics.Log('Menu','Open',1); Analytics.Buy('undo',0.99,'USD')");
+        string now = Run(world, "In.Analytics.Log('Tapped',3); In.Analytics.SendUserId('ann'); In.Analytics.Transaction('undo',0.99,'USD'); Analytics.Log('Menu','Open',1); Analytics.Buy('shuffle',1.5,'USD')");
         Assert.DoesNotContain("Tapped", now);
         Assert.Contains("Analytics.SetUserId: ann", now);
-        Assert.Contains("Analytics.Transaction: undo 2 USD", now);
-        Assert.Contains("Analytics.CustomEvent: Menu {Open=1}", now);
         Assert.Contains("Analytics.Transaction: undo 0.99 USD", now);
+        Assert.Contains("Analytics.CustomEvent: Menu {Open=1}", now);
+        Assert.Contains("Analytics.Transaction: shuffle 1.5 USD", now);
 
         Set("Parameter.Gameplay.Score", 150);
         Set("Parameter.Ads.Shown", 2);
