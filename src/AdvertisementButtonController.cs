@@ -97,14 +97,14 @@ public class AdvertisementButtonController : MonoBehaviour
 			timer -= Time.deltaTime;
 			if (timer <= 0)
 			{
-				TextNoAds.alpha = timer;
-				Buttons.alpha = 0 + (1 - timer);
-				TextMainPhrase.alpha = 0 + (1 - timer);
-				ButtonClose.alpha = 0 + (1 - timer);
 				timer = 0;
 				OnReset = false;
 				MCollider.gameObject.SetActive(false);
 			}
+			TextNoAds.alpha = timer;
+			Buttons.alpha = 0 + (1 - timer);
+			TextMainPhrase.alpha = 0 + (1 - timer);
+			ButtonClose.alpha = 0 + (1 - timer);
 		}
 	}
 

@@ -127,8 +127,12 @@ public class MarketTests
         Assert.True(Scene.Find("Text.Undo.NoAds").GetComponent<CanvasGroup>().alpha >= 1f);
         Assert.Equal("Image.Undo.Blocker is active", world.Print("Image.Undo.Blocker"));
         Assert.Equal("4", Value("Parameter.Gameplay.WatchAdsForUndo"));
-        world.Do("wait 4.5");
+        world.Do("wait 3.5");
+        float fading = Scene.Find("Text.Undo.NoAds").GetComponent<CanvasGroup>().alpha;
+        Assert.True(fading > 0f && fading < 1f, "the notice fades back: " + fading);
+        world.Do("wait 1");
         Assert.Equal("Image.Undo.Blocker is inactive", world.Print("Image.Undo.Blocker"));
+        Assert.Equal(0f, Scene.Find("Text.Undo.NoAds").GetComponent<CanvasGroup>().alpha);
 
         Assert.Contains("Advertisement.Show: default zone: Failed", world.Do("click Button.Undo.Close"));
         Run("Block.Advertizer()");
