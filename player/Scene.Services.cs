@@ -26,7 +26,7 @@ public static partial class Scene
         analytics.AdsDataEvent = new[] { 1, 5, 10 }.Select(n => new AdsData { AdsShown = n, EventName = "AdsShown" + n }).ToArray();
         analytics.AdsUndoDataEvent = new[] { 1, 2, 3 }.Select(n => new AdsUndoData { AdsUndoShown = n, EventName = "AdsUndo" + n }).ToArray();
 
-        AndroidPlugins.Answer("prirator.mimelix.com.getdeeplink.GetDeepLink", "GetDeepLink", () => Settings.DeepLink);
+        AndroidPlugins.Answer("GetDeepLink", "GetDeepLink", () => Settings.DeepLink);
 
         GameObject canvas = Find("Canvas");
         GameObject main = Find("Menu.Main");

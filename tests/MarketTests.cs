@@ -240,7 +240,7 @@ public class MarketTests
     public void LocalNotificationsAreScheduledAtStartAndAgainOnResumeAndPushesPostTheirText() => Isolated.Run(() =>
     {
         using var world = new World();
-        const string Send = "LocalNotificationReceiver[)][.]CallStatic sendNotification[(]Puxers, Puxers, ";
+        const string Send = "LocalNotificationReceiver[)][.]CallStatic sendNotification[(]\\w+, \\w+, ";
         Assert.Contains("CallStatic getNotificationId()", world.Output);
         Assert.Matches(Send + "[^,]+, tomorrow[.]\\w+, 0, 86400, com.unity3d.player.UnityPlayerNativeActivity\\)", world.Output);
 

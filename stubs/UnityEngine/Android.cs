@@ -40,7 +40,8 @@ namespace UnityEngine
         T Answer<T>(string kind, string member, object[] args)
         {
             Log(kind, member, args);
-            if (AndroidPlugins.sAnswers.TryGetValue(mClassName + "." + member, out Func<object> answer)) return (T)answer();
+            Func<object> answer = AndroidPlugins.Find(mClassName + "." + member);
+            if (answer != null) return (T)answer();
             if (typeof(T) == typeof(string)) return (T)(object)"";
             if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(mClassName + "." + member);
             return default(T);
@@ -62,7 +63,15 @@ namespace UnityEngine.StandIn
     {
         internal static readonly Dictionary<string, Func<object>> sAnswers = new Dictionary<string, Func<object>>();
 
+        /// <summary>The answer of a plugin's method; the class is named by its simple name.</summary>
         public static void Answer(string className, string method, Func<object> answer) => sAnswers[className + "." + method] = answer;
+
+        internal static Func<object> Find(string member)
+        {
+            foreach (KeyValuePair<string, Func<object>> pair in sAnswers)
+                if (member == pair.Key || member.EndsWith("." + pair.Key)) return pair.Value;
+            return null;
+        }
     }
 
     public static partial class Settings
