@@ -20,6 +20,9 @@ public class TemplateInNotification: TemplateBase
 
     private AndroidJavaObject ajc;
 
+    /// <summary>The Java class of the local-notification plugin.</summary>
+    public const string PLUGIN = "prirator.mimelix.com.localnotification.LocalNotificationReceiver";
+
     private string onNotificationStart;
 
     private bool checkStart = false;
@@ -44,7 +47,7 @@ public class TemplateInNotification: TemplateBase
         }
 
         // Created in setup regardless of platform; the Java class is loaded by name.
-        ajc = new AndroidJavaObject("prirator.mimelix.com.localnotification.LocalNotificationReceiver");
+        ajc = new AndroidJavaObject(PLUGIN);
 
         Attribute onNotifStartAttr = tag.FindAttribute("onNotificationStart");
         if (onNotifStartAttr != null)

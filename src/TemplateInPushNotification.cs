@@ -34,7 +34,7 @@ public class TemplateInPushNotification : TemplateBase
             title = titleAttr.Value;
         }
 
-        ajc = new AndroidJavaObject("prirator.mimelix.com.localnotification.LocalNotificationReceiver");
+        ajc = new AndroidJavaObject(TemplateInNotification.PLUGIN);
     }
 
     public void PushNotification(string text)
