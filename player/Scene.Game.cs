@@ -329,7 +329,8 @@ public static partial class Scene
     {
         GameObject go = Prefab(holder, "Combo");
         var combo = go.AddComponent<ComboTextGuiController>();
-        go.AddComponent<Animator>();
+        // the text's clip plays on enable and ends by sending it back to the pool
+        AnimatorWith(go, AnimationEvents.DefaultState, "1.0", "Deactivating");
         combo.ComboSprite = SpriteChild(go, "ComboSprite");
         combo.SpriteRenderer = SpriteChild(go, "Sprite");
         combo.Text = Obj(go, "Text", typeof(TextMesh)).GetComponent<TextMesh>();

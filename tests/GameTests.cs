@@ -189,6 +189,9 @@ public class GameTests
         Assert.Equal("2", Value("Parameter.Total.Merge"));
         Assert.Equal("Panel.Praise is active", world.Print("Panel.Praise"));
         Assert.Contains("Puck 8 at", world.Do("board"));
+        // the "+N" and combo texts go back to their pool when their clip ends
+        world.Do("wait 1.5");
+        Assert.DoesNotContain(PoolManagerCombo.Instance.GetComponentsInChildren<ComboTextGuiController>(true), c => c.gameObject.activeSelf);
         Assert.Empty(Debug.Exceptions);
     });
 

@@ -351,12 +351,17 @@ namespace UnityEngine.StandIn
             internal string Method;
         }
 
+        /// <summary>The state name under which an event belongs to the default state, which plays whenever the animator is enabled on an active object.</summary>
+        public const string DefaultState = "";
+
         /// <summary>Registers an event on an animator; clones made later keep it.</summary>
         public static void Register(Animator animator, string triggerOrState, float delay, string method)
         {
             if (animator.mEvents == null) animator.mEvents = new List<Entry>();
             animator.mEvents.Add(new Entry { Hash = Animator.StringToHash(triggerOrState), Delay = delay, Method = method });
         }
+
+        internal static void Enabled(Animator animator) => Started(animator, Animator.StringToHash(DefaultState));
 
         internal static void Started(Animator animator, int hash)
         {

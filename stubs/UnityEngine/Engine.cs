@@ -52,6 +52,7 @@ namespace UnityEngine.StandIn
         /// <summary>Awake once, then OnEnable when the script is enabled.</summary>
         internal static void Wake(Component component)
         {
+            if (component is Animator animator && animator.enabled) AnimationEvents.Enabled(animator);
             if (!(component is MonoBehaviour script)) return;
             if (!script.mAwoken)
             {
@@ -87,6 +88,7 @@ namespace UnityEngine.StandIn
 
         internal static void EnabledChanged(Behaviour behaviour)
         {
+            if (behaviour is Animator animator && animator.enabled && animator.gameObject.activeInHierarchy) AnimationEvents.Enabled(animator);
             if (!(behaviour is MonoBehaviour script) || !script.mAwoken) return;
             if (script.enabled)
                 EnableIfLive(script);
