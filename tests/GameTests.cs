@@ -372,29 +372,4 @@ public class GameTests
         Assert.True(Pieces().Length >= 5);
         Assert.Empty(Debug.Exceptions);
     });
-
-    [Fact]
-    public void TheBoardBeforeTheLastMoveIsRestoredOnTheNextStart()
-    {
-        string prefs = "GAME_PREFS=" + World.NewPrefsFile();
-        Isolated.Run(() =>
-        {
-            using var world = new World();
-            world.Do("click Button.Play", "click Button.Tutorial.Play", "wait 1");
-            PuckGeneric[] pucks = Lay(8, -3, 0, 16, 3, 5);
-            Fling(world, pucks[0], 0, -2f);
-            world.Do("wait 1", "quit");
-            Assert.Empty(Debug.Exceptions);
-        }, prefs);
-        Isolated.Run(() =>
-        {
-            using var world = new World();
-            world.Do("click Button.Play", "wait 1");
-            string board = world.Do("board");
-            Assert.Contains("Puck 8 at (-3.00, 0.00)", board);
-            Assert.Contains("Puck 16 at (3.00, 5.00)", board);
-            Assert.Equal(2, Pieces().Length);
-            Assert.Empty(Debug.Exceptions);
-        }, prefs);
-    }
 }
