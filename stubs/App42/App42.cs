@@ -80,12 +80,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
                 else callBack.OnSuccess(response);
             });
         }
-
-        internal static void Reset()
-        {
-            Users.Clear();
-            sDocuments.Clear();
-        }
     }
 }
 

@@ -50,7 +50,5 @@ namespace Facebook.Unity
         {
             if (!IsInitialized) throw new NullReferenceException("Facebook object is not yet loaded. Did you call FB.Init()?");
         }
-
-        internal static void Reset() => IsInitialized = false;
     }
 }

@@ -27,8 +27,6 @@ namespace GooglePlayGames
         public void SignOut() => mUser.SignOut();
 
         public void ShowLeaderboardUI(string leaderboardId) => Debug.Log("PlayGamesPlatform.ShowLeaderboardUI: " + leaderboardId);
-
-        internal static void Reset() => sInstance = null;
     }
 }
 

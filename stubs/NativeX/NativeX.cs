@@ -65,13 +65,6 @@ public class NativeXHandler : MonoBehaviour
     internal static void NoAdLoaded(string placement) => e_noAdLoaded?.Invoke(placement);
     internal static void ActionCompleted(string placement) => e_actionCompleted?.Invoke(placement);
     internal static void ActionFailed(string placement) => e_actionFailed?.Invoke(placement);
-
-    internal static void Reset()
-    {
-        e_didSDKinitialize = e_userLeavingApplication = e_willPlayAudio = null;
-        e_didAdLoad = e_noAdLoaded = e_actionCompleted = e_actionFailed = e_adDidExpire = null;
-        e_rewardTransferred = null;
-    }
 }
 
 public static class NativeXCore
@@ -118,12 +111,6 @@ public static class NativeXCore
         rewards.AddRange(sCompleted);
         sCompleted.Clear();
         Engine.Schedule(0f, () => NativeXHandler.RewardTransferred(rewards));
-    }
-
-    internal static void Reset()
-    {
-        sLoaded.Clear();
-        sCompleted.Clear();
     }
 }
 

@@ -109,8 +109,6 @@ namespace OnePF
         public static void unbindService() => Debug.Log("OpenIAB.unbindService");
 
         static void Raise(Action raise) => Engine.Schedule(0f, raise);
-
-        internal static void Reset() => sApproved = 0;
     }
 }
 
@@ -134,15 +132,6 @@ public class OpenIABEventManager : MonoBehaviour
     internal static void PurchaseFailed(int code, string error) => purchaseFailedEvent?.Invoke(code, error);
     internal static void ConsumeSucceeded(Purchase purchase) => consumePurchaseSucceededEvent?.Invoke(purchase);
     internal static void ConsumeFailed(string error) => consumePurchaseFailedEvent?.Invoke(error);
-
-    internal static void Reset()
-    {
-        billingSupportedEvent = restoreSucceededEvent = null;
-        billingNotSupportedEvent = queryInventoryFailedEvent = consumePurchaseFailedEvent = transactionRestoredEvent = restoreFailedEvent = null;
-        queryInventorySucceededEvent = null;
-        purchaseSucceededEvent = consumePurchaseSucceededEvent = null;
-        purchaseFailedEvent = null;
-    }
 }
 
 namespace UnityEngine.StandIn

@@ -219,7 +219,7 @@ namespace UnityEngine.StandIn
 
         static void Broadcast(string name, params object[] args)
         {
-            foreach (MonoBehaviour script in Components<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour script in Components<MonoBehaviour>())
                 if (script.mLive && !script.mDestroyed)
                     Call(script, name, args);
         }
@@ -384,7 +384,6 @@ namespace UnityEngine.StandIn
         public static float FrameTime = 0.02f;
         public const float FixedTime = 0.02f;
         static float sFixedAccumulator;
-        static List<MonoBehaviour> sNotStarted = new List<MonoBehaviour>();
 
         /// <summary>Called after each fixed step with its length: the physics of the stand-in.</summary>
         public static event Action<float> PhysicsStep;
@@ -427,7 +426,7 @@ namespace UnityEngine.StandIn
 
         static void RunStarts()
         {
-            foreach (MonoBehaviour script in Components<MonoBehaviour>().ToList())
+            foreach (MonoBehaviour script in Components<MonoBehaviour>())
             {
                 if (script.mStarted || !script.mLive || script.mDestroyed) continue;
                 script.mStarted = true;
@@ -481,26 +480,6 @@ namespace UnityEngine.StandIn
             Broadcast("OnApplicationQuit");
             PlayerPrefs.Save();
             QuitRequested = true;
-        }
-
-        /// <summary>Empties the scene and the clock, for a new run in the same process.</summary>
-        public static void Reset()
-        {
-            foreach (GameObject go in sObjects.ToList())
-                if (go.transform.parent == null)
-                    DestroyTree(go);
-            sObjects.Clear();
-            sComponents.Clear();
-            sToDestroy.Clear();
-            sTimed.Clear();
-            sCoroutines.Clear();
-            sNotStarted.Clear();
-            sFixedAccumulator = 0;
-            Time.Reset();
-            TouchDown = false;
-            TouchPosition = Vector2.zero;
-            GuiClick = null;
-            QuitRequested = false;
         }
 
         #endregion

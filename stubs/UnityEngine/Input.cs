@@ -37,7 +37,6 @@ namespace UnityEngine
         static void Sample()
         {
             if (sFrame == Time.frameCount) return;
-            if (Time.frameCount < sFrame) sDown = false;   // a new run after Engine.Reset
             sFrame = Time.frameCount;
             sWasDown = sDown;
             sLastPosition = sPosition;

@@ -27,13 +27,6 @@ namespace UnityEngine
             time += dt;
             frameCount++;
         }
-
-        internal static void Reset()
-        {
-            time = 0;
-            frameCount = 0;
-            deltaTime = Engine.FrameTime;
-        }
     }
 
     public static class Debug
@@ -140,9 +133,6 @@ namespace UnityEngine
                     sValues[property.Name] = kind == "int" ? data.GetInt32() : kind == "float" ? (object)data.GetSingle() : data.GetString();
                 }
         }
-
-        /// <summary>Forgets what is in memory; the file is read again on next use.</summary>
-        public static void Reload() => sValues = null;
 
         public static void Save()
         {

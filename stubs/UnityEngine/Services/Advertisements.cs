@@ -40,7 +40,5 @@ namespace UnityEngine.Advertisements
             Action<ShowResult> callback = options?.resultCallback;
             if (callback != null) Engine.Schedule(0f, () => callback(result));
         }
-
-        internal static void Reset() => isInitialized = false;
     }
 }

@@ -1,5 +1,4 @@
-// The outside services' settings (sign-in, ads) and their host API: only the player and the tests
-// call the Services class; the game's code sees the services' own API alone.
+// The outside services' settings (sign-in, ads) and a log helper they share.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,23 +16,6 @@ namespace UnityEngine.StandIn
 
     public static class Services
     {
-        /// <summary>A restart of the app in the same process: the services forget the app's state
-        /// (initialised SDKs, sign-in, the active social platform, pending test approvals) and drop
-        /// the handlers of their static events. The cloud store (App42) is emptied only when asked;
-        /// the billing store keeps owned purchases, as a store does.</summary>
-        public static void Reset(bool cloud = false)
-        {
-            Social.Reset();
-            GooglePlayGames.PlayGamesPlatform.Reset();
-            Advertisements.Advertisement.Reset();
-            Facebook.Unity.FB.Reset();
-            NativeXCore.Reset();
-            NativeXHandler.Reset();
-            OpenIABEventManager.Reset();
-            OnePF.OpenIAB.Reset();
-            if (cloud) com.shephertz.app42.paas.sdk.csharp.Cloud.Reset();
-        }
-
         /// <summary>An event's parameters as text for the log: " {key=value, ...}".</summary>
         internal static string Describe(IDictionary<string, object> parameters) =>
             parameters == null || parameters.Count == 0 ? "" : " {" + string.Join(", ", parameters.Select(p => p.Key + "=" + p.Value)) + "}";

@@ -128,7 +128,5 @@ namespace UnityEngine
         public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
 
         public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();
-
-        internal static void Reset() => sActive = null;
     }
 }
