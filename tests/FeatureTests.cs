@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UTXmlParser;
 using Xunit;
+using static World;
 using static GameTests;
 
 /// <summary>
@@ -13,8 +14,6 @@ using static GameTests;
 /// </summary>
 public class FeatureTests
 {
-    internal static void Notify(string name) => TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(name).Notify();
-
     /// <summary>The pucks on the board: score and place, a tenth of a unit near.</summary>
     internal static string Pucks() => string.Join(" ", PoolManagerPuck.Instance.GetComponentsInChildren<PuckGeneric>()
         .Select(p => FormattableString.Invariant($"{p.Score}@{p.transform.position.x:0.0},{p.transform.position.y:0.0}")).OrderBy(p => p));

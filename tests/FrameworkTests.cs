@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UTXmlParser;
 using Xunit;
+using static World;
 
 /// <summary>The template tree from Configuration.xml, its parameters, storage, buttons and expressions.</summary>
 public class FrameworkTests
@@ -93,7 +94,7 @@ public class FrameworkTests
     {
         using var world = new World();
         world.Do("click Button.Info", "click Button.Info.Credits", "click Button.Quit");
-        Expression.Create(TemplateRoot.Instance, "Ui.Dialog.Hide('Dialog.Info','Animation.Hide'); Ui.Dialog.Hide('Animation.Hide')").Execute();
+        Run("Ui.Dialog.Hide('Dialog.Info','Animation.Hide'); Ui.Dialog.Hide('Animation.Hide')");
         world.Do("wait 0.1");
 
         Assert.Equal("Dialog.Quit is inactive", world.Print("Dialog.Quit"));
@@ -117,7 +118,7 @@ public class FrameworkTests
         world.Do("click Button.Top.Back", "click Button.Rate", "click Button.Play", "wait 0.1");
         Assert.Equal("Button.Rate is inactive", world.Print("Button.Rate"));
         Assert.Equal(0f, Scene.Find("Background.Menu").GetComponent<CanvasGroup>().alpha);
-        Expression.Create(TemplateRoot.Instance, "Ui.Menu.Show('Menu.Loose')").Execute();
+        Run("Ui.Menu.Show('Menu.Loose')");
         world.Do("click Button.Home");
         Assert.Equal(1f, Scene.Find("Background.Menu").GetComponent<CanvasGroup>().alpha);
     });
@@ -153,7 +154,7 @@ public class FrameworkTests
     public void TextsSlidersAndToggleButtonsFollowTheirParametersBothWays() => Isolated.Run(() =>
     {
         using var world = new World();
-        TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.BestScore").Value = 512;
+        Set("Parameter.Gameplay.BestScore", 512);
         Assert.Equal("512", Scene.Find("Text.Main.Best").GetComponent<Text>().text);
 
         world.Do("click Button.Options");
@@ -172,7 +173,7 @@ public class FrameworkTests
     public void TheScoresCountUpWhenShown() => Isolated.Run(() =>
     {
         using var world = new World();
-        TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.Score").Value = 200;
+        Set("Parameter.Gameplay.Score", 200);
         world.Do("click Button.Scores", "wait 0.5");
         int shown = int.Parse(Scene.Find("Text.Scores.Score").GetComponent<Text>().text);
         Assert.InRange(shown, 1, 199);
@@ -301,7 +302,7 @@ public class FrameworkTests
         Isolated.Run(() =>
         {
             using var world = new World();
-            TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.BestScore").Value = 300;
+            Set("Parameter.Gameplay.BestScore", 300);
             world.Do("click Button.Tips", "quit");
         }, prefs);
         Isolated.Run(() =>
@@ -336,12 +337,12 @@ public class FrameworkTests
     public void AnotherTrackCrossFadesWithTheCurrentOne() => Isolated.Run(() =>
     {
         using var world = new World();
-        Expression.Create(TemplateRoot.Instance, "Ut.Music.Play('Music.Gameplay.One')").Execute();
+        Run("Ut.Music.Play('Music.Gameplay.One')");
         world.Do("wait 3");
         Assert.Equal(0f, Scene.Find("Music.Menu").GetComponent<AudioSource>().volume);
         Assert.Equal(1f, Scene.Find("Music.Gameplay.One").GetComponent<AudioSource>().volume);
 
-        Expression.Create(TemplateRoot.Instance, "Ui.Menu.Show('Menu.Loose')").Execute();
+        Run("Ui.Menu.Show('Menu.Loose')");
         world.Do("click Button.Home", "wait 0.5");
         Assert.InRange(Scene.Find("Music.Gameplay.One").GetComponent<AudioSource>().volume, 0.1f, 0.9f);
         world.Do("wait 3");

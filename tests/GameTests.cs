@@ -4,6 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using UTXmlParser;
 using Xunit;
+using static World;
 
 /// <summary>
 /// The game as the player plays it: the start chain, the Play button and the tutorial, a round in
@@ -14,14 +15,10 @@ public class GameTests
 {
     #region Helpers
 
-    internal static void Set(string name, object value) => TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(name).Value = value;
-
-    internal static string Value(string name) => Session.Print(name).Substring(name.Length + 3);
-
     /// <summary>Starts a round from the main menu with the mode's button; the board comes 0.2 s later.</summary>
     internal static void Round(World world, string mode)
     {
-        Expression.Create(TemplateRoot.Instance, "Ui.Menu.Show('Menu.Main')").Execute();
+        Run("Ui.Menu.Show('Menu.Main')");
         world.Do("click Button.Mode." + mode, "wait 1");
     }
 

@@ -4,6 +4,7 @@ using UnityEngine.StandIn;
 using UnityEngine.UI;
 using UTXmlParser;
 using Xunit;
+using static World;
 
 /// <summary>
 /// The outside services as the player reaches them: the shop and its purchases, the purchase, ad
@@ -13,18 +14,6 @@ using Xunit;
 public class MarketTests
 {
     #region Helpers
-
-    static string Value(string name) => Session.Print(name).Substring(name.Length + 3);
-
-    static void Run(string expression) => Expression.Create(TemplateRoot.Instance, expression).Execute();
-
-    /// <summary>Runs an expression and returns what it printed.</summary>
-    static string Say(World world, string expression)
-    {
-        int start = world.Output.Length;
-        Run(expression);
-        return world.Output.Substring(start);
-    }
 
     static bool Active(string name) => Scene.Find(name).activeInHierarchy;
 
@@ -201,7 +190,7 @@ public class MarketTests
     {
         using var world = new World();
         world.Do("click Button.Mode.Blitz", "wait 6.5");
-        TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.BestScore").Value = 40;
+        Set("Parameter.Gameplay.BestScore", 40);
         Assert.Contains("putExtra(android.intent.extra.TEXT, I scored 0 in #pucks. Can you do better? My best is 40.)", world.Do("click Button.Loose.Share"));
         Assert.Contains("createChooser(UnityEngine.AndroidJavaObject, Share with)", world.Output);
 
@@ -249,9 +238,9 @@ public class MarketTests
         Assert.Matches(Send + "[^,]+, tomorrow[.]\\w+, 0, 86400,", resumed);
         Assert.Matches(Send + "Can you beat your best score this week[?], week.best, 1, 604800,", resumed);
 
-        Assert.Matches(Send + "Can you beat your best score this week[?], week.best, 1, 0,", Say(world, "In.Notify.Now('Notify.Week')"));
-        TemplateRoot.Instance.FindTemplate<TemplateUtParameter>("Parameter.Gameplay.Score").Value = 12;
-        Assert.Contains("sendNotification(Pucks, Pucks, 12, push, 1000, 60,", Say(world, "In.Push(Parameter.Gameplay.Score,60.0)"));
+        Assert.Matches(Send + "Can you beat your best score this week[?], week.best, 1, 0,", world.Say("In.Notify.Now('Notify.Week')"));
+        Set("Parameter.Gameplay.Score", 12);
+        Assert.Contains("sendNotification(Pucks, Pucks, 12, push, 1000, 60,", world.Say("In.Push(Parameter.Gameplay.Score,60.0)"));
         Run("In.PN.Send.Tag('mode','blitz')");
         Assert.Equal("blitz", PlayerPrefs.GetString("PushNotification.Tag.mode"));
         Assert.Empty(Debug.Exceptions);
@@ -270,7 +259,7 @@ public class MarketTests
             ("In.Share('#tag','Beat PARAMETER1!',7,9)", "I scored 7 in #tag. Can you do better? Beat 9!")
         };
         foreach (var (expression, text) in forms)
-            Assert.Contains("putExtra(android.intent.extra.TEXT, " + text + ")", Say(world, expression));
+            Assert.Contains("putExtra(android.intent.extra.TEXT, " + text + ")", world.Say(expression));
         Assert.Empty(Debug.Exceptions);
     });
 

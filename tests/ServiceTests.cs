@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UTXmlParser;
 using Xunit;
+using static World;
 
 /// <summary>
 /// The outside services as the game reaches them: sign-in and the cloud profile, cloud saves,
@@ -12,20 +13,6 @@ using Xunit;
 public class ServiceTests
 {
     #region Helpers
-
-    static void Set(string name, object value) => TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(name).Value = value;
-
-    static string Value(string name) => Session.Print(name).Substring(name.Length + 3);
-
-    static void Notify(string name) => TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(name).Notify();
-
-    /// <summary>Runs an expression as the XML's would, and returns what it printed.</summary>
-    static string Run(World world, string expression)
-    {
-        int start = world.Output.Length;
-        Expression.Create(TemplateRoot.Instance, expression).Execute();
-        return world.Output.Substring(start);
-    }
 
     /// <summary>The player's account and score document in the cloud, as another device left them.</summary>
     static void Cloud(string player, int score)
@@ -156,7 +143,7 @@ public class ServiceTests
         Assert.Contains("PlayGamesPlatform.ShowLeaderboardUI", shown);
         Assert.Contains("PlayGamesPlatform.ShowAchievementsUI", shown);
 
-        string posted = Run(world, "Market.Score(77); Market.Score('Pucks.Leaderboard.Crowns',3); Market.Show.Leaderboard('Pucks.Leaderboard.Crowns'); Market.Save()");
+        string posted = world.Say("Market.Score(77); Market.Score('Pucks.Leaderboard.Crowns',3); Market.Show.Leaderboard('Pucks.Leaderboard.Crowns'); Market.Save()");
         Assert.Contains("ReportScore: 77 to Pucks.Leaderboard.Scores", posted);
         Assert.Contains("ReportScore: 3 to Pucks.Leaderboard.Crowns", posted);
         Assert.Contains("ShowLeaderboardUI: Pucks.Leaderboard.Crowns", posted);
@@ -172,7 +159,7 @@ public class ServiceTests
     {
         using var world = new World();
         world.Do("wait 1");
-        string output = Run(world, "Market.Score(77); Market.Show.Leaderboard('Pucks.Leaderboard.Crowns'); Market.Save()") + world.Do("wait 0.1");
+        string output = world.Say("Market.Score(77); Market.Show.Leaderboard('Pucks.Leaderboard.Crowns'); Market.Save()") + world.Do("wait 0.1");
         Assert.DoesNotContain("ReportScore", output);
         Assert.DoesNotContain("ShowLeaderboardUI", output);
         Assert.Contains("sign-in failed", output);
@@ -184,7 +171,7 @@ public class ServiceTests
     {
         using var world = new World();
         world.Do("wait 1");
-        string now = Run(world, "In.Analytics.Log('Tapped',3); In.Analytics.SendUserId('ann'); In.Analytics.Transaction('undo',0.99,'USD'); Analytics.Log('Menu','Open',1); Analytics.Buy('shuffle',1.5,'USD')");
+        string now = world.Say("In.Analytics.Log('Tapped',3); In.Analytics.SendUserId('ann'); In.Analytics.Transaction('undo',0.99,'USD'); Analytics.Log('Menu','Open',1); Analytics.Buy('shuffle',1.5,'USD')");
         Assert.DoesNotContain("Tapped", now);
         Assert.Contains("Analytics.SetUserId: ann", now);
         Assert.Contains("Analytics.Transaction: undo 0.99 USD", now);

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using UnityEngine.StandIn;
+using UTXmlParser;
 
 /// <summary>
 /// One run of the player inside a test: the scene built by the player's own code, the player's
@@ -39,6 +40,24 @@ public sealed class World : IDisposable
     }
 
     public string Print(string name) => Session.Print(name);
+
+    /// <summary>A template parameter's value, as `print` shows it.</summary>
+    public static string Value(string name) => Session.Print(name).Substring(name.Length + 3);
+
+    public static void Set(string name, object value) => TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(name).Value = value;
+
+    public static void Notify(string name) => TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(name).Notify();
+
+    /// <summary>Runs an expression as the XML's would.</summary>
+    public static void Run(string expression) => Expression.Create(TemplateRoot.Instance, expression).Execute();
+
+    /// <summary>Runs an expression and returns what it printed.</summary>
+    public string Say(string expression)
+    {
+        int start = mOutput.GetStringBuilder().Length;
+        Run(expression);
+        return mOutput.ToString().Substring(start);
+    }
 
     public void Dispose()
     {
