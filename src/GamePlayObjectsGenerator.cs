@@ -118,18 +118,38 @@ public class GamePlayObjectsGenerator : MimelixMonoBehaviour
     /// One piece after a move, chosen by weight; an x-bonus drawn puts the x-bonus weights back. A
     /// full board takes none, so the pending loss check is left to run. In the time-generating
     /// mode each new puck schedules the next (PuckGeneric.OnEnable), so when no puck comes of it
-    /// the next is scheduled here.
+    /// the next is scheduled here; when no slot is left, the board is full and the round is lost
+    /// as PuckController loses it at MaxCountOfPucks.
     /// </summary>
     public void GeneratePuck()
     {
-        if (PuckController.Instance.PucksCount >= PuckController.Instance.MaxCountOfPucks)
+        PuckController pucks = PuckController.Instance;
+        if (pucks.PucksCount >= pucks.MaxCountOfPucks)
         {
             return;
         }
-        if (!(GenerateByWeight() is PuckGeneric) && PuckController.Instance.GameMode == GameMode.TimeGenerationMode)
+        if (!(GenerateByWeight() is PuckGeneric) && pucks.GameMode == GameMode.TimeGenerationMode)
         {
-            PucksPauseController.Instance.InvokeTimer(PuckController.Instance.gameObject, PuckController.Instance.CallGenerationPuck, PuckController.Instance.SecondToNextGeneratingInTimeGeneratingMode);
+            if (HasFreeSlot())
+            {
+                PucksPauseController.Instance.InvokeTimer(pucks.gameObject, pucks.CallGenerationPuck, pucks.SecondToNextGeneratingInTimeGeneratingMode);
+            }
+            else if (pucks.IsPuckCanMoving)
+            {
+                pucks.IsPuckCanMoving = false;
+                PucksPauseController.Instance.CancelInvokeTimer(pucks.gameObject, pucks.Loosing);
+                PucksPauseController.Instance.InvokeTimer(pucks.gameObject, pucks.Loosing, 3.3f);
+            }
         }
+    }
+
+    /// <summary>
+    /// Whether another piece can be put on the board: a board with no free slot is full, whatever
+    /// its count of pucks.
+    /// </summary>
+    public bool HasFreeSlot()
+    {
+        return FreeSlots().Count > 0;
     }
 
     private GenerateBase GenerateByWeight()
@@ -223,10 +243,19 @@ public class GamePlayObjectsGenerator : MimelixMonoBehaviour
     }
 
     /// <summary>
-    /// A random node inside the edges (UndoTimeMovingController's inner points) with no piece
-    /// nearer than FreeDistance and not held by an active puck; null when there is none.
+    /// A random free slot; null when there is none.
     /// </summary>
     private NodeInfo FindFreeSlot()
+    {
+        List<NodeInfo> free = FreeSlots();
+        return free.Count > 0 ? free[Random.Range(0, free.Count)] : null;
+    }
+
+    /// <summary>
+    /// The nodes inside the edges (UndoTimeMovingController's inner points) with no piece nearer
+    /// than FreeDistance and not held by an active puck.
+    /// </summary>
+    private List<NodeInfo> FreeSlots()
     {
         UndoTimeMovingController edges = UndoTimeMovingController.Instance;
         GenerateBase[] pieces = PoolManagerPuck.Instance.SelfTransform.GetComponentsInChildren<GenerateBase>();
@@ -252,7 +281,7 @@ public class GamePlayObjectsGenerator : MimelixMonoBehaviour
                 free.Add(node);
             }
         }
-        return free.Count > 0 ? free[Random.Range(0, free.Count)] : null;
+        return free;
     }
 
     private NodeInfo NearestNode(Vector2 position)

@@ -268,24 +268,24 @@ public class PuckController: MimelixMonoBehaviour {
 
     /// <summary>
     /// Re-checks the loss condition after a delay. If the mode's resource is still available and
-    /// the board has room, play resumes. Otherwise every pending timer and spawn is cleared before
+    /// the board has room (fewer pucks than MaxCountOfPucks and a free slot), play resumes. Otherwise every pending timer and spawn is cleared before
     /// the loss screen is shown. BlitzMode and TimeGenerationMode have no recovery branch and
     /// always lose here.
     /// </summary>
     public void Loosing() {
         if( GameMode == GameMode.Full ) {
-            if( PucksCount < MaxCountOfPucks ) {
+            if( PucksCount < MaxCountOfPucks && GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
                 IsPuckCanMoving = true;
                 PucksPauseController.Instance.CancelInvokeTimer( gameObject );
                 return;
             }
         } else if( GameMode == GameMode.LimitMoveMode ) {
-            if( limitCountOfMoves > 0 && PucksCount < MaxCountOfPucks ) {
+            if( limitCountOfMoves > 0 && PucksCount < MaxCountOfPucks && GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
                 IsPuckCanMoving = true;
                 return;
             }
         } else if( GameMode == GameMode.TimerMode ) {
-            if( mTimer > 0 && PucksCount < MaxCountOfPucks ) {
+            if( mTimer > 0 && PucksCount < MaxCountOfPucks && GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
                 IsPuckCanMoving = true;
                 return;
             }
@@ -303,13 +303,13 @@ public class PuckController: MimelixMonoBehaviour {
     }
     #region PrivateMethods
     /// <summary>
-    /// Spawn callback. A full board schedules a delayed loss check. During the first generation,
+    /// Spawn callback. A full board (MaxCountOfPucks, or no free slot) schedules a delayed loss check. During the first generation,
     /// nothing is spawned until the queued spawns run out.
     /// </summary>
     private void CheckCanMoving() {
         pucks = PoolManagerPuck.Instance.SelfTransform.GetComponentsInChildren<PuckGeneric>();
 
-        if( PucksCount >= MaxCountOfPucks ) {
+        if( PucksCount >= MaxCountOfPucks || !GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
             IsPuckCanMoving = false;
             PucksPauseController.Instance.CancelInvokeTimer( gameObject, Loosing );
             PucksPauseController.Instance.InvokeTimer( gameObject, Loosing, 3.3f );

@@ -46,9 +46,10 @@ public class Save2Controller : MimelixMonoBehaviour
 
     public void ResetSave()
     {
+        // An undo leaves slot 0 null (LoadUndoInvoke), so a null slot is skipped.
         for (int a = 0; a < Data_Saver.Length; a++)
         {
-            Data_Saver[a].ResetSave();
+            Data_Saver[a]?.ResetSave();
         }
     }
 

@@ -106,6 +106,29 @@ public class FeatureTests
     });
 
     [Fact]
+    public void RestartAfterAnUndoAndASecondLossDealsAFreshRound() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Round(world, "Blitz");
+        PuckGeneric[] pucks = Lay(2, -3, -5, 8, 3, -5, 16, -2, 5);
+        Fling(world, pucks[0], 0, -2f);
+        world.Do("wait 3.5");
+        Fling(world, pucks[2], 0, 2f);
+        world.Do("wait 6", "click Button.Loose.Undo", "click Button.Undo.Ads", "wait 1");
+        Assert.Equal("Menu.Hud is active", world.Print("Menu.Hud"));
+        world.Do("wait 6");
+        Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
+
+        // the undo left its oldest save slot empty, which the restart skips
+        world.Do("click Button.Restart");
+        Round(world, "Normal");
+        Assert.Empty(Debug.Exceptions);
+        Assert.Equal(GameStatus.Playing, LevelGenerator.Instance.StatusGame);
+        Assert.Equal("0", Value("Parameter.Gameplay.Score"));
+        Assert.DoesNotContain("Puck 16", world.Do("board"));
+    });
+
+    [Fact]
     public void AShuffleDealsThePucksToNewPlacesWithTheirScoresAndRefusesAnotherShuffleOrANudge() => Isolated.Run(() =>
     {
         using var world = new World();

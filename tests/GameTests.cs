@@ -341,6 +341,19 @@ public class GameTests
     });
 
     [Fact]
+    public void ATimeGeneratingBoardWithNoFreeSlotLeftLosesAsAFullOne() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        // with this seed the pieces leave no free slot once there are ten pucks
+        UnityEngine.Random.InitState(10);
+        Round(world, "TimeGenerating");
+        world.Do("wait 30");
+        Assert.Equal("10", Value("Parameter.Gameplay.PucksLeft"));
+        Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
+        Assert.Empty(Debug.Exceptions);
+    });
+
+    [Fact]
     public void AFullBoardLosesAfterTheSpawnAndRestartPlaysAgain() => Isolated.Run(() =>
     {
         using var world = new World();

@@ -391,6 +391,7 @@ namespace UnityEngine.StandIn
         /// <summary>Runs one frame: Start, FixedUpdate and physics, Update, coroutines and Invokes, LateUpdate, OnGUI, end of frame, Destroy.</summary>
         public static void Frame()
         {
+            if (sApplicationPaused) return;
             Time.Advance(FrameTime);
 
             RunStarts();
@@ -466,9 +467,12 @@ namespace UnityEngine.StandIn
             TouchPosition = new Vector2(x, y);
         }
 
-        /// <summary>The app goes to the background (true) or comes back (false).</summary>
+        static bool sApplicationPaused;
+
+        /// <summary>The app goes to the background (true) or comes back (false); a paused app gets no frames.</summary>
         public static void SetApplicationPause(bool paused)
         {
+            sApplicationPaused = paused;
             Broadcast("OnApplicationFocus", !paused);
             Broadcast("OnApplicationPause", paused);
             if (paused) PlayerPrefs.Save();

@@ -242,13 +242,20 @@ namespace UnityEngine.StandIn
             foreach (Selectable selectable in target.GetComponents<Selectable>())
             {
                 if (!selectable.IsActive() || !selectable.IsInteractable()) continue;
-                if (selectable is Toggle toggle)
-                    toggle.isOn = !toggle.isOn;
-                else if (selectable is Button button)
-                    button.onClick.Invoke();
-                else
-                    continue;
+                if (!(selectable is Toggle) && !(selectable is Button)) continue;
                 clicked = true;
+                // The event system logs what a listener throws and goes on.
+                try
+                {
+                    if (selectable is Toggle toggle)
+                        toggle.isOn = !toggle.isOn;
+                    else
+                        ((Button)selectable).onClick.Invoke();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
             return clicked;
         }
