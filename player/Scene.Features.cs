@@ -26,6 +26,7 @@ public static partial class Scene
         Button(pause, "Button.Pause.Restart");
         Button(pause, "Button.Pause.Home");
         Switch(pause, "Button.Pause.Sound");
+        Button(pause, "Button.Pause.Cloud");
 
         // The first tutorial's pages, the first one shown; the bar's own tutorial.
         GameObject tutorial = Find("Dialog.FirstTutorial");

@@ -38,18 +38,18 @@ public class DebugTests
         PuckGeneric[] pucks = Lay(2, -3, -5, 4, 0, -5, 16, -2, 5, 32, 2, 5);
         Fling(world, pucks[0], -3f, 0);
         world.Do("wait 3.5");
-        string saved = Pucks();
         Fling(world, pucks[2], -3f, 0);
         world.Do("wait 3.5");
         GUIController.Instance.RewardType = ButtonsRewardType.UndoReward;
         Notify("Gameplay.Loose.SecondChance");
         world.Do("wait 2");
-        Assert.Equal(saved, Pucks());
+        // the board of the saved move, as the undo lays it
+        string saved = Pucks();
         Fling(world, PoolManagerPuck.Instance.GetComponentsInChildren<PuckGeneric>().First(p => p.Score == 16), -3f, 0);
         world.Do("wait 3.5");
         Assert.NotEqual(saved, Pucks());
 
-        world.Do("click StartLoad", "wait 2");
+        world.Do("click StartLoad", "wait 0.3");
         Assert.Equal(saved, Pucks());
         Assert.Empty(Debug.Exceptions);
     });

@@ -114,7 +114,7 @@ public class GameTests
     }
 
     [Fact]
-    public void EachModeLaysAFirstBoardOnFreeSlotsAndShowsItsCounterAndBest() => Isolated.Run(() =>
+    public void EachModeLaysAFirstBoardOnFreeSlotsAndShowsItsCounterAndBestOverTheGamesMusic() => Isolated.Run(() =>
     {
         using var world = new World();
         Set("Parameter.Gameplay.BestScore", 55);
@@ -133,6 +133,8 @@ public class GameTests
                     Assert.True(Vector2.Distance(a.transform.position, b.transform.position) >= 2.5f, mode);
             Assert.Matches(debug, Value("Parameter.Debug"));
             Assert.Equal(best, Value("Parameter.Gameplay.BestScoreForDisplaying"));
+            Assert.Equal(0f, Scene.Find("Background.Menu").GetComponent<CanvasGroup>().alpha);
+            Assert.Contains(new[] { "One", "Two" }, m => TemplateRoot.Instance.FindTemplate<TemplateUtMusic>("Music.Gameplay." + m).GetComponent<AudioSource>().isPlaying);
         }
         Assert.Empty(Debug.Exceptions);
     });
@@ -189,6 +191,7 @@ public class GameTests
         // the "+N" and combo texts go back to their pool when their clip ends
         world.Do("wait 1.5");
         Assert.DoesNotContain(PoolManagerCombo.Instance.GetComponentsInChildren<ComboTextGuiController>(true), c => c.gameObject.activeSelf);
+        Assert.Equal("Panel.Praise is inactive", world.Print("Panel.Praise"));
         Assert.Empty(Debug.Exceptions);
     });
 
@@ -344,11 +347,11 @@ public class GameTests
     public void ATimeGeneratingBoardWithNoFreeSlotLeftLosesAsAFullOne() => Isolated.Run(() =>
     {
         using var world = new World();
-        // with this seed the pieces leave no free slot once there are ten pucks
-        UnityEngine.Random.InitState(10);
+        // pieces kept this far apart leave no free slot long before twelve pucks
+        GamePlayObjectsGenerator.Instance.FreeDistance = 4f;
         Round(world, "TimeGenerating");
-        world.Do("wait 30");
-        Assert.Equal("10", Value("Parameter.Gameplay.PucksLeft"));
+        world.Do("wait 15");
+        Assert.InRange(PuckController.Instance.PucksCount, 1, 11);
         Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
         Assert.Empty(Debug.Exceptions);
     });

@@ -107,6 +107,20 @@ public class MarketTests
     });
 
     [Fact]
+    public void EachShownAdIsCountedAndTheSecondPassesTheFirstThresholdOfShownAds() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        LoseAndOpenUndo(world);
+        world.Do("click Button.Undo.Close", "wait 0.5");
+        Assert.Equal("1", Value("Parameter.Ads.Shown"));
+        Assert.DoesNotContain("AdsShown1", world.Output);
+        world.Do("click Button.Loose.Undo", "click Button.Undo.Ads", "wait 0.5");
+        Assert.Equal("2", Value("Parameter.Ads.Shown"));
+        Assert.Contains("Analytics.CustomEvent: AdsShown1 {count=1}", world.Output);
+        Assert.Empty(Debug.Exceptions);
+    });
+
+    [Fact]
     public void WithNoAdTheWindowSaysSoAndAnInterstitialShowsUntilAdsAreBlocked() => Isolated.Run(() =>
     {
         using var world = new World();

@@ -14,7 +14,7 @@ public class ServiceTests
 {
     #region Helpers
 
-    /// <summary>The player's account and score document in the cloud, as another device left them.</summary>
+    /// <summary>The player's account and score document in the cloud, as another device left them (after the world's start, which names the cloud's file).</summary>
     static void Cloud(string player, int score)
     {
         App42API.BuildUserService().CreateUser(player, SaveInApp42Template.pwd, player + "@pux.rd", null);
@@ -30,8 +30,8 @@ public class ServiceTests
     [Fact]
     public void AtStartTheSignedInPlayersCloudBestIsFoundAndTakenAsTheLocalBest() => Isolated.Run(() =>
     {
-        Cloud("ann", 120);
         using var world = new World();
+        Cloud("ann", 120);
         world.Do("wait 1");
         Assert.Contains("PlayGamesPlatform: signed in as ann", world.Output);
         Assert.Contains("App42 FindDocumentByKeyValue name=ann: ok", world.Output);
@@ -41,17 +41,16 @@ public class ServiceTests
     }, "GAME_PLAYER=ann");
 
     [Fact]
-    public void AGuestsSaveStaysOnTheDeviceAndTheSignedInPlayersSavesGoToTheCloudBehindTheLoadWindow()
+    public void AGuestsSaveStaysOnTheDeviceAndTheSignedInPlayersBestGoesToTheCloudFromThePauseAndLossMenus()
     {
         string prefs = "GAME_PREFS=" + World.NewPrefsFile();
         Isolated.Run(() =>
         {
             using var world = new World();
-            world.Do("wait 1");
+            GameTests.Round(world, "Normal");
             Set("Parameter.Gameplay.BestScore", 250);
-            Notify("Gameplay.Save");
+            world.Do("click Button.Pause", "click Button.Pause.Home", "wait 1", "quit");
             Assert.Equal("Dialog.Load is inactive", world.Print("Dialog.Load"));
-            world.Do("wait 1", "quit");
             Assert.DoesNotContain("App42 ", world.Output);
             Assert.Empty(Debug.Exceptions);
         }, prefs);
@@ -61,22 +60,52 @@ public class ServiceTests
             world.Do("wait 1");
             Assert.Contains("App42 InsertJSONDocument {\"name\":\"ann\",\"score\":0}: ok", world.Output);
 
-            // The guest's best, moved to the player's cloud save from the dialog
-            TemplateRoot.Instance.FindTemplate<TemplateUtCommand>("Command.Dialog.LoadCloud.Show").Execute();
-            Assert.Contains(Upload("ann", 250), world.Do("click Button.LoadCloud.Yes", "wait 1"));
+            // The guest's best, moved to the player's cloud save from the pause menu's dialog; the
+            // round it restarts stays paused under the menu
+            GameTests.Round(world, "Blitz");
+            world.Do("click Button.Pause", "click Button.Pause.Cloud");
+            Assert.Contains(Upload("ann", 250), world.Do("click Button.LoadCloud.Yes", "wait 6"));
             Assert.Equal("Dialog.LoadCloud is inactive", world.Print("Dialog.LoadCloud"));
+            Assert.Equal("Menu.Pause is active", world.Print("Menu.Pause"));
 
             Set("Parameter.Gameplay.BestScore", 300);
-            Notify("Gameplay.Save");
-            Assert.Equal("Dialog.Load is active", world.Print("Dialog.Load"));
-            Assert.Contains(Upload("ann", 300), world.Do("wait 1"));
+            Assert.Contains(Upload("ann", 300), world.Do("click Button.Pause.Home", "wait 1"));
             Assert.Equal("Dialog.Load is inactive", world.Print("Dialog.Load"));
 
+            world.Do("click Button.Mode.Blitz", "wait 6.5");
             Set("Parameter.Gameplay.BestScore", 320);
-            Notify("SaveCloudAndroid");
-            Assert.Contains(Upload("ann", 320), world.Do("wait 1"));
+            Assert.Contains(Upload("ann", 320), world.Do("click Button.Restart", "wait 1"));
             Assert.Empty(Debug.Exceptions);
         }, prefs, "GAME_PLAYER=ann");
+    }
+
+    [Fact]
+    public void ASavedBestIsLoadedFromTheCloudOnAnotherDeviceAndKeptOnThisOneOffline()
+    {
+        string prefs = "GAME_PREFS=" + World.NewPrefsFile(), cloud = "GAME_CLOUD=" + World.NewFile("cloud");
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            GameTests.Round(world, "Normal");
+            Set("Parameter.Gameplay.BestScore", 300);
+            world.Do("click Button.Pause", "click Button.Pause.Home", "wait 1", "quit");
+            Assert.Empty(Debug.Exceptions);
+        }, prefs, cloud, "GAME_PLAYER=ann");
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            world.Do("wait 1");
+            Assert.Contains("App42 FindDocumentByKeyValue name=ann: ok", world.Output);
+            Assert.Equal("300", Value("Parameter.Gameplay.BestScore"));
+            Assert.Empty(Debug.Exceptions);
+        }, cloud, "GAME_PLAYER=ann");
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            world.Do("wait 1");
+            Assert.Equal("300", Value("Parameter.Gameplay.BestScore"));
+            Assert.Empty(Debug.Exceptions);
+        }, prefs, cloud, "GAME_PLAYER=ann", "GAME_OFFLINE=1");
     }
 
     [Fact]
@@ -93,8 +122,8 @@ public class ServiceTests
         }, prefs);
         Isolated.Run(() =>
         {
-            Cloud("ann", 120);
             using var world = new World();
+            Cloud("ann", 120);
             world.Do("wait 1");
             Assert.Equal("250", Value("Parameter.Gameplay.BestScore"));
             Assert.Contains(Upload("ann", 250), world.Output);
@@ -179,14 +208,11 @@ public class ServiceTests
         Assert.Contains("Analytics.Transaction: shuffle 1.5 USD", now);
 
         Set("Parameter.Gameplay.Score", 150);
-        Set("Parameter.Ads.Shown", 2);
-        Notify("ShowAd");
         string later = world.Do("wait 0.5");
         Assert.Contains("Analytics.CustomEvent: Tapped {count=3}", later);
         Assert.Contains("FB.LogAppEvent: Tapped 1 {count=3}", later);
         Assert.Contains("GoogleAnalyticsV3.LogEvent: Google Tapped Tapped 1", later);
         Assert.Contains("Analytics.CustomEvent: Score100 {count=1}", later);
-        Assert.Contains("Analytics.CustomEvent: AdsShown1 {count=1}", later);
         Assert.Empty(Debug.Exceptions);
     });
 

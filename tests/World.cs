@@ -14,18 +14,22 @@ public sealed class World : IDisposable
 
     public Session Session { get; }
 
-    /// <summary>PlayerPrefs start empty unless the run names a file (GAME_PREFS).</summary>
+    /// <summary>PlayerPrefs and the cloud start empty unless the run names their files (GAME_PREFS, GAME_CLOUD).</summary>
     public World()
     {
         if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_PREFS")))
             Settings.PlayerPrefsFile = NewPrefsFile();
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_CLOUD")))
+            Settings.CloudFile = NewFile("cloud");
         UnityEngine.Random.InitState(1);
         Console.SetOut(mOutput);
         Session = new Session();
         Session.Start();
     }
 
-    public static string NewPrefsFile() => Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+    public static string NewPrefsFile() => NewFile("prefs");
+
+    public static string NewFile(string kind) => Path.Combine(Path.GetTempPath(), kind + "-" + Guid.NewGuid().ToString("N") + ".json");
 
     /// <summary>Everything printed since the world started.</summary>
     public string Output => mOutput.ToString();

@@ -1,11 +1,15 @@
 // Stand-in for the App42 cloud SDK (com.shephertz.app42.paas.sdk.csharp and .user, plus the
-// App42.Integration namespaces that the game only imports): the cloud is kept in memory for the
-// run (users here, JSON documents in Storage.cs). Every call answers its App42CallBack from the
+// App42.Integration namespaces that the game only imports): the cloud's users (here) and JSON
+// documents (Storage.cs) are kept in the file that Settings.CloudFile names (GAME_CLOUD), read at
+// the first call and written after each call that works. Every call answers its App42CallBack from the
 // frame loop: OnSuccess with the response, or OnException with an App42Exception when the user or
 // document is missing or already exists, the JSON is not an object, or the device is offline
 // (Settings.Online). App42Log.SetDebug(true) logs each call and its outcome.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
 using com.shephertz.app42.paas.sdk.csharp.storage;
 using com.shephertz.app42.paas.sdk.csharp.user;
 using UnityEngine;
@@ -46,17 +50,56 @@ namespace com.shephertz.app42.paas.sdk.csharp
     {
     }
 
-    /// <summary>The in-memory cloud: users by name, JSON documents by database and collection.</summary>
+    /// <summary>The cloud: users by name, JSON documents by database and collection, kept in a file.</summary>
     internal static class Cloud
     {
-        internal static readonly Dictionary<string, User> Users = new Dictionary<string, User>();
-        static readonly Dictionary<(string, string), List<string>> sDocuments = new Dictionary<(string, string), List<string>>();
+        static Dictionary<string, User> sUsers;
+        static Dictionary<(string, string), List<string>> sDocuments;
+
+        internal static Dictionary<string, User> Users
+        {
+            get
+            {
+                Load();
+                return sUsers;
+            }
+        }
 
         internal static List<string> Documents(string db, string collection)
         {
+            Load();
             if (!sDocuments.TryGetValue((db, collection), out List<string> documents))
                 sDocuments[(db, collection)] = documents = new List<string>();
             return documents;
+        }
+
+        static void Load()
+        {
+            if (sUsers != null) return;
+            sUsers = new Dictionary<string, User>();
+            sDocuments = new Dictionary<(string, string), List<string>>();
+            if (!File.Exists(Settings.CloudFile)) return;
+            using (JsonDocument file = JsonDocument.Parse(File.ReadAllText(Settings.CloudFile)))
+            {
+                foreach (JsonElement user in file.RootElement.GetProperty("users").EnumerateArray())
+                {
+                    string name = user.GetProperty("name").GetString();
+                    sUsers[name] = new User(name, user.GetProperty("password").GetString(), user.GetProperty("email").GetString());
+                }
+                foreach (JsonElement collection in file.RootElement.GetProperty("documents").EnumerateArray())
+                    sDocuments[(collection.GetProperty("db").GetString(), collection.GetProperty("collection").GetString())] =
+                        collection.GetProperty("json").EnumerateArray().Select(json => json.GetString()).ToList();
+            }
+        }
+
+        static void Save()
+        {
+            var file = new
+            {
+                users = sUsers.Values.Select(user => new { name = user.mName, password = user.mPassword, email = user.mEmail }),
+                documents = sDocuments.Select(pair => new { db = pair.Key.Item1, collection = pair.Key.Item2, json = pair.Value })
+            };
+            File.WriteAllText(Settings.CloudFile, JsonSerializer.Serialize(file, new JsonSerializerOptions { WriteIndented = true }));
         }
 
         /// <summary>Does the work now (it throws an App42Exception to fail) and answers from the frame loop.</summary>
@@ -67,6 +110,7 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 if (!Settings.Online) throw new App42Exception("no network connection");
                 response = work();
+                Save();
             }
             catch (App42Exception e)
             {
@@ -110,6 +154,15 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
         public void GetUser(string userName, App42CallBack callBack) =>
             Cloud.Call("GetUser " + userName, callBack, () =>
                 Cloud.Users.TryGetValue(userName ?? "", out User user) ? user : throw new App42Exception("Not Found: the user '" + userName + "' does not exist"));
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    public static partial class Settings
+    {
+        /// <summary>GAME_CLOUD: the file that keeps the App42 cloud's users and documents between runs.</summary>
+        public static string CloudFile = Env("GAME_CLOUD", Path.Combine(Directory.GetCurrentDirectory(), "App42Cloud.json"));
     }
 }
 

@@ -1,7 +1,7 @@
 // Stand-in for the App42 cloud SDK's JSON storage (com.shephertz.app42.paas.sdk.csharp.storage):
-// documents are kept in the in-memory cloud of App42.cs; a find or update by key and value matches
-// the documents whose top-level JSON has that key with that value (a string, or a number or literal
-// written as the value's text), and fails with an App42Exception when none does.
+// documents are kept in the cloud of App42.cs (and its file); a find or update by key and value
+// matches the documents whose top-level JSON has that key with that value (a string, or a number or
+// literal written as the value's text), and fails with an App42Exception when none does.
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
