@@ -62,7 +62,8 @@ public class FeatureTests
         world.Do("click Button.Pause");
 
         // the cloud window's close resumes the game, but not from under the pause menu
-        Notify("ClosingLoadCloudEvent");
+        world.Do("click Button.Pause.Cloud", "click Button.LoadCloud.No");
+        Assert.Equal("Dialog.LoadCloud is inactive", world.Print("Dialog.LoadCloud"));
         Assert.True(Timer.Instance.Pause);
 
         // Home also resets the undo offer before a loss
