@@ -268,9 +268,9 @@ public class PuckController: MimelixMonoBehaviour {
 
     /// <summary>
     /// Re-checks the loss condition after a delay. If the mode's resource is still available and
-    /// the board has room (fewer pucks than MaxCountOfPucks and a free slot), play resumes. Otherwise every pending timer and spawn is cleared before
-    /// the loss screen is shown. BlitzMode and TimeGenerationMode have no recovery branch and
-    /// always lose here.
+    /// the board has room (fewer pucks than MaxCountOfPucks and a free slot), play resumes.
+    /// Otherwise every pending timer and spawn is cleared before the loss screen is shown.
+    /// BlitzMode and TimeGenerationMode have no recovery branch and always lose here.
     /// </summary>
     public void Loosing() {
         if( GameMode == GameMode.Full ) {
@@ -303,8 +303,8 @@ public class PuckController: MimelixMonoBehaviour {
     }
     #region PrivateMethods
     /// <summary>
-    /// Spawn callback. A full board (MaxCountOfPucks, or no free slot) schedules a delayed loss check. During the first generation,
-    /// nothing is spawned until the queued spawns run out.
+    /// Spawn callback. A full board (MaxCountOfPucks, or no free slot) schedules a delayed loss
+    /// check. During the first generation, nothing is spawned until the queued spawns run out.
     /// </summary>
     private void CheckCanMoving() {
         pucks = PoolManagerPuck.Instance.SelfTransform.GetComponentsInChildren<PuckGeneric>();
