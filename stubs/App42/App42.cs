@@ -1,7 +1,7 @@
 // Stand-in for the App42 cloud SDK (com.shephertz.app42.paas.sdk.csharp and .user, plus the
 // App42.Integration namespaces that the game only imports): the cloud's users (here) and JSON
 // documents (Storage.cs) are kept in the file that Settings.CloudFile names (GAME_CLOUD), read at
-// the first call and written after each call that works. Every call answers its App42CallBack from the
+// the first call and written after each change. Every call answers its App42CallBack from the
 // frame loop: OnSuccess with the response, or OnException with an App42Exception when the user or
 // document is missing or already exists, the JSON is not an object, or the device is offline
 // (Settings.Online). App42Log.SetDebug(true) logs each call and its outcome.
@@ -92,7 +92,8 @@ namespace com.shephertz.app42.paas.sdk.csharp
             }
         }
 
-        static void Save()
+        /// <summary>Writes the cloud to its file; each call that changes it calls this.</summary>
+        internal static void Save()
         {
             var file = new
             {
@@ -110,7 +111,6 @@ namespace com.shephertz.app42.paas.sdk.csharp
             {
                 if (!Settings.Online) throw new App42Exception("no network connection");
                 response = work();
-                Save();
             }
             catch (App42Exception e)
             {
@@ -148,7 +148,9 @@ namespace com.shephertz.app42.paas.sdk.csharp.user
             {
                 if (string.IsNullOrEmpty(uName) || string.IsNullOrEmpty(pwd)) throw new App42Exception("Bad Request: empty user name or password");
                 if (Cloud.Users.ContainsKey(uName)) throw new App42Exception("Bad Request: the user '" + uName + "' already exists");
-                return Cloud.Users[uName] = new User(uName, pwd, emailAddress);
+                var user = Cloud.Users[uName] = new User(uName, pwd, emailAddress);
+                Cloud.Save();
+                return user;
             });
 
         public void GetUser(string userName, App42CallBack callBack) =>

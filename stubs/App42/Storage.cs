@@ -39,6 +39,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
             {
                 CheckObject(json);
                 Cloud.Documents(dbName, collectionName).Add(json);
+                Cloud.Save();
                 return new Storage(new[] { json });
             });
 
@@ -57,6 +58,7 @@ namespace com.shephertz.app42.paas.sdk.csharp.storage
                 CheckObject(newJsonDoc);
                 foreach (int i in found)
                     documents[i] = newJsonDoc;
+                Cloud.Save();
                 return new Storage(found.Select(i => newJsonDoc));
             });
 

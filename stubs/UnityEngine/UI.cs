@@ -242,20 +242,21 @@ namespace UnityEngine.StandIn
             foreach (Selectable selectable in target.GetComponents<Selectable>())
             {
                 if (!selectable.IsActive() || !selectable.IsInteractable()) continue;
-                if (!(selectable is Toggle) && !(selectable is Button)) continue;
-                clicked = true;
                 // The event system logs what a listener throws and goes on.
                 try
                 {
                     if (selectable is Toggle toggle)
                         toggle.isOn = !toggle.isOn;
+                    else if (selectable is Button button)
+                        button.onClick.Invoke();
                     else
-                        ((Button)selectable).onClick.Invoke();
+                        continue;
                 }
                 catch (Exception e)
                 {
                     Debug.LogException(e);
                 }
+                clicked = true;
             }
             return clicked;
         }
