@@ -347,10 +347,11 @@ public class GameTests
     public void ATimeGeneratingBoardWithNoFreeSlotLeftLosesAsAFullOne() => Isolated.Run(() =>
     {
         using var world = new World();
-        // pieces kept this far apart leave no free slot long before twelve pucks
-        GamePlayObjectsGenerator.Instance.FreeDistance = 4f;
+        // on this seed the pieces, kept FreeDistance apart, leave no free slot at eleven pucks
+        UnityEngine.Random.InitState(9);
         Round(world, "TimeGenerating");
-        world.Do("wait 15");
+        world.Do("wait 40");
+        Assert.Contains("No free slot", world.Output);
         Assert.InRange(PuckController.Instance.PucksCount, 1, 11);
         Assert.Equal("Menu.Loose is active", world.Print("Menu.Loose"));
         Assert.Empty(Debug.Exceptions);
