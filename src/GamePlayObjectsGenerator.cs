@@ -118,8 +118,8 @@ public class GamePlayObjectsGenerator : MimelixMonoBehaviour
     /// One piece after a move, chosen by weight; an x-bonus drawn puts the x-bonus weights back. A
     /// full board takes none, so the pending loss check is left to run. In the time-generating
     /// mode each new puck schedules the next (PuckGeneric.OnEnable), so when no puck comes of it
-    /// the next is scheduled here; when no slot is left, the board is full and the round is lost
-    /// as PuckController loses it at MaxCountOfPucks.
+    /// the next is scheduled here; when no slot is left, the board is full, and PuckController's
+    /// CheckCanMoving schedules the loss check as for any full board.
     /// </summary>
     public void GeneratePuck()
     {
@@ -134,11 +134,9 @@ public class GamePlayObjectsGenerator : MimelixMonoBehaviour
             {
                 PucksPauseController.Instance.InvokeTimer(pucks.gameObject, pucks.CallGenerationPuck, pucks.SecondToNextGeneratingInTimeGeneratingMode);
             }
-            else if (pucks.IsPuckCanMoving)
+            else
             {
-                pucks.IsPuckCanMoving = false;
-                PucksPauseController.Instance.CancelInvokeTimer(pucks.gameObject, pucks.Loosing);
-                PucksPauseController.Instance.InvokeTimer(pucks.gameObject, pucks.Loosing, 3.3f);
+                pucks.CheckCanMoving();
             }
         }
     }

@@ -18,6 +18,11 @@ public class PuckController: MimelixMonoBehaviour {
         get { return mIsPuckCanMoving; }
         set { mIsPuckCanMoving = value; }
     }
+
+    /// <summary>Whether the board takes another piece: fewer pucks than MaxCountOfPucks and a free slot.</summary>
+    private bool HasRoom {
+        get { return PucksCount < MaxCountOfPucks && GamePlayObjectsGenerator.Instance.HasFreeSlot(); }
+    }
     #endregion
 
     #region Instances
@@ -268,24 +273,23 @@ public class PuckController: MimelixMonoBehaviour {
 
     /// <summary>
     /// Re-checks the loss condition after a delay. If the mode's resource is still available and
-    /// the board has room (fewer pucks than MaxCountOfPucks and a free slot), play resumes.
-    /// Otherwise every pending timer and spawn is cleared before the loss screen is shown.
-    /// BlitzMode and TimeGenerationMode have no recovery branch and always lose here.
+    /// the board has room (HasRoom), play resumes. Otherwise every pending timer and spawn is
+    /// cleared before the loss screen is shown. BlitzMode and TimeGenerationMode have no recovery branch and always lose here.
     /// </summary>
     public void Loosing() {
         if( GameMode == GameMode.Full ) {
-            if( PucksCount < MaxCountOfPucks && GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
+            if( HasRoom ) {
                 IsPuckCanMoving = true;
                 PucksPauseController.Instance.CancelInvokeTimer( gameObject );
                 return;
             }
         } else if( GameMode == GameMode.LimitMoveMode ) {
-            if( limitCountOfMoves > 0 && PucksCount < MaxCountOfPucks && GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
+            if( limitCountOfMoves > 0 && HasRoom ) {
                 IsPuckCanMoving = true;
                 return;
             }
         } else if( GameMode == GameMode.TimerMode ) {
-            if( mTimer > 0 && PucksCount < MaxCountOfPucks && GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
+            if( mTimer > 0 && HasRoom ) {
                 IsPuckCanMoving = true;
                 return;
             }
@@ -301,15 +305,16 @@ public class PuckController: MimelixMonoBehaviour {
         SavePauseController.Instance.CancelInvokeTimer();
         GUIController.Instance.LooseGame();
     }
-    #region PrivateMethods
+
     /// <summary>
-    /// Spawn callback. A full board (MaxCountOfPucks, or no free slot) schedules a delayed loss
-    /// check. During the first generation, nothing is spawned until the queued spawns run out.
+    /// Spawn callback, and the time-generating mode's when no piece can be placed. A full board (no
+    /// HasRoom) schedules a delayed loss check. During the first generation, nothing is spawned
+    /// until the queued spawns run out.
     /// </summary>
-    private void CheckCanMoving() {
+    public void CheckCanMoving() {
         pucks = PoolManagerPuck.Instance.SelfTransform.GetComponentsInChildren<PuckGeneric>();
 
-        if( PucksCount >= MaxCountOfPucks || !GamePlayObjectsGenerator.Instance.HasFreeSlot() ) {
+        if( !HasRoom ) {
             IsPuckCanMoving = false;
             PucksPauseController.Instance.CancelInvokeTimer( gameObject, Loosing );
             PucksPauseController.Instance.InvokeTimer( gameObject, Loosing, 3.3f );
@@ -322,6 +327,7 @@ public class PuckController: MimelixMonoBehaviour {
         }
     }
 
+    #region PrivateMethods
     /// <summary>
     /// Keeps a single persistent instance across scene loads. Duplicates are destroyed, and the
     /// Instance getter falls back to a scene search before Awake runs.
