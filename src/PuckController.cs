@@ -274,7 +274,8 @@ public class PuckController: MimelixMonoBehaviour {
     /// <summary>
     /// Re-checks the loss condition after a delay. If the mode's resource is still available and
     /// the board has room (HasRoom), play resumes. Otherwise every pending timer and spawn is
-    /// cleared before the loss screen is shown. BlitzMode and TimeGenerationMode have no recovery branch and always lose here.
+    /// cleared before the loss screen is shown. BlitzMode and TimeGenerationMode have no recovery
+    /// branch and always lose here.
     /// </summary>
     public void Loosing() {
         if( GameMode == GameMode.Full ) {
