@@ -18,8 +18,7 @@ public class Initializator : MimelixMonoBehaviour
         {
             #if UNITY_ANDROID
             return ((GooglePlayGames.PlayGamesPlatform)Social.Active).GetUserId();
-            #endif
-            #if UNITY_IOS
+            #else
             return Social.localUser.id;
             #endif
         }
@@ -166,7 +165,7 @@ public class Initializator : MimelixMonoBehaviour
     public void LogOut()
     {
         #if UNITY_ANDROID
-        if (!Social.localUser.authenticated)
+        if (Social.localUser.authenticated)
         ((GooglePlayGames.PlayGamesPlatform)Social.Active).SignOut();
         #endif
     }

@@ -37,6 +37,10 @@ public class ServiceTests
         Assert.Contains("App42 FindDocumentByKeyValue name=ann: ok", world.Output);
         Assert.Equal("120", Value("Parameter.Gameplay.BestScore"));
         Assert.Equal("ann", PlayerPrefs.GetString("KEY_FOR_CURRENT_USER"));
+
+        // logging out signs the player out
+        Initializator.Instance.LogOut();
+        Assert.False(Social.localUser.authenticated);
         Assert.Empty(Debug.Exceptions);
     }, "GAME_PLAYER=ann");
 
