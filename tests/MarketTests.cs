@@ -148,6 +148,7 @@ public class MarketTests
     {
         using var world = new World();
         world.Do("wait 1.5", "click Button.Shop", "click Button.Market.Tab.Bonus");
+        Assert.Contains("NativeXCore.initialization: app 28269", world.Output);
         Assert.Contains("showReadyAd: Player Generated Event: shown", world.Do("click Button.Market.Video"));
         Assert.Contains("showReadyAd: Store Open: shown", world.Do("click Button.Market.Offers"));
         Assert.DoesNotContain("showReadyAd", world.Do("click Button.Market.Offers"));
