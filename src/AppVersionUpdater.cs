@@ -12,7 +12,7 @@ public class AppVersionUpdater : MonoBehaviour
 
 	string pathForUpdate = string.Empty;
 
-	string _hostAPI = "http://api.updates.example/";
+	string _hostAPI = "https://api.updates.example/";
 	string _externalIpAddressHost = "http://checkip.dyndns.org";
 	string _locationApiHost = "http://freegeoip.net/json/{0}";
 	string _username = "updater@updates.example";

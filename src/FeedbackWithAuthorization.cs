@@ -9,7 +9,7 @@ using Alvonor.Core;
 
 public class FeedbackWithAuthorization : MonoBehaviour
 {
-	private string _hostAPI = "http://api.feedback-service.example/";
+	private string _hostAPI = "https://api.feedback-service.example/";
 	private string _username = "user@mail.example";
 	private string _password = "YOUR_PASSWORD";
 
