@@ -24,7 +24,10 @@ namespace Alvonor.Templates
 				mAction = action;
 				
 				if (gameObject.activeInHierarchy)
+				{
 					mAction();
+					mAction = null;
+				}
 			}
 
 			/// <summary>
