@@ -32,12 +32,11 @@ namespace Alvonor.Templates
             {
                 // The panel is activated first so the hide animation or trigger can play on it.
                 mCurrentPanel.gameObject.SetActive( true );
-                // A numeric string is a step for the default Hide trigger. On this path HideAfter
-                // is not called, so the panel is not hidden once the animation ends.
+                // A numeric string is a step for the default Hide trigger.
                 if ( XNumber.IsNumber( animationOrTriggerOrStep ) )
                 {
-                    mCurrentPanel.gameObject.SetAnimatorTrigger( Animator.StringToHash( DEFAULT_TRIGGER ),
-                                                               XObject.CastConvertTo<float>( animationOrTriggerOrStep ) );
+                    mCurrentPanel.HideAfter( mCurrentPanel.gameObject.SetAnimatorTrigger( Animator.StringToHash( DEFAULT_TRIGGER ),
+                                                               XObject.CastConvertTo<float>( animationOrTriggerOrStep ) ) );
                 }
                 else
                 {
