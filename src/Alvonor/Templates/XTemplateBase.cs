@@ -88,6 +88,8 @@ namespace Alvonor.Templates
                 if(nameAttribute != null && bindAttribute != null) {
                     // Find prefab:
                     var prefabNode = FindNode(bindAttribute.Value);
+                    if(prefabNode == null)
+                        continue;
                     // The prefab is deactivated so it stays hidden, and the replica below starts
                     // inactive too, so neither is shown before ShownAfter.
                     prefabNode.SetActive(false);
@@ -103,6 +105,8 @@ namespace Alvonor.Templates
 
                     // Add new template for node:
                     var template = InstantiateTemplate(replicaNode, child.Name);
+                    if(template == null)
+                        continue;
                     AddTemplate(template);
                     // The template's name is its GameObject's name, so this renames the replica
                     // for later lookups by name.
@@ -115,9 +119,13 @@ namespace Alvonor.Templates
                 else if(bindAttribute != null) {
                     // Find node:
                     var node = FindNode(bindAttribute.Value);
+                    if(node == null)
+                        continue;
 
                     // Add new template for node
                     var template = InstantiateTemplate(node, child.Name);
+                    if(template == null)
+                        continue;
                     AddTemplate(template);
                     // No new object is created here, so the template is added to the existing
                     // bound node, which may already hold other templates.
@@ -135,6 +143,8 @@ namespace Alvonor.Templates
 
                     // Add new template for node:
                     var template = InstantiateTemplate(node, child.Name);
+                    if(template == null)
+                        continue;
                     AddTemplate(template);
                     template.name = nameAttribute.Value;
                     template.BuildChildren(child);
@@ -145,6 +155,8 @@ namespace Alvonor.Templates
                 else {
                     // With neither attribute the template is added to this node's own GameObject.
                     var template = InstantiateTemplate(gameObject, child.Name);
+                    if(template == null)
+                        continue;
                     AddTemplate(template);
                     template.BuildChildren(child);
                     template.OnBuild();
@@ -225,10 +237,14 @@ namespace Alvonor.Templates
 
         /// <summary>
         /// OnHide runs after the delay, then two end-of-frame waits pass before deactivation, so
-        /// OnHide's effects get frames to apply. The handle is kept so ShownAfter can cancel it.
+        /// OnHide's effects get frames to apply. The handle is kept so ShownAfter, or a later
+        /// HideAfter, can cancel it.
         /// </summary>
         public void HideAfter(float delay = 0.0f)
         {
+            if(mHideAfterCoroutine != null)
+                mHideAfterCoroutine.Destroy();
+
             mHideAfterCoroutine = XCoroutine.Invoke
             (
                 XCoroutine.Action(
@@ -403,11 +419,11 @@ namespace Alvonor.Templates
         {
             if(mIsLoaded.HasValue == false)
                 return;
-            if(pauseStatus == true && mIsLoaded == false) {
+            if(pauseStatus == false && mIsLoaded == false) {
                 OnLoad();
                 mIsLoaded = true;
             }
-            if(pauseStatus == false && mIsLoaded == true) {
+            if(pauseStatus == true && mIsLoaded == true) {
                 OnSave();
                 mIsLoaded = false;
             }
@@ -429,7 +445,7 @@ namespace Alvonor.Templates
 
         /// <summary>
         /// Searches this node and everything below by name, ignoring case; logs and returns null
-        /// when not found, and callers then use the null result.
+        /// when not found, and BuildChildren then skips that tag.
         /// </summary>
         private GameObject FindNode(System.String name)
         {
@@ -450,7 +466,8 @@ namespace Alvonor.Templates
         }
 
         /// <summary>
-        /// The XML tag name is resolved as a type name; every failure logs and returns null.
+        /// The XML tag name is resolved as a type name; every failure logs and returns null, and
+        /// BuildChildren then skips that tag.
         /// </summary>
         private XTemplateBase InstantiateTemplate(GameObject go, System.String name)
         {
