@@ -87,10 +87,19 @@ namespace Alvonor.Templates
                 Server.Get(Url,
                     (WWW www) =>
                     {
-                        // A null or malformed body makes this throw or return null inside the
-                        // callback, so neither the success nor the error branch runs.
-                        ModelResponse dserObject = JsonConvert.DeserializeObject<ModelResponse>(www.text);
-                        if (dserObject.Success)
+                        // A null or malformed body throws and an empty one gives null; either way
+                        // OnShowError runs.
+                        ModelResponse dserObject;
+                        try
+                        {
+                            dserObject = JsonConvert.DeserializeObject<ModelResponse>(www.text);
+                        }
+                        catch (Exception exception)
+                        {
+                            OnShowError(exception.Message, state);
+                            return;
+                        }
+                        if (dserObject != null && dserObject.Success)
                         {
                             if (!dserObject.AdsName.IsNullOrEmpty())
                             {

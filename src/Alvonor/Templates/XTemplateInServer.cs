@@ -94,10 +94,17 @@ namespace Alvonor.Templates
 
 				StartCoroutine(WaitForRequest(www, (w) =>
 				{
-					// Expects a JSON object of string values with an "access_token" key. Parsing
-					// is not guarded, so a body without that key throws inside the coroutine and
-					// neither callback runs.
-					mAccessToken = JsonConvert.DeserializeObject<Dictionary<string, string>>(w.text)["access_token"].ToString();
+					// Expects a JSON object of string values with an "access_token" key; any other
+					// body goes to onerror.
+					try
+					{
+						mAccessToken = JsonConvert.DeserializeObject<Dictionary<string, string>>(w.text)["access_token"].ToString();
+					}
+					catch (Exception exception)
+					{
+						onerror(exception.Message);
+						return;
+					}
 					if (onsuccess != null) { onsuccess(mAccessToken); }
 				}, onerror));
 			}
