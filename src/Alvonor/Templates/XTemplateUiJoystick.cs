@@ -143,25 +143,25 @@ namespace Alvonor.Templates
 			XLog.Out("[TEMPLATE] XTemplateUiJoystick.OnBeginDrag(...)");
 
 			mIsDragged = true;
+			mDragCoords = pointer.position;
+
+			if (!mUsedPointerIds.Contains(pointer.pointerId))
+			{
+				mUsedPointerIds.Add(pointer.pointerId);
+			}
 
 			// Only one tween loop runs at a time. A new drag during the return glide is picked up
-			// by the existing loop through IsDragged.
+			// by the existing loop through IsDragged and DragCoords.
 			if (!IsTweenerAlive)
 			{
 				RectTransform fore = mForeground;
 				float radius = mForegroundMoveRadius;
-				mDragCoords = pointer.position;
 				XTemplateUiJoystick root = this;
 				XIInterpolator interpolatorX = null;
 				XIInterpolator interpolatorY = null;
 				float returnTime = Time;
 				string axixXname = mAxisX;
 				string axixYname = mAxisY;
-
-				if (!mUsedPointerIds.Contains(pointer.pointerId))
-				{
-					mUsedPointerIds.Add(pointer.pointerId);
-				}
 
 				XCoroutine.ICoroutine whileCondition = XCoroutine.Action(XCoroutine.Create(), () => { IsTweenerAlive = true; });
 
