@@ -94,6 +94,12 @@ namespace Alvonor.Templates
                 value = XSerializer.Deserialize(value.ToString());
             }
 
+            // A value outside Min..Max is clamped to the bound it crosses.
+            if (mParameterMin.Value is IComparable && (mParameterMin.Value as IComparable).CompareTo(value) > 0)
+                value = mParameterMin.Value;
+            if (mParameterMax.Value is IComparable && (mParameterMax.Value as IComparable).CompareTo(value) < 0)
+                value = mParameterMax.Value;
+
             // An equal value returns here, so no OnChange is raised.
             if (mParameterValue.Equals(value) == true) return;
 
@@ -117,7 +123,7 @@ namespace Alvonor.Templates
 
             mParameterMin.Value = minValue;
 
-            if (minValue.Equals(Value) == true) return;
+            if (object.Equals(minValue, Value) == true) return;
 
             if (!(minValue is IComparable)) return;
             // A new Min above the current value raises it through the Value setter, which also
@@ -139,7 +145,7 @@ namespace Alvonor.Templates
 
             mParameterMax.Value = maxValue;
 
-            if (maxValue.Equals(Value) == true) return;
+            if (object.Equals(maxValue, Value) == true) return;
 
             if (!(maxValue is IComparable)) return;
             // A new Max below the current value lowers it. For example, with Value 12, setting Max
