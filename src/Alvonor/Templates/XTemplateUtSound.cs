@@ -57,7 +57,7 @@ namespace Alvonor.Templates
                 // A numeric string sets the value on whichever parameter is currently held.
                 if (XNumber.IsNumber(parameter))
                 {
-                    mVolume.Value = (float)XNumber.AsNumber(volume);
+                    mVolume.Value = System.Convert.ToSingle(XNumber.AsNumber(volume));
                 }
                 else if (XParameter.IsParameter(parameter))
                 {
@@ -76,7 +76,7 @@ namespace Alvonor.Templates
             }
             else if (XNumber.IsNumber(volume))
             {
-                mVolume.Value = (float)volume;
+                mVolume.Value = System.Convert.ToSingle(volume);
             }
             else
             {
