@@ -385,7 +385,7 @@ namespace Alvonor.Templates
 					return;
 				}
 				
-				mTemplate.gameObject.SetAnimatorParameter(parameterHash, value1, (float)value2, value3);
+				mTemplate.gameObject.SetAnimatorParameter(parameterHash, value1, System.Convert.ToSingle(value2), value3);
 			}
 			else
 			{
