@@ -38,7 +38,10 @@ namespace Alvonor.Templates {
 			yield return www;
 
 			XLog.Out(www.text);
-			onResponse(www.text);
+			// A failed request is not answered, so nothing is parsed or cached from it and the next
+			// GetVersion asks again.
+			if (string.IsNullOrEmpty(www.error))
+				onResponse(www.text);
 		}
 
 
