@@ -113,6 +113,10 @@ namespace Alvonor.Templates
                         mReloadCoroutine = null;
                     }
 
+                    // The handlers go with OnDestroy, so a load still under way is never answered;
+                    // the queue starts empty again for the loads of the next OnInit.
+                    mQueue.Clear();
+
                     mTemplate.RemoveGeneral(ShowState.Skippable);
                     mTemplate.RemoveGeneral(ShowState.Rewardable);
                 }
@@ -146,80 +150,78 @@ namespace Alvonor.Templates
         private void Awake()
         {
             mLoadManager = new LoadManager(this);
+        }
 
-            // Handlers are added in Awake and never removed, so they live as long as the static
-            // events.
-            InMobiAndroidManager.onInterstitialLoadedEvent += () =>
+        private void OnInterstitialLoadedEvent()
+        {
+            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialLoadedEvent");
+
+            mLoadManager.OnLoadSuccessful();
+        }
+
+        private void OnInterstitialFailedEvent(string message)
+        {
+            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialFailedEvent: '{0}'", message);
+
+            mLoadManager.OnLoadFailed();
+        }
+
+        private void OnShowInterstitialScreenEvent()
+        {
+            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onShowInterstitialScreenEvent");
+        }
+
+        private void OnDismissInterstitialScreenEvent()
+        {
+            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onDismissInterstitialScreenEvent.");
+
+            // After the ad closes, the same kind is reloaded for the next show, before the
+            // result is reported.
+            mLoadManager.Load(CurrentShowState);
+            // Closing reports Unviewed; a reward or interaction reported earlier comes through
+            // its own event.
+            OnViewed(ViewedState.Unviewed);
+        }
+
+        private void OnInterstitialInteractionEvent(Dictionary<string, object> dict)
+        {
+            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialInteractionEvent");
+
+            if (dict != null)
             {
-                XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialLoadedEvent");
+                dict
+                    .ToList()
+                    .ForEach(kv =>
+                    {
+                        XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] key='{0}', value='{1}'", kv.Key, kv.Value);
+                    });
+            }
 
-                mLoadManager.OnLoadSuccessful();
-            };
+            OnViewed(ViewedState.Viewed);
+        }
 
-            InMobiAndroidManager.onInterstitialFailedEvent += (string message) =>
+        private void OnInterstitialLeaveApplicationEvent()
+        {
+            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialLeaveApplicationEvent");
+
+            OnViewed(ViewedState.Unviewed);
+        }
+
+        private void OnInterstitialAdRewardActionCompletedEvent(Dictionary<string, object> dict)
+        {
+            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialAdRewardActionCompletedEvent");
+
+            if (dict != null)
             {
-                XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialFailedEvent: '{0}'", message);
+                dict
+                    .ToList()
+                    .ForEach(kv =>
+                    {
+                        XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] key='{0}', value='{1}'", kv.Key, kv.Value);
+                    });
+            }
 
-                mLoadManager.OnLoadFailed();
-            };
-
-            InMobiAndroidManager.onShowInterstitialScreenEvent += () =>
-            {
-                XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onShowInterstitialScreenEvent");
-            };
-
-            InMobiAndroidManager.onDismissInterstitialScreenEvent += () =>
-            {
-                XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onDismissInterstitialScreenEvent.");
-
-                // After the ad closes, the same kind is reloaded for the next show, before the
-                // result is reported.
-                mLoadManager.Load(CurrentShowState);
-                // Closing reports Unviewed; a reward or interaction reported earlier comes through
-                // its own event.
-                OnViewed(ViewedState.Unviewed);
-            };
-
-            InMobiAndroidManager.onInterstitialInteractionEvent += (Dictionary<string, object> dict) =>
-            {
-                XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialInteractionEvent");
-
-                if (dict != null)
-                {
-                    dict
-                        .ToList()
-                        .ForEach(kv =>
-                        {
-                            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] key='{0}', value='{1}'", kv.Key, kv.Value);
-                        });
-                }
-
-                OnViewed(ViewedState.Viewed);
-            };
-
-            InMobiAndroidManager.onInterstitialLeaveApplicationEvent += () =>
-            {
-                XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialLeaveApplicationEvent");
-
-                OnViewed(ViewedState.Unviewed);
-            };
-
-            InMobiAndroidManager.onInterstitialAdRewardActionCompletedEvent += (Dictionary<string, object> dict) =>
-            {
-                XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] InMobiAndroidManager.onInterstitialAdRewardActionCompletedEvent");
-
-                if (dict != null)
-                {
-                    dict
-                        .ToList()
-                        .ForEach(kv =>
-                        {
-                            XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] key='{0}', value='{1}'", kv.Key, kv.Value);
-                        });
-                }
-
-                OnViewed(ViewedState.ViewedWithReward);
-            };
+            OnViewed(ViewedState.ViewedWithReward);
         }
 
         public override bool IsReady(ShowState state)
@@ -248,6 +250,16 @@ namespace Alvonor.Templates
             EnableLogGeneral();
 
             InMobiAndroid.init(AccountId, new Dictionary<string, string>());
+
+            // The handlers are removed again in OnDestroy, so they must be the same method groups
+            // added here; an old object's handlers never outlive it.
+            InMobiAndroidManager.onInterstitialLoadedEvent += OnInterstitialLoadedEvent;
+            InMobiAndroidManager.onInterstitialFailedEvent += OnInterstitialFailedEvent;
+            InMobiAndroidManager.onShowInterstitialScreenEvent += OnShowInterstitialScreenEvent;
+            InMobiAndroidManager.onDismissInterstitialScreenEvent += OnDismissInterstitialScreenEvent;
+            InMobiAndroidManager.onInterstitialInteractionEvent += OnInterstitialInteractionEvent;
+            InMobiAndroidManager.onInterstitialLeaveApplicationEvent += OnInterstitialLeaveApplicationEvent;
+            InMobiAndroidManager.onInterstitialAdRewardActionCompletedEvent += OnInterstitialAdRewardActionCompletedEvent;
 
             // The first loads and the event-dispatching manager object are deferred by the minimum
             // period instead of starting at once.
@@ -287,6 +299,14 @@ namespace Alvonor.Templates
         protected override void OnDestroy()
         {
             XLog.Out("[TEMPLATE] [IN] [AD] [INMOBI] XTemplateInAdInMobi.OnDestroy");
+
+            InMobiAndroidManager.onInterstitialLoadedEvent -= OnInterstitialLoadedEvent;
+            InMobiAndroidManager.onInterstitialFailedEvent -= OnInterstitialFailedEvent;
+            InMobiAndroidManager.onShowInterstitialScreenEvent -= OnShowInterstitialScreenEvent;
+            InMobiAndroidManager.onDismissInterstitialScreenEvent -= OnDismissInterstitialScreenEvent;
+            InMobiAndroidManager.onInterstitialInteractionEvent -= OnInterstitialInteractionEvent;
+            InMobiAndroidManager.onInterstitialLeaveApplicationEvent -= OnInterstitialLeaveApplicationEvent;
+            InMobiAndroidManager.onInterstitialAdRewardActionCompletedEvent -= OnInterstitialAdRewardActionCompletedEvent;
 
             mLoadManager.OnDestroy();
         }
