@@ -53,8 +53,8 @@ namespace Alvonor.Core {
 		};
 		private static readonly HashSet<TypeCode> FractionalTypes = new HashSet<TypeCode> { TypeCode.Decimal, TypeCode.Double, TypeCode.Single };
 		private static readonly HashSet<TypeCode> IntegerTypes = new HashSet<TypeCode> { TypeCode.Byte, TypeCode.Int16, TypeCode.Int32, TypeCode.Int64, TypeCode.SByte, TypeCode.UInt16, TypeCode.UInt32, TypeCode.UInt64 };
-		private static readonly HashSet<TypeCode> SignedTypes = new HashSet<TypeCode> { TypeCode.Decimal, TypeCode.Double, TypeCode.Int16, TypeCode.Int32, TypeCode.Int64, TypeCode.Single };
-		private static readonly HashSet<TypeCode> UnsignedTypes = new HashSet<TypeCode> { TypeCode.Byte, TypeCode.SByte, TypeCode.UInt16, TypeCode.UInt32, TypeCode.UInt64 };
+		private static readonly HashSet<TypeCode> SignedTypes = new HashSet<TypeCode> { TypeCode.Decimal, TypeCode.Double, TypeCode.Int16, TypeCode.Int32, TypeCode.Int64, TypeCode.SByte, TypeCode.Single };
+		private static readonly HashSet<TypeCode> UnsignedTypes = new HashSet<TypeCode> { TypeCode.Byte, TypeCode.UInt16, TypeCode.UInt32, TypeCode.UInt64 };
 		/// <summary>
 		/// When both source and target codes are in this set, CastExplicit hands the value to
 		/// Convert.ChangeType.
@@ -66,11 +66,14 @@ namespace Alvonor.Core {
 		/// </summary>
 		private static readonly Dictionary<Type, MethodInfo> TryParseCache = new Dictionary<Type, MethodInfo> ();
 		/// <summary>
-		/// Per declaring type, its public static op_Implicit methods keyed by return type;
-		/// CastImplicit only reads this, so CanCastImplicit must have filled it first.
+		/// Per declaring type, its public static op_Implicit methods that take that type, keyed by
+		/// return type; the To caches hold those that return the declaring type, keyed by parameter
+		/// type. CastImplicit only reads these, so CanCastImplicit must have filled them first.
 		/// </summary>
 		private static readonly Dictionary<Type, Dictionary<Type, MethodInfo>> ImplicitConvertionCache = new Dictionary<Type, Dictionary<Type, MethodInfo>> ();
+		private static readonly Dictionary<Type, Dictionary<Type, MethodInfo>> ImplicitConvertionToCache = new Dictionary<Type, Dictionary<Type, MethodInfo>> ();
 		private static readonly Dictionary<Type, Dictionary<Type, MethodInfo>> ExplicitConvertionCache = new Dictionary<Type, Dictionary<Type, MethodInfo>> ();
+		private static readonly Dictionary<Type, Dictionary<Type, MethodInfo>> ExplicitConvertionToCache = new Dictionary<Type, Dictionary<Type, MethodInfo>> ();
 		/// <summary>
 		/// Determines whether can cast parse the specified From To.
 		/// </summary>
@@ -151,15 +154,15 @@ namespace Alvonor.Core {
 
 			Dictionary<Type, MethodInfo> mis1;
 			if (!XCast.ImplicitConvertionCache.TryGetValue (from, out mis1)) {
-				mis1 = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit").ToDictionary (mi => mi.ReturnType, mi => mi);
+				mis1 = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit" && mi.GetParameters () [0].ParameterType == from).ToDictionary (mi => mi.ReturnType, mi => mi);
 
 				XCast.ImplicitConvertionCache [from] = mis1;
 			}
 			Dictionary<Type, MethodInfo> mis2;
-			if (!XCast.ImplicitConvertionCache.TryGetValue (to, out mis2)) {
-				mis2 = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit").ToDictionary (mi => mi.ReturnType, mi => mi);
+			if (!XCast.ImplicitConvertionToCache.TryGetValue (to, out mis2)) {
+				mis2 = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit" && mi.ReturnType == to).ToDictionary (mi => mi.GetParameters () [0].ParameterType, mi => mi);
 
-				XCast.ImplicitConvertionCache [to] = mis2;
+				XCast.ImplicitConvertionToCache [to] = mis2;
 			}
 
 			if (mis1.ContainsKey (to)) {
@@ -194,15 +197,15 @@ namespace Alvonor.Core {
 
 			Dictionary<Type, MethodInfo> mis1;
 			if (!XCast.ExplicitConvertionCache.TryGetValue (from, out mis1)) {
-				mis1 = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit").ToDictionary (mi => mi.ReturnType, mi => mi);
+				mis1 = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit" && mi.GetParameters () [0].ParameterType == from).ToDictionary (mi => mi.ReturnType, mi => mi);
 
 				XCast.ExplicitConvertionCache [from] = mis1;
 			}
 			Dictionary<Type, MethodInfo> mis2;
-			if (!XCast.ExplicitConvertionCache.TryGetValue (to, out mis2)) {
-				mis2 = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit").ToDictionary (mi => mi.ReturnType, mi => mi);
+			if (!XCast.ExplicitConvertionToCache.TryGetValue (to, out mis2)) {
+				mis2 = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit" && mi.ReturnType == to).ToDictionary (mi => mi.GetParameters () [0].ParameterType, mi => mi);
 
-				XCast.ExplicitConvertionCache [to] = mis2;
+				XCast.ExplicitConvertionToCache [to] = mis2;
 			}
 
 			if (mis1.ContainsKey (to)) {
@@ -339,7 +342,7 @@ namespace Alvonor.Core {
 					}
 					MethodInfo miTo;
 					Dictionary<Type, MethodInfo> methodsTo;
-					if (XCast.ImplicitConvertionCache.TryGetValue (to, out methodsTo) && methodsTo.TryGetValue (from.GetType (), out miTo)) {
+					if (XCast.ImplicitConvertionToCache.TryGetValue (to, out methodsTo) && methodsTo.TryGetValue (from.GetType (), out miTo)) {
 						// The target argument is ignored for a static method.
 						return miTo.Invoke (to, new [] { from });
 					}
@@ -386,7 +389,7 @@ namespace Alvonor.Core {
 				}
 				MethodInfo miTo;
 				Dictionary<Type, MethodInfo> methodsTo;
-				if (XCast.ExplicitConvertionCache.TryGetValue (to, out methodsTo) && methodsTo.TryGetValue (from.GetType (), out miTo)) {
+				if (XCast.ExplicitConvertionToCache.TryGetValue (to, out methodsTo) && methodsTo.TryGetValue (from.GetType (), out miTo)) {
 					return miTo.Invoke (to, new [] { from });
 				}
 			}
@@ -533,9 +536,9 @@ namespace Alvonor.Core {
 					} else if (fromTypeCode == TypeCode.Single && toTypeCode == TypeCode.Decimal) {
 						return false;
 					} else if (fromTypeCode == TypeCode.Decimal) {
-						Decimal _from = Convert.ToDecimal (from);
-						Decimal _toMax = Convert.ToDecimal (XCast.GetMaxValue (to));
-						Decimal _toMin = Convert.ToDecimal (XCast.GetMinValue (to));
+						Double _from = Convert.ToDouble (from);
+						Double _toMax = Convert.ToDouble (XCast.GetMaxValue (to));
+						Double _toMin = Convert.ToDouble (XCast.GetMinValue (to));
 
 						return _toMin <= _from && _from <= _toMax;
 					} else {
