@@ -257,7 +257,7 @@ namespace Alvonor.Core
 				if(result != null)
 					tuple.Item2 = result;
 				else
-					XLog.OutError("[CORE] XBinder.Bind() - Not possible to Bind Value '{0}' of Type '{1}' to Member with name '{2}' by the Binder of Type '{3}' on Object of Type '{4}'!", value, value.GetType(), member.Name, mapper.GetType().Name, info.Type.Name);
+					XLog.OutError("[CORE] XBinder.Bind() - Not possible to Bind Value '{0}' of Type '{1}' to Member with name '{2}' by the Binder of Type '{3}' on Object of Type '{4}'!", value, value != null ? value.GetType() : null, member.Name, mapper.GetType().Name, info.Type.Name);
 			}
 			return info;
 		}
