@@ -604,9 +604,8 @@ public static class XCoroutine
                 yield return true;
             }
 
-            // Unlike the non-generic version, this sends the value at the accumulated time, which
-            // may lie past Length.
-            mAction(mSource.Result, mInterpolator.Interpolate(mBaseTime));
+            // Like the non-generic version, ends by sending the value at the last position.
+            mAction(mSource.Result, mInterpolator.Interpolate(mInterpolator.Positions.LastOrDefault()));
 
             yield return true;
         }
