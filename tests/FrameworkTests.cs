@@ -1,4 +1,5 @@
 using System.Linq;
+using Alvonor.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using UTXmlParser;
@@ -227,6 +228,30 @@ public class FrameworkTests
         world.Do("click Button.Play", "wait 0.1");
         Assert.Equal("Press", Scene.Find("Button.Play").GetComponent<Animation>().clip.name);
         Assert.Equal("Menu.Main is inactive", world.Print("Menu.Main"));
+    });
+
+    [Fact]
+    public void AToggledAnimationStartsWhileAnotherClipPlaysOnTheObject() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        TemplateUtResource.FindResource("Animation.Blink").AsAnimation.length = 1f;
+        TemplateUtResource.FindResource("Animation.Slide").AsAnimation.length = 1f;
+        Run("Ut.Animation.Play('Group.Main.Side','Animation.Blink')");
+        world.Do("click Button.Menu", "wait 0.5");
+        Animation animation = Scene.Find("Group.Main.Side").GetComponent<Animation>();
+        Assert.True(animation.IsPlaying("Slide"));
+        Assert.False(animation.IsPlaying("Blink"));
+    });
+
+    [Fact]
+    public void AnInterpolationAfterAStepEndsOnItsLastValue() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        float last = -1f;
+        XCoroutine.Invoke(XCoroutine.Interpolate(XCoroutine.Function(XCoroutine.Create(), () => 0),
+            new XInterpolatorSpline { { 1f, 0f }, { 3f, 1f } }, (_, value) => last = value));
+        world.Do("wait 3");
+        Assert.Equal(1f, last);
     });
 
     [Fact]

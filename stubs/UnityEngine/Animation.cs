@@ -197,6 +197,8 @@ namespace UnityEngine
 
         public bool isPlaying => mNames.Any(n => this[n].Playing);
 
+        public bool IsPlaying(string name) => this[name] != null && this[name].Playing;
+
         public bool Play() => clip != null && Play(mNames.Contains(clip.name) ? clip.name : AddDefault());
 
         string AddDefault()

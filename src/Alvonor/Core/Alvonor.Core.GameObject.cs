@@ -156,9 +156,9 @@ namespace Alvonor.Core
 			}
 
 			var state = gameObject.GetComponent<Animation>()[clip.name];
-			// IsPlayed reads Animation.isPlaying, which is true when any clip on the component
-			// plays, not only this one.
-			if (gameObject.IsPlayed()) {
+			// Only a playing state of this clip is turned around; another clip that plays is
+			// stopped by the Play below.
+			if (gameObject.GetComponent<Animation>().IsPlaying(clip.name)) {
 				if (direction == PlayDirection.Forward) {
 					state.speed = XMath.One;
 					return clip.length - state.time;
