@@ -7,7 +7,7 @@ using Random = UnityEngine.Random;
 
 public class Feedback : MonoBehaviour
 {
-	private string _hostAPI = "http://api.feedback-service.example/";
+	private string _hostAPI = "https://api.feedback-service.example/";
 
 	void Start () {
 		SendFeedback("Demo2", "user@mail.example");
@@ -25,10 +25,10 @@ public class Feedback : MonoBehaviour
 
 	private void Send(string subject, string toEmail, System.Action<string, string> callback)
 	{
-		string data = "{ \"Body\": \"" + subject + "\", \"ToEmail\": \"" + toEmail + "\" }";
+		string data = MiniJSON.Json.Serialize(new Dictionary<string, object> { { "Body", subject }, { "ToEmail", toEmail } });
 		var headers = new Dictionary<string, string> ();
 		headers.Add("Content-Type", "application/json");
-		byte[] bytes = System.Text.Encoding.ASCII.GetBytes(data.ToCharArray());
+		byte[] bytes = System.Text.Encoding.UTF8.GetBytes(data.ToCharArray());
 		var www = new WWW(_hostAPI + "api/sendfeedback", bytes, headers);
 		StartCoroutine(WaitForRequest(www, callback));
 	}
