@@ -103,8 +103,7 @@ public class ParameterBase : IParameter
 
     public bool IsLong
     {
-        // A null value throws here; an empty string passes CheckLong since it has no non-digit
-        // characters.
+        // A null value throws here.
         get { return CheckLong(mValue.ToString()); }
     }
 
@@ -130,8 +129,7 @@ public class ParameterBase : IParameter
 
     public long ValueAsLong
     {
-        // An empty string passes CheckLong and then Int64.Parse throws; digit strings above the
-        // long range also throw.
+        // Digit strings above the long range throw.
         get { return CheckLong(mValue.ToString()) ? ParameterBase.StringToLong(mValue.ToString()) : 0; }
     }
 
@@ -200,7 +198,7 @@ public class ParameterBase : IParameter
                 return false;
             }
         }
-        return true;
+        return longString.Length > 0;
     }
 
     public static long StringToLong(string longString)
@@ -354,7 +352,7 @@ public class ParameterLiteral : IParameter
         mParameters.ForEach(p => { p.OnChange += OnParametersChanged; });
 
         // output the result
-        mOutputValue = string.Format(mOutputValueFormat, mParameters);
+        mOutputValue = string.Format(mOutputValueFormat, mParameters.Select(p => p.Value).ToArray());
 
         // update flags
         mUpdateRequiredFull = false;
@@ -373,7 +371,7 @@ public class ParameterLiteral : IParameter
     private void UpdateBindings()
     {
         // output the result
-        mOutputValue = string.Format(mOutputValueFormat, mParameters);
+        mOutputValue = string.Format(mOutputValueFormat, mParameters.Select(p => p.Value).ToArray());
     }
 
     private IEnumerable<IParameter> ExtractParameters(string literal)
@@ -404,9 +402,10 @@ public class ParameterLiteral : IParameter
             if (separated[i] == "{")
             {
                 format.Append(separated[i]);
-                // Numbering starts at 1, e.g. "a{x}b{y}" becomes "a{1}b{2}".
-                format.Append(++parameterIndex);
-                format.Append(separated[++i]);
+                // Numbering starts at 0, the index of the parameter's value, and the name is
+                // skipped, e.g. "a{x}b{y}" becomes "a{0}b{1}".
+                format.Append(parameterIndex++);
+                ++i;
             }
             else
             {

@@ -65,7 +65,18 @@ public class FrameworkTests
         Assert.Equal(true, Parameter.Parse("True"));
         Assert.Equal("abc", Parameter.Parse("abc"));
         Assert.Equal(string.Empty, Parameter.Parse(null));
+        Assert.Equal(0L, new ParameterBase("Empty", string.Empty).ValueAsLong);
     }
+
+    [Fact]
+    public void ALiteralFillsItsPlaceholdersWithItsParametersValues() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        var literal = new ParameterLiteral { Value = "Phrase: {Parameter.Loose.Phrase}." };
+        Assert.Equal("Phrase: AWESOME!.", literal.ValueAsString);
+        Set("Parameter.Loose.Phrase", "NEW RECORD");
+        Assert.Equal("Phrase: NEW RECORD.", literal.ValueAsString);
+    });
 
     [Fact]
     public void SeparateKeepsTheArgumentAfterAQuotedString()
