@@ -7,10 +7,10 @@ using System.Linq;
 public class ExpressionCommandUiBackgroundHide : ExpressionCommand {
 
     /// <summary>
-    /// Static, so every instance of this command shares one background; once found, the name passed
-    /// on later calls is ignored.
+    /// Each command keeps the background that its first call finds; a name passed on later calls of
+    /// the same command is ignored.
     /// </summary>
-    static TemplateBackground mCurrentBackground = null;
+    TemplateBackground mCurrentBackground = null;
 
     protected override void OnExecute(IEnumerable<IParameter> input, IParameter result)
     {

@@ -7,10 +7,10 @@ using System.Linq;
 public class ExpressionCommandUiBackgroundShow : ExpressionCommand
 {
     /// <summary>
-    /// Static and separate from the hide command's cache, so show and hide can each hold a
-    /// different background.
+    /// Each command keeps the background that its first call finds, separate from the hide
+    /// command's; a name passed on later calls of the same command is ignored.
     /// </summary>
-    static TemplateBackground mCurrentBackground = null;
+    TemplateBackground mCurrentBackground = null;
 
     protected override void OnExecute(IEnumerable<IParameter> input, IParameter result)
     {

@@ -113,6 +113,21 @@ public class FrameworkTests
     });
 
     [Fact]
+    public void EachBackgroundCommandShowsAndHidesTheBackgroundItNames() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        var other = Object.Instantiate(Scene.Find("Background.Menu")).GetComponent<TemplateBackground>();
+        other.name = "Background.Other";
+        other.OnSetup(null);
+        TemplateRoot.Instance.AddTemplate(other);
+
+        Run("Ui.Background.Hide('Background.Menu'); Ui.Background.Hide('Background.Other')");
+        Assert.Equal(0f, other.GetComponent<CanvasGroup>().alpha);
+        Run("Ui.Background.Show('Background.Menu'); Ui.Background.Show('Background.Other')");
+        Assert.Equal(1f, other.GetComponent<CanvasGroup>().alpha);
+    });
+
+    [Fact]
     public void PanelsBackgroundAndItemsShowAndHideFromTheirButtons() => Isolated.Run(() =>
     {
         using var world = new World();
