@@ -120,9 +120,7 @@ public class ExpressionCommandUtTransformMoveAround : ExpressionCommand
             if (!mStarted) return;
 
             float p = mIntepolator.Interpolatate(Time.time);
-            // The lerp recomputes its end from the mover's current position each frame rather than
-            // using mTo, so the offset shrinks as the mover nears the origin.
-            mRoot.transform.position = Vector3.Lerp(mRoot.transform.position, mRoot.transform.position + (new Vector3(0, 0, 0) - mMove.transform.position), p);
+            mRoot.transform.position = Vector3.Lerp(mFrom, mTo, p);
 
             // Exact float equality: the object is only destroyed if the interpolator returns
             // exactly 1.0.

@@ -276,7 +276,9 @@ public class FrameworkTests
         Assert.Equal(1.5f, Scene.Find("Top.Rows").transform.localScale.x, 3);
         Assert.Equal(-300f, Scene.Find("Top.Player").transform.position.y, 1);
 
-        world.Do("click Button.Top.Me", "wait 1");
+        world.Do("click Button.Top.Me", "wait 0.25");
+        Assert.InRange(Scene.Find("Top.Player").transform.position.y, -200f, -100f);
+        world.Do("wait 1");
         Assert.Equal(0f, Scene.Find("Top.Player").transform.position.y, 1);
 
         world.Do("click Button.Top.Back", "click Button.Scores", "wait 0.5");
