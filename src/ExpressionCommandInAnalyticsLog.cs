@@ -23,7 +23,10 @@ public class ExpressionCommandInAnalyticsLog : ExpressionCommand {
 
     protected override void OnExecute( System.Collections.Generic.IEnumerable<IParameter> input, IParameter result ) {
         XLog.Out( "Log" );
-        if ( input.Count() == 1 ) {
+        if ( mTemplate == null ) {
+            XLog.OutError( string.Format( "ExpressionCommandAppAnalyticsLog '{0}' can't find TemplateInAnalytics", name ) );
+        }
+        else if ( input.Count() == 1 ) {
             LogEvent( input.ElementAt( 0 ).ValueAsString );
         }
         else if ( input.Count() == 2 ) {

@@ -19,7 +19,10 @@ public class ExpressionCommandInAnalyticsSendUserId : ExpressionCommand {
     }
 
     protected override void OnExecute( System.Collections.Generic.IEnumerable<IParameter> input, IParameter result ) {
-        if ( input.Count() == 1 ) {
+        if ( mTemplate == null ) {
+            Alvonor.Core.XLog.OutError( string.Format( "ExpressionCommandAppAnalyticsSendUserId '{0}' can't find TemplateInAnalytics", name ) );
+        }
+        else if ( input.Count() == 1 ) {
             SendUserID( input.ElementAt( 0 ).ValueAsString );
         }
         else {

@@ -20,7 +20,10 @@ public class ExpressionCommandInAnalyticsTransaction : ExpressionCommand {
     }
 
     protected override void OnExecute( System.Collections.Generic.IEnumerable<IParameter> input, IParameter result ) {
-        if ( input.Count() == 3 ) {
+        if ( mTemplate == null ) {
+            Alvonor.Core.XLog.OutError( string.Format( "ExpressionCommandAppAnalyticsTransaction '{0}' can't find TemplateInAnalytics", name ) );
+        }
+        else if ( input.Count() == 3 ) {
             IParameter amount = input.ElementAt( 1 );
             AppAnalyticsTransaction( input.ElementAt( 0 ).ValueAsString, amount.IsFloat ? ( decimal )amount.ValueAsFloat : amount.ValueAsInteger, input.ElementAt( 2 ).ValueAsString );
         }

@@ -15,8 +15,8 @@ public class ExpressionCommandUtGetVersion : ExpressionCommand
     protected override void OnParse(Interpreter interpreter)
     {
         base.OnParse(interpreter);
-        // The template is resolved once, at parse time. GetVersion relies on this lookup having
-        // found it.
+        // The template is resolved at parse time; while it is missing, GetVersion looks for it
+        // again.
         mMoreGames = TemplateRoot.Instance.FindTemplate<TemplateUtMoreGames>("moreGames");
     }
 
@@ -34,6 +34,18 @@ public class ExpressionCommandUtGetVersion : ExpressionCommand
 
     void GetVersion()
     {
-        mMoreGames.GetVersion();
+        if (mMoreGames == null)
+        {
+            mMoreGames = TemplateRoot.Instance.FindTemplate<TemplateUtMoreGames>("moreGames");
+        }
+
+        if (mMoreGames != null)
+        {
+            mMoreGames.GetVersion();
+        }
+        else
+        {
+            XLog.OutError("ExpressionCommandUtGetVersion can't find template: moreGames");
+        }
     }
 }

@@ -37,14 +37,21 @@ public class ExpressionCommandUtNotify : ExpressionCommand
 
     public void Notify(string notifierName)
     {
-        // The notifier is cached after the first lookup. If no notifier has that name, the call
-        // below gets a null reference and throws.
+        // The notifier is cached after the first lookup; while no notifier has that name, each
+        // call searches again and logs an error.
         if (mCurrentNotifier == null)
         {
             mCurrentNotifier = TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(notifierName);
         }
 
-        mCurrentNotifier.Notify();
+        if (mCurrentNotifier != null)
+        {
+            mCurrentNotifier.Notify();
+        }
+        else
+        {
+            XLog.OutError(String.Format("ExpressionCommandUtNotify '{0}' can't find notifier: {1}", name, notifierName));
+        }
     }
 
     /// <summary>
@@ -58,6 +65,13 @@ public class ExpressionCommandUtNotify : ExpressionCommand
             mCurrentNotifier = TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(notifierName);
         }
 
-        mCurrentNotifier.Notify(paramter);
+        if (mCurrentNotifier != null)
+        {
+            mCurrentNotifier.Notify(paramter);
+        }
+        else
+        {
+            XLog.OutError(String.Format("ExpressionCommandUtNotify '{0}' can't find notifier: {1}", name, notifierName));
+        }
     }
 }

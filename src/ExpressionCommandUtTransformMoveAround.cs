@@ -40,9 +40,12 @@ public class ExpressionCommandUtTransformMoveAround : ExpressionCommand
     {
         // get objects
         GameObject r = GameObject.Find(rootGameObjectName);
-        // GameObject.Find returns null for a missing name, so the Translate below throws if either
-        // object is absent.
         GameObject t = GameObject.Find(translateGameObjectName);
+        if (r == null || t == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformMoveAround '{0}' can't find object: {1}", name, r == null ? rootGameObjectName : translateGameObjectName));
+            return;
+        }
 
         // make movement
         r.transform.Translate(new Vector3(0, 0, 0) - t.transform.position);
@@ -68,6 +71,11 @@ public class ExpressionCommandUtTransformMoveAround : ExpressionCommand
         // get objects
         GameObject r = GameObject.Find(rootGameObjectName);
         GameObject t = GameObject.Find(translateGameObjectName);
+        if (r == null || t == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformMoveAround '{0}' can't find object: {1}", name, r == null ? rootGameObjectName : translateGameObjectName));
+            return;
+        }
 
         // make movement
         GameObject tweener = new GameObject("MoveTweener");

@@ -35,8 +35,12 @@ public class ExpressionCommandUtTransformScaleAround : ExpressionCommand
     {
         // get objects
         GameObject r = GameObject.Find(rootGameObjectName);
-        // A missing object makes Find return null, and the ScaleAround call then throws.
         GameObject s = GameObject.Find(scaleGameObjectName);
+        if (r == null || s == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformScaleAround '{0}' can't find object: {1}", name, r == null ? rootGameObjectName : scaleGameObjectName));
+            return;
+        }
         
         // make scale
         UTTransform.ScaleAround(r.transform, s.transform.position, new Vector3(scale, scale, scale));
@@ -52,6 +56,11 @@ public class ExpressionCommandUtTransformScaleAround : ExpressionCommand
         // get objects
         GameObject r = GameObject.Find(rootGameObjectName);
         GameObject s = GameObject.Find(scaleGameObjectName);
+        if (r == null || s == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformScaleAround '{0}' can't find object: {1}", name, r == null ? rootGameObjectName : scaleGameObjectName));
+            return;
+        }
         
         // make scale tween
         GameObject tweener = new GameObject("ScaleTweener");

@@ -35,6 +35,11 @@ public class ExpressionCommandUtTransformScaleHeight : ExpressionCommand
     {
         // get objects
         GameObject obj = GameObject.Find(gameObjectName);
+        if (obj == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformScaleHeight '{0}' can't find object: {1}", name, gameObjectName));
+            return;
+        }
 
         // make tweener
         GameObject tweener = new GameObject("HeightTweener");
@@ -52,6 +57,11 @@ public class ExpressionCommandUtTransformScaleHeight : ExpressionCommand
     {
         // get objects
         GameObject obj = GameObject.Find(gameObjectName);
+        if (obj == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformScaleHeight '{0}' can't find object: {1}", name, gameObjectName));
+            return;
+        }
 
         // make tweener
         GameObject tweener = new GameObject("HeightTweener");

@@ -79,6 +79,32 @@ public class FrameworkTests
     });
 
     [Fact]
+    public void CommandsMissingTheirTemplateOrObjectLeaveTheRunGoing() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        TemplateBase root = TemplateRoot.Instance;
+        root.Children.Remove(root.FindTemplate<TemplateInAnalytics>());
+        Run("In.Analytics.Log('Start'); In.Analytics.Send.User.Id('1'); In.Analytics.Transaction('Undo',0.99,'USD')");
+        Run("Ut.Notify('Nobody'); Ut.Notify('Nobody',1)");
+        Run("Ut.Transform.ScaleHeight('Nothing',1.0,1.0); Ut.Transform.ScaleHeight('Nothing',0.0,1.0,1.0)");
+        Run("Ut.Transform.MoveAround('Nothing','Top.Player',0.5); Ut.Transform.ScaleAround('Nothing','Top.Player',2.0,0.5)");
+        world.Do("wait 1");
+        Assert.Null(GameObject.Find("HeightTweener"));
+        Assert.Null(GameObject.Find("MoveTweener"));
+        Assert.Null(GameObject.Find("ScaleTweener"));
+
+        // Ut.Get.Version finds the more-games template that was added after it was parsed.
+        TemplateUtMoreGames more = root.FindTemplate<TemplateUtMoreGames>("moreGames");
+        root.Children.Remove(more);
+        IExpression getVersion = Expression.Create(root, "Ut.Get.Version()");
+        getVersion.Execute();
+        root.AddTemplate(more);
+        getVersion.Execute();
+        world.Do("wait 0.5");
+        Assert.True(more.IsGamesVersionLoaded);
+    });
+
+    [Fact]
     public void SeparateKeepsTheArgumentAfterAQuotedString()
     {
         string[] literals = "Set('x',1)".Separate("{", "(", "[", "}", ")", "]", ",", ";", "'");
