@@ -208,7 +208,7 @@ public static class Expression
 
 		public ExpressionBase CreateCommand()
 		{
-			// The lookup here keeps its case, while IsCommand compares lower-cased names.
+			// Reflection.GetType lower-cases the name, so this lookup ignores case as IsCommand does.
 			Type type = Reflection.GetType("ExpressionCommand" + Current.Replace(".", string.Empty).Trim());
 			ExpressionBase result = mOwner.gameObject.AddComponent(type) as ExpressionBase;
 			return result;
