@@ -40,9 +40,12 @@ public class ExpressionCommandUtTransformMoveAround : ExpressionCommand
     {
         // get objects
         GameObject r = GameObject.Find(rootGameObjectName);
-        // GameObject.Find returns null for a missing name, so the Translate below throws if either
-        // object is absent.
         GameObject t = GameObject.Find(translateGameObjectName);
+        if (r == null || t == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformMoveAround '{0}' can't find object: {1}", name, r == null ? rootGameObjectName : translateGameObjectName));
+            return;
+        }
 
         // make movement
         r.transform.Translate(new Vector3(0, 0, 0) - t.transform.position);
@@ -68,6 +71,11 @@ public class ExpressionCommandUtTransformMoveAround : ExpressionCommand
         // get objects
         GameObject r = GameObject.Find(rootGameObjectName);
         GameObject t = GameObject.Find(translateGameObjectName);
+        if (r == null || t == null)
+        {
+            XLog.OutError(string.Format("ExpressionCommandUtTransformMoveAround '{0}' can't find object: {1}", name, r == null ? rootGameObjectName : translateGameObjectName));
+            return;
+        }
 
         // make movement
         GameObject tweener = new GameObject("MoveTweener");
@@ -120,9 +128,7 @@ public class ExpressionCommandUtTransformMoveAround : ExpressionCommand
             if (!mStarted) return;
 
             float p = mIntepolator.Interpolatate(Time.time);
-            // The lerp recomputes its end from the mover's current position each frame rather than
-            // using mTo, so the offset shrinks as the mover nears the origin.
-            mRoot.transform.position = Vector3.Lerp(mRoot.transform.position, mRoot.transform.position + (new Vector3(0, 0, 0) - mMove.transform.position), p);
+            mRoot.transform.position = Vector3.Lerp(mFrom, mTo, p);
 
             // Exact float equality: the object is only destroyed if the interpolator returns
             // exactly 1.0.

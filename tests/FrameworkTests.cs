@@ -66,7 +66,44 @@ public class FrameworkTests
         Assert.Equal(true, Parameter.Parse("True"));
         Assert.Equal("abc", Parameter.Parse("abc"));
         Assert.Equal(string.Empty, Parameter.Parse(null));
+        Assert.Equal(0L, new ParameterBase("Empty", string.Empty).ValueAsLong);
     }
+
+    [Fact]
+    public void ALiteralFillsItsPlaceholdersWithItsParametersValues() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        var literal = new ParameterLiteral { Value = "Phrase: {Parameter.Loose.Phrase}." };
+        Assert.Equal("Phrase: AWESOME!.", literal.ValueAsString);
+        Set("Parameter.Loose.Phrase", "NEW RECORD");
+        Assert.Equal("Phrase: NEW RECORD.", literal.ValueAsString);
+    });
+
+    [Fact]
+    public void CommandsMissingTheirTemplateOrObjectLeaveTheRunGoing() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        TemplateBase root = TemplateRoot.Instance;
+        root.Children.Remove(root.FindTemplate<TemplateInAnalytics>());
+        Run("In.Analytics.Log('Start'); In.Analytics.Send.User.Id('1'); In.Analytics.Transaction('Undo',0.99,'USD')");
+        Run("Ut.Notify('Nobody'); Ut.Notify('Nobody',1)");
+        Run("Ut.Transform.ScaleHeight('Nothing',1.0,1.0); Ut.Transform.ScaleHeight('Nothing',0.0,1.0,1.0)");
+        Run("Ut.Transform.MoveAround('Nothing','Top.Player',0.5); Ut.Transform.ScaleAround('Nothing','Top.Player',2.0,0.5)");
+        world.Do("wait 1");
+        Assert.Null(GameObject.Find("HeightTweener"));
+        Assert.Null(GameObject.Find("MoveTweener"));
+        Assert.Null(GameObject.Find("ScaleTweener"));
+
+        // Ut.Get.Version finds the more-games template that was added after it was parsed.
+        TemplateUtMoreGames more = root.FindTemplate<TemplateUtMoreGames>("moreGames");
+        root.Children.Remove(more);
+        IExpression getVersion = Expression.Create(root, "Ut.Get.Version()");
+        getVersion.Execute();
+        root.AddTemplate(more);
+        getVersion.Execute();
+        world.Do("wait 0.5");
+        Assert.True(more.IsGamesVersionLoaded);
+    });
 
     [Fact]
     public void SeparateKeepsTheArgumentAfterAQuotedString()
@@ -100,6 +137,21 @@ public class FrameworkTests
 
         Assert.Equal("Dialog.Quit is inactive", world.Print("Dialog.Quit"));
         Assert.Equal("Dialog.Credits is active", world.Print("Dialog.Credits"));
+    });
+
+    [Fact]
+    public void EachBackgroundCommandShowsAndHidesTheBackgroundItNames() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        var other = Object.Instantiate(Scene.Find("Background.Menu")).GetComponent<TemplateBackground>();
+        other.name = "Background.Other";
+        other.OnSetup(null);
+        TemplateRoot.Instance.AddTemplate(other);
+
+        Run("Ui.Background.Hide('Background.Menu'); Ui.Background.Hide('Background.Other')");
+        Assert.Equal(0f, other.GetComponent<CanvasGroup>().alpha);
+        Run("Ui.Background.Show('Background.Menu'); Ui.Background.Show('Background.Other')");
+        Assert.Equal(1f, other.GetComponent<CanvasGroup>().alpha);
     });
 
     [Fact]
@@ -275,7 +327,9 @@ public class FrameworkTests
         Assert.Equal(1.5f, Scene.Find("Top.Rows").transform.localScale.x, 3);
         Assert.Equal(-300f, Scene.Find("Top.Player").transform.position.y, 1);
 
-        world.Do("click Button.Top.Me", "wait 1");
+        world.Do("click Button.Top.Me", "wait 0.25");
+        Assert.InRange(Scene.Find("Top.Player").transform.position.y, -200f, -100f);
+        world.Do("wait 1");
         Assert.Equal(0f, Scene.Find("Top.Player").transform.position.y, 1);
 
         world.Do("click Button.Top.Back", "click Button.Scores", "wait 0.5");
