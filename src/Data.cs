@@ -114,8 +114,8 @@ public class Data
 		public IParameter AsParameter()
 		{
 			// For "speed=5;" this gives name "speed" and value "5". Spaces around either side are
-			// kept.
-			string[] parts = Current.Split(new char[] { '=', ';' }, StringSplitOptions.RemoveEmptyEntries);
+			// kept; a trailing '\r' is split away.
+			string[] parts = Current.Split(new char[] { '=', ';', '\r' }, StringSplitOptions.RemoveEmptyEntries);
 
 			return new ParameterBase(parts.First(), parts.Last());
 		}
@@ -294,7 +294,8 @@ public class Data
         }
 
         /// <summary>
-        /// Call this before Set. A sprite cell only has an image once Update has built it.
+        /// Call this before Set. A sprite cell only has an image once the download that Update
+        /// starts has come.
         /// </summary>
         public void Update()
         {
@@ -470,11 +471,16 @@ public class Data
 
         public override void Update()
         {
-            // The request is not awaited. A sprite is only built if isDone is already true here;
-            // otherwise mSprite keeps any earlier sprite.
-            WWW download = new WWW(Value);
+            // The request is awaited on the coroutine host, and the sprite is built when it has
+            // come; a failed one leaves mSprite with any earlier sprite.
+            XGameObject.StartCoroutine(Download(new WWW(Value)));
+        }
 
-            if(download.isDone)
+        private IEnumerator Download(WWW download)
+        {
+            yield return download;
+
+            if(string.IsNullOrEmpty(download.error))
             {
                 var texture = download.texture;
 
@@ -551,6 +557,12 @@ public class Data
                 set;
             }
 
+            // A UI Button sends no OnPress message: its click is the press.
+            private void Awake()
+            {
+                GetComponent<Button>().onClick.AddListener(() => OnPress(true));
+            }
+
             private void OnPress(bool isPressed)
             {
                 // The address opens only on press-down, while the component is enabled, and when
@@ -615,20 +627,30 @@ public class Data
             return new Data();
         }
 
-        // As with sprites, the download is not awaited. A request that has not finished here takes
-        // the error path.
-        WWW download = new WWW(url);
+        // As with sprites, the download is awaited on the coroutine host: the Data returned here
+        // takes the page's values and tables when it has come, and stays empty if it fails.
+        Data data = new Data();
 
-        if(download.isDone)
+        XGameObject.StartCoroutine(data.Download(new WWW(url)));
+
+        return data;
+    }
+
+    private IEnumerator Download(WWW download)
+    {
+        yield return download;
+
+        if(string.IsNullOrEmpty(download.error))
         {
-            return new Data(download.text);
+            Data page = new Data(download.text);
+
+            mParameters.AddRange(page.mParameters);
+            mTables.AddRange(page.mTables);
         }
         else
         {
-            XLog.OutError(string.Format("Data - not possible to download Data web page by the following url: '{0}'.", url));
+            XLog.OutError(string.Format("Data - not possible to download Data web page by the following url: '{0}'.", download.url));
         }
-
-        return new Data();
     }
 
     public static Data GetFromFile(string file)

@@ -1,4 +1,11 @@
+using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using UTXmlParser;
@@ -195,6 +202,44 @@ public class FrameworkTests
     });
 
     [Fact]
+    public void TheTopTakesItsTableFromAUrl()
+    {
+        using HttpListener server = Serve(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Top.txt")).Replace("\n", "\r\n"));
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            world.Do("wait 0.1", "click Button.Top", "wait 0.1");
+
+            Transform[] rows = Scene.Find("Top.Rows").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.StartsWith("Top.Item")).ToArray();
+            Assert.Equal(5, rows.Length);
+            Assert.Equal("Crown Collector", rows[0].Find("Name").GetComponent<Text>().text);
+        }, "GAME_HOSTS=top.example=" + server.Prefixes.Single().Substring("http://".Length).TrimEnd('/'),
+            "GAME_RESOURCES=" + NewResources("resource=\"Text.Top\"", "url=\"http://top.example/top.txt\""));
+    }
+
+    [Fact]
+    public void DataWithWindowsLineEndingsSetsTextsImagesAndLinks() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Data data = Data.GetFromString("speed=5;\r\ntable Games(string Game.Name, sprite Game.Icon, url Game.Link)\r\n{\r\n" +
+            "Puzzle, http://dev.moregames.example/images/puzzle.png, https://play.example/puzzle;\r\n};\r\n");
+        Assert.Equal("5", data.Parameters.Single().Value);
+
+        var game = new GameObject("Game");
+        new GameObject("Game.Name").AddComponent<Text>().transform.parent = game.transform;
+        new GameObject("Game.Icon").AddComponent<Image>().transform.parent = game.transform;
+        new GameObject("Game.Link").AddComponent<Button>().transform.parent = game.transform;
+        Data.Row row = data.Tables.Single().Rows.Single();
+        row.Update();
+        world.Do("wait 0.1");
+        row.Set(game);
+
+        Assert.Equal("Puzzle", Scene.Find("Game.Name").GetComponent<Text>().text);
+        Assert.NotNull(Scene.Find("Game.Icon").GetComponent<Image>().sprite);
+        Assert.Contains("Application.OpenURL: https://play.example/puzzle", world.Do("click Game.Link"));
+    });
+
+    [Fact]
     public void TextsAndImagesTakeTheSystemLanguage()
     {
         Isolated.Run(() =>
@@ -381,6 +426,23 @@ public class FrameworkTests
         Assert.Equal("Text.MoreGames.Name = Stars", world.Print("Text.MoreGames.Name"));
         Assert.Contains("Application.OpenURL: market://details?id=stars", world.Do("click Image.MoreGames.Game"));
     }, "GAME_PREFS=" + World.NewPrefsFile());
+
+    /// <summary>Answers every request with the text, from a free port of 127.0.0.1.</summary>
+    static HttpListener Serve(string text)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var server = new HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/");
+        probe.Stop();
+        server.Start();
+        Task.Run(async () =>
+        {
+            while (server.IsListening)
+                (await server.GetContextAsync()).Response.Close(Encoding.UTF8.GetBytes(text), false);
+        });
+        return server;
+    }
 
     #endregion
 }

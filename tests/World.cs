@@ -31,6 +31,22 @@ public sealed class World : IDisposable
 
     public static string NewFile(string kind) => Path.Combine(Path.GetTempPath(), kind + "-" + Guid.NewGuid().ToString("N") + ".json");
 
+    /// <summary>A copy of the Resources folder (for GAME_RESOURCES) whose Configuration.xml has the text replaced.</summary>
+    public static string NewResources(string text, string by)
+    {
+        string source = Path.Combine(AppContext.BaseDirectory, "Resources"), folder = Path.Combine(Path.GetTempPath(), "resources-" + Guid.NewGuid().ToString("N"));
+        foreach (string file in Directory.GetFiles(source, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(folder, Path.GetRelativePath(source, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        string configuration = Path.Combine(folder, "Configuration.xml"), xml = File.ReadAllText(configuration);
+        if (!xml.Contains(text)) throw new ArgumentException("not in Configuration.xml: " + text);
+        File.WriteAllText(configuration, xml.Replace(text, by));
+        return folder;
+    }
+
     /// <summary>Everything printed since the world started.</summary>
     public string Output => mOutput.ToString();
 
