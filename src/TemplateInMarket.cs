@@ -48,6 +48,7 @@ public class TemplateInMarket : TemplateUiMenu
     /// </summary>
     public override void OnSetup(Tag tag)
     {
+        base.OnSetup(tag);
 
         Attribute attrType = tag.FindAttribute("store");
         if (attrType != null)

@@ -14,6 +14,8 @@ public class TemplateUiScores : TemplateUiMenu
 
 	public override void OnSetup(UTXmlParser.Tag tag)
 	{
+		base.OnSetup(tag);
+
 		XLog.Out("IT IS START OF TemplateUiScores __________");
 
 		UTXmlParser.Attribute interpolationAttr = base.Tag.FindAttribute("interpolation");

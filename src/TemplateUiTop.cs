@@ -21,6 +21,7 @@ public class TemplateUiTop : TemplateUiMenu {
     }
 
     public override void OnSetup(Tag tag) {
+        base.OnSetup(tag);
         XLog.Out("IT IS START OF TemplateUiTop __________");
         // Sources are checked in order url, file, resource, and the last one present wins.
         var urlAttribute = Tag.FindAttribute("url");

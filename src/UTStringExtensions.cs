@@ -26,8 +26,8 @@ public static class UTStringExtensions
 		{
 		    // Braces and commas are all separators, so "{1,2}" and "1,2" both give x 1 and y 2.
 		    string[] temp = value.Split(new char[] { '{', '}', ',' }, StringSplitOptions.RemoveEmptyEntries);
-		    vec2.x = (float)Convert.ToDouble(temp[0]);
-		    vec2.y = (float)Convert.ToDouble(temp[1]);
+		    vec2.x = (float)Convert.ToDouble(temp[0], CultureInfo.InvariantCulture);
+		    vec2.y = (float)Convert.ToDouble(temp[1], CultureInfo.InvariantCulture);
 		}
         return vec2;
     }
@@ -45,9 +45,9 @@ public static class UTStringExtensions
 		{
 		    string[] temp = value.Split(new char[] {'{', '}', ','}, StringSplitOptions.RemoveEmptyEntries);
 		    // Fewer than three parts throw an index error; example: "{1,2,3}" gives 1, 2, 3.
-		    vec3.x =  (float)Convert.ToDouble(temp[0]);
-		    vec3.y =  (float)Convert.ToDouble(temp[1]);
-		    vec3.z =  (float)Convert.ToDouble(temp[2]);
+		    vec3.x =  (float)Convert.ToDouble(temp[0], CultureInfo.InvariantCulture);
+		    vec3.y =  (float)Convert.ToDouble(temp[1], CultureInfo.InvariantCulture);
+		    vec3.z =  (float)Convert.ToDouble(temp[2], CultureInfo.InvariantCulture);
 		}
 		return vec3;
 	}
@@ -157,9 +157,8 @@ public static class UTStringExtensions
 	public static float? AsFloat(this string str)
 	{
 		float result;
-		// float.TryParse uses the current culture, so the decimal separator depends on the device
-		// setting.
-		if (float.TryParse(str, out result))
+		// The text's decimal separator is a dot whatever the device's culture.
+		if (float.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
 		{
 			return result;
 		}

@@ -148,10 +148,24 @@ public class FrameworkTests
     [Fact]
     public void AMenusXAndYScalesCombine() => Isolated.Run(() =>
     {
-        using var world = new World();
-        world.Do("click Button.Quit");
-        Assert.Equal(new Vector3(0.9f, 0.8f, 1f), Scene.Find("Dialog.Quit").transform.localScale);
-    });
+        // Read with a dot on a device whose culture writes decimals with a comma.
+        CultureInfo device = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            using var world = new World();
+            world.Do("click Button.Scores");
+            Assert.Equal(new Vector3(0.9f, 0.9f, 0.9f), Scene.Find("Menu.Scores").transform.localScale);
+            world.Do("click Button.Scores.Back", "click Button.Quit");
+            Assert.Equal(new Vector3(0.9f, 0.8f, 1f), Scene.Find("Dialog.Quit").transform.localScale);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = device;
+        }
+    }, "GAME_RESOURCES=" + NewResources("<Ui.Scores bind=\"Menu.Scores\"", "<Ui.Scores bind=\"Menu.Scores\" scale43xy=\"0.9\""));
 
     #endregion
 
