@@ -114,14 +114,17 @@ public class TemplateUiToggleController : TemplateBase
 				disableParam.Value = 0;
 				disabledImage.Visible(true);
 				enabledImage.Visible(false);
-				// The off and on expressions are only set when their attributes are present, and
-				// are called without a null check.
-				expressionOff.Execute();
+				// The off and on expressions are only set when their attributes are present.
+				if (expressionOff != null) {
+					expressionOff.Execute();
+				}
 			} else {
 				disableParam.Value = 1;
 				disabledImage.Visible(false);
 				enabledImage.Visible(true);
-				expressionOn.Execute();
+				if (expressionOn != null) {
+					expressionOn.Execute();
+				}
 			}
 		}
 	}

@@ -184,11 +184,15 @@ public class FrameworkTests
         slider.value = 0.25f;
         Assert.Equal("Parameter.System.Volume.Effects = 0.25", world.Print("Parameter.System.Volume.Effects"));
 
+        // Button.Sound has neither an onpresson nor an onpressoff expression here.
         world.Do("click Button.Options.Apply", "click Button.Sound");
         Assert.Equal("Parameter.System.Volume.Sound = 0", world.Print("Parameter.System.Volume.Sound"));
         Assert.True(Scene.Find("Image.Sound.Off").GetComponent<Image>().enabled);
         Assert.False(Scene.Find("Image.Sound.On").GetComponent<Image>().enabled);
-    });
+        world.Do("click Button.Sound");
+        Assert.Equal("Parameter.System.Volume.Sound = 1", world.Print("Parameter.System.Volume.Sound"));
+        Assert.Empty(Debug.Exceptions);
+    }, "GAME_RESOURCES=" + NewResources(" onpresson=\"Ut.Sound.Play('Sound.Click')\" onpressoff=\"\"", ""));
 
     [Fact]
     public void TheScoresCountUpWhenShown() => Isolated.Run(() =>
