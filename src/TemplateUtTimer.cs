@@ -95,9 +95,9 @@ public class TemplateUtTimer : TemplateBase
     {
         DateTime currentTime = DateTime.UtcNow;
         if (mReset.HasValue && currentTime > mTime + mReset.Value) {
-            // Back to beginning.
+            // Back to beginning; the following action is due one period later.
             mCurrentAction = mActions.FirstOrDefault();
-            SetTime(currentTime);
+            SetTime(currentTime + mPeriod);
 
             // Actually reset should start at first action but this is more ease.
             RunNextAction();
@@ -295,10 +295,14 @@ public class TemplateUtTimer : TemplateBase
                     }
                 }
 
-                DateTime nextPeriodTime = currentTime + autoStep;
+                // The action due at the last passed due time runs now, and the next one when the
+                // rest of its period has passed.
+                RunNextAction();
+
+                DateTime nextPeriodTime = currentTime + (mPeriod - autoStep);
                 SetTime(nextPeriodTime);
 
-                Invoke("AutoRun", (float) autoStep.TotalSeconds);
+                Invoke("AutoRun", (float) (mPeriod - autoStep).TotalSeconds);
             }
             else {
                 TimeSpan delayTime = mTime - currentTime;

@@ -348,6 +348,28 @@ public class FrameworkTests
     }, "GAME_PREFS=" + World.NewPrefsFile());
 
     [Fact]
+    public void ATimerPastItsResetStartsAgainAndRunsTheNextActionAPeriodLater() => Isolated.Run(() =>
+    {
+        PlayerPrefs.SetString("Timer.Timer.Tips.Time", DateTime.UtcNow.AddDays(-8).ToString(CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString("Timer.Timer.Tips.Action", "Tip.Undo");
+        using var world = new World();
+        world.Do("click Button.Tips", "click Button.Tips", "click Button.Tips");
+        Assert.Equal("Parameter.Tip = Fling a puck into one of the same score: they merge", world.Print("Parameter.Tip"));
+        Assert.Equal("Tip.Crown", PlayerPrefs.GetString("Timer.Timer.Tips.Action"));
+    }, "GAME_PREFS=" + World.NewPrefsFile());
+
+    [Fact]
+    public void AnAutoTimerRunsItsOverdueActionAtStartAndTheNextAtItsDueTime() => Isolated.Run(() =>
+    {
+        PlayerPrefs.SetString("Timer.Timer.Tips.Time", DateTime.UtcNow.AddHours(-6).ToString(CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString("Timer.Timer.Tips.Action", "Tip.Crown");
+        using var world = new World();
+        Assert.Equal("Parameter.Tip = Merge up to 4096 to win a crown", world.Print("Parameter.Tip"));
+        TimeSpan next = DateTime.Parse(PlayerPrefs.GetString("Timer.Timer.Tips.Time"), CultureInfo.InvariantCulture) - DateTime.UtcNow;
+        Assert.InRange(next.TotalHours, 17.9, 18);
+    }, "GAME_PREFS=" + World.NewPrefsFile(), "GAME_RESOURCES=" + NewResources("reset=\"7.00:00:00\">", "reset=\"7.00:00:00\" auto=\"true\">"));
+
+    [Fact]
     public void TheTopsBackButtonFollowsTheStoredRoute() => Isolated.Run(() =>
     {
         using var world = new World();
