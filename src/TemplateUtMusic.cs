@@ -132,13 +132,13 @@ public class TemplateUtMusic : TemplateBase
 
 			if (mNextTemplateUtMusic == null)
 			{
-				// The target is read as an integer, so a volume of 0.5 gives a target of 0, not
-				// 0.5.
-				if (mCurrentVolume == mVolume.ValueAsInteger)
+				// The target is read by the volume's type, so a volume of 0.5 gives 0.5 and 1 gives 1.
+				float volume = mVolume.IsFloat ? mVolume.ValueAsFloat : mVolume.ValueAsInteger;
+				if (mCurrentVolume == volume)
 				{
 					return;
 				}
-				mAudioSource.volume = mCurrentVolume = FadeVolume(Time.deltaTime, mFade.ValueAsFloat, mCurrentVolume, mVolume.ValueAsInteger);
+				mAudioSource.volume = mCurrentVolume = FadeVolume(Time.deltaTime, mFade.ValueAsFloat, mCurrentVolume, volume);
 			}
 			else
 			{

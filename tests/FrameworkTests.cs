@@ -416,6 +416,11 @@ public class FrameworkTests
         Assert.InRange(menu.volume, 0.1f, 0.9f);
         world.Do("wait 1");
         Assert.Equal(0f, menu.volume);
+
+        Set("Parameter.System.Volume.Music", 0.5f);
+        Run("Ut.Music.Play('Music.Menu')");
+        world.Do("wait 1");
+        Assert.Equal(0.5f, menu.volume);
     }, "GAME_LOG_AUDIO=1");
 
     [Fact]
