@@ -206,7 +206,11 @@ public class TemplateUiMoreGames : TemplateUiMenu
 
 	private void OnClickImage ()
 	{
-		Application.OpenURL  ( mMoreGamesData.GamesVersion.Collection[currentIdx].GameUrl );
+		// As in OnButtonClick, an empty list has no game to open.
+		if (length>0){
+
+			Application.OpenURL  ( mMoreGamesData.GamesVersion.Collection[currentIdx].GameUrl );
+		}
 	}
 
 }

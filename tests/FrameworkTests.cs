@@ -472,6 +472,14 @@ public class FrameworkTests
         Assert.Contains("Application.OpenURL: market://details?id=stars", world.Do("click Image.MoreGames.Game"));
     }, "GAME_PREFS=" + World.NewPrefsFile());
 
+    [Fact]
+    public void MoreGamesWithNoGamesOpensNothing() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Assert.DoesNotContain("Application.OpenURL", world.Do("click Button.MoreGames", "wait 0.1", "click Image.MoreGames.Game"));
+        Assert.Empty(Debug.Exceptions);
+    }, "GAME_OFFLINE=1");
+
     /// <summary>Answers every request with the text, from a free port of 127.0.0.1.</summary>
     static HttpListener Serve(string text)
     {
