@@ -1,4 +1,11 @@
+using System;
+using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Alvonor.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -143,7 +150,7 @@ public class FrameworkTests
     public void EachBackgroundCommandShowsAndHidesTheBackgroundItNames() => Isolated.Run(() =>
     {
         using var world = new World();
-        var other = Object.Instantiate(Scene.Find("Background.Menu")).GetComponent<TemplateBackground>();
+        var other = UnityEngine.Object.Instantiate(Scene.Find("Background.Menu")).GetComponent<TemplateBackground>();
         other.name = "Background.Other";
         other.OnSetup(null);
         TemplateRoot.Instance.AddTemplate(other);
@@ -194,10 +201,24 @@ public class FrameworkTests
     [Fact]
     public void AMenusXAndYScalesCombine() => Isolated.Run(() =>
     {
-        using var world = new World();
-        world.Do("click Button.Quit");
-        Assert.Equal(new Vector3(0.9f, 0.8f, 1f), Scene.Find("Dialog.Quit").transform.localScale);
-    });
+        // Read with a dot on a device whose culture writes decimals with a comma.
+        CultureInfo device = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
+        try
+        {
+            using var world = new World();
+            world.Do("click Button.Scores");
+            Assert.Equal(new Vector3(0.9f, 0.9f, 0.9f), Scene.Find("Menu.Scores").transform.localScale);
+            world.Do("click Button.Scores.Back", "click Button.Quit");
+            Assert.Equal(new Vector3(0.9f, 0.8f, 1f), Scene.Find("Dialog.Quit").transform.localScale);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = device;
+        }
+    }, "GAME_RESOURCES=" + NewResources("<Ui.Scores bind=\"Menu.Scores\"", "<Ui.Scores bind=\"Menu.Scores\" scale43xy=\"0.9\""));
 
     #endregion
 
@@ -216,11 +237,15 @@ public class FrameworkTests
         slider.value = 0.25f;
         Assert.Equal("Parameter.System.Volume.Effects = 0.25", world.Print("Parameter.System.Volume.Effects"));
 
+        // Button.Sound has neither an onpresson nor an onpressoff expression here.
         world.Do("click Button.Options.Apply", "click Button.Sound");
         Assert.Equal("Parameter.System.Volume.Sound = 0", world.Print("Parameter.System.Volume.Sound"));
         Assert.True(Scene.Find("Image.Sound.Off").GetComponent<Image>().enabled);
         Assert.False(Scene.Find("Image.Sound.On").GetComponent<Image>().enabled);
-    });
+        world.Do("click Button.Sound");
+        Assert.Equal("Parameter.System.Volume.Sound = 1", world.Print("Parameter.System.Volume.Sound"));
+        Assert.Empty(Debug.Exceptions);
+    }, "GAME_RESOURCES=" + NewResources(" onpresson=\"Ut.Sound.Play('Sound.Click')\" onpressoff=\"\"", ""));
 
     [Fact]
     public void TheScoresCountUpWhenShown() => Isolated.Run(() =>
@@ -245,6 +270,44 @@ public class FrameworkTests
         Assert.Equal(5, rows.Length);
         Assert.Equal("Crown Collector", rows[0].Find("Name").GetComponent<Text>().text);
         Assert.Equal("4096", rows[4].Find("Score").GetComponent<Text>().text);
+    });
+
+    [Fact]
+    public void TheTopTakesItsTableFromAUrl()
+    {
+        using HttpListener server = Serve(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Top.txt")).Replace("\n", "\r\n"));
+        Isolated.Run(() =>
+        {
+            using var world = new World();
+            world.Do("wait 0.1", "click Button.Top", "wait 0.1");
+
+            Transform[] rows = Scene.Find("Top.Rows").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name.StartsWith("Top.Item")).ToArray();
+            Assert.Equal(5, rows.Length);
+            Assert.Equal("Crown Collector", rows[0].Find("Name").GetComponent<Text>().text);
+        }, "GAME_HOSTS=top.example=" + server.Prefixes.Single().Substring("http://".Length).TrimEnd('/'),
+            "GAME_RESOURCES=" + NewResources("resource=\"Text.Top\"", "url=\"http://top.example/top.txt\""));
+    }
+
+    [Fact]
+    public void DataWithWindowsLineEndingsSetsTextsImagesAndLinks() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Data data = Data.GetFromString("speed=5;\r\ntable Games(string Game.Name, sprite Game.Icon, url Game.Link)\r\n{\r\n" +
+            "Puzzle, http://dev.moregames.example/images/puzzle.png, https://play.example/puzzle;\r\n};\r\n");
+        Assert.Equal("5", data.Parameters.Single().Value);
+
+        var game = new GameObject("Game");
+        new GameObject("Game.Name").AddComponent<Text>().transform.parent = game.transform;
+        new GameObject("Game.Icon").AddComponent<Image>().transform.parent = game.transform;
+        new GameObject("Game.Link").AddComponent<Button>().transform.parent = game.transform;
+        Data.Row row = data.Tables.Single().Rows.Single();
+        row.Update();
+        world.Do("wait 0.1");
+        row.Set(game);
+
+        Assert.Equal("Puzzle", Scene.Find("Game.Name").GetComponent<Text>().text);
+        Assert.NotNull(Scene.Find("Game.Icon").GetComponent<Image>().sprite);
+        Assert.Contains("Application.OpenURL: https://play.example/puzzle", world.Do("click Game.Link"));
     });
 
     [Fact]
@@ -364,6 +427,28 @@ public class FrameworkTests
     }, "GAME_PREFS=" + World.NewPrefsFile());
 
     [Fact]
+    public void ATimerPastItsResetStartsAgainAndRunsTheNextActionAPeriodLater() => Isolated.Run(() =>
+    {
+        PlayerPrefs.SetString("Timer.Timer.Tips.Time", DateTime.UtcNow.AddDays(-8).ToString(CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString("Timer.Timer.Tips.Action", "Tip.Undo");
+        using var world = new World();
+        world.Do("click Button.Tips", "click Button.Tips", "click Button.Tips");
+        Assert.Equal("Parameter.Tip = Fling a puck into one of the same score: they merge", world.Print("Parameter.Tip"));
+        Assert.Equal("Tip.Crown", PlayerPrefs.GetString("Timer.Timer.Tips.Action"));
+    }, "GAME_PREFS=" + World.NewPrefsFile());
+
+    [Fact]
+    public void AnAutoTimerRunsItsOverdueActionAtStartAndTheNextAtItsDueTime() => Isolated.Run(() =>
+    {
+        PlayerPrefs.SetString("Timer.Timer.Tips.Time", DateTime.UtcNow.AddHours(-6).ToString(CultureInfo.InvariantCulture));
+        PlayerPrefs.SetString("Timer.Timer.Tips.Action", "Tip.Crown");
+        using var world = new World();
+        Assert.Equal("Parameter.Tip = Merge up to 4096 to win a crown", world.Print("Parameter.Tip"));
+        TimeSpan next = DateTime.Parse(PlayerPrefs.GetString("Timer.Timer.Tips.Time"), CultureInfo.InvariantCulture) - DateTime.UtcNow;
+        Assert.InRange(next.TotalHours, 17.9, 18);
+    }, "GAME_PREFS=" + World.NewPrefsFile(), "GAME_RESOURCES=" + NewResources("reset=\"7.00:00:00\">", "reset=\"7.00:00:00\" auto=\"true\">"));
+
+    [Fact]
     public void TheTopsBackButtonFollowsTheStoredRoute() => Isolated.Run(() =>
     {
         using var world = new World();
@@ -410,6 +495,11 @@ public class FrameworkTests
         Assert.InRange(menu.volume, 0.1f, 0.9f);
         world.Do("wait 1");
         Assert.Equal(0f, menu.volume);
+
+        Set("Parameter.System.Volume.Music", 0.5f);
+        Run("Ut.Music.Play('Music.Menu')");
+        world.Do("wait 1");
+        Assert.Equal(0.5f, menu.volume);
     }, "GAME_LOG_AUDIO=1");
 
     [Fact]
@@ -460,6 +550,31 @@ public class FrameworkTests
         Assert.Equal("Text.MoreGames.Name = Stars", world.Print("Text.MoreGames.Name"));
         Assert.Contains("Application.OpenURL: market://details?id=stars", world.Do("click Image.MoreGames.Game"));
     }, "GAME_PREFS=" + World.NewPrefsFile());
+
+    [Fact]
+    public void MoreGamesWithNoGamesOpensNothing() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Assert.DoesNotContain("Application.OpenURL", world.Do("click Button.MoreGames", "wait 0.1", "click Image.MoreGames.Game"));
+        Assert.Empty(Debug.Exceptions);
+    }, "GAME_OFFLINE=1");
+
+    /// <summary>Answers every request with the text, from a free port of 127.0.0.1.</summary>
+    static HttpListener Serve(string text)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var server = new HttpListener();
+        server.Prefixes.Add("http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/");
+        probe.Stop();
+        server.Start();
+        Task.Run(async () =>
+        {
+            while (server.IsListening)
+                (await server.GetContextAsync()).Response.Close(Encoding.UTF8.GetBytes(text), false);
+        });
+        return server;
+    }
 
     #endregion
 }
