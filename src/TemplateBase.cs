@@ -57,6 +57,8 @@ public abstract class TemplateBase : MonoBehaviour
                 // The prefab is disabled before cloning so the clone starts inactive, and the
                 // prefab itself stays hidden afterwards.
                 GameObject prefab = FindNode(bind.Value);
+                if (prefab == null)
+                    continue;
                 prefab.SetActive(false);
                 GameObject instance = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation) as GameObject;
                 // Copying parent and scale keeps the clone placed like the prefab, since
@@ -65,9 +67,10 @@ public abstract class TemplateBase : MonoBehaviour
                 instance.transform.localScale = prefab.transform.localScale;
                 instance.SetActive(false);
 
-                // InstantiateTemplate returns null on failure, and the next lines would then
-                // throw.
+                // InstantiateTemplate logs and returns null on failure, and the tag is then skipped.
                 TemplateBase template = InstantiateTemplate(instance, child.Name);
+                if (template == null)
+                    continue;
                 AddTemplate(template);
                 template.name = name.Value;
                 template.BuildChildren(child);
@@ -78,8 +81,12 @@ public abstract class TemplateBase : MonoBehaviour
                 // No copy is made here, so several bind-only tags naming the same node all add
                 // components to one object.
                 GameObject instance = FindNode(bind.Value);
+                if (instance == null)
+                    continue;
 
                 TemplateBase template = InstantiateTemplate(instance, child.Name);
+                if (template == null)
+                    continue;
                 AddTemplate(template);
                 // Name is not set in this branch, so the template keeps the bound node's name for
                 // name lookups.
@@ -93,6 +100,8 @@ public abstract class TemplateBase : MonoBehaviour
                 instance.transform.parent = transform;
 
                 TemplateBase template = InstantiateTemplate(instance, child.Name);
+                if (template == null)
+                    continue;
                 AddTemplate(template);
                 template.name = name.Value;
                 template.BuildChildren(child);
@@ -102,6 +111,8 @@ public abstract class TemplateBase : MonoBehaviour
             {
                 // Several unnamed, unbound tags stack their components on this same object.
                 TemplateBase template = InstantiateTemplate(gameObject, child.Name);
+                if (template == null)
+                    continue;
                 AddTemplate(template);
                 template.BuildChildren(child);
                 template.OnBuild();
@@ -304,7 +315,7 @@ public abstract class TemplateBase : MonoBehaviour
     }
 
     /// <summary>
-    /// Logs and returns null when no node matches; callers in BuildChildren do not check for that.
+    /// Logs and returns null when no node matches; BuildChildren then skips that tag.
     /// </summary>
     public GameObject FindNode(string name)
     {

@@ -30,6 +30,16 @@ public class FrameworkTests
     });
 
     [Fact]
+    public void ATagWithNoTemplateTypeOrNoBoundNodeIsSkippedAndTheRestIsBuilt() => Isolated.Run(() =>
+    {
+        using var world = new World();
+
+        Assert.Null(TemplateRoot.Instance.FindTemplate("Menu.Missing"));
+        Assert.Equal("Menu.Main is active", world.Print("Menu.Main"));
+    }, "GAME_RESOURCES=" + NewResources("<Ut.More.Games name=\"moreGames\"/>",
+        "<Ut.More.Games name=\"moreGames\"/><Ut.Missing/><Ut.Missing name=\"Missing\"/><Ui.Menu bind=\"Node.Missing\"/><Ui.Menu name=\"Menu.Missing\" bind=\"Node.Missing\"/>"));
+
+    [Fact]
     public void AStoredParameterKeepsItsChangedValueInTheNextRun()
     {
         string prefs = "GAME_PREFS=" + World.NewPrefsFile();
