@@ -68,12 +68,13 @@ public class InputController : MimelixMonoBehaviour {
 
     /// <summary>
     /// Press cycle: UnPressed, Down, Stay, Up, UnPressed. Down and Up each last one frame. A tap
-    /// released after a single frame goes Down, then Up.
+    /// released after a single frame goes Down, then Up; a press on the frame after a release
+    /// goes from Up straight to Down.
     /// </summary>
     private void GetPressedState()
     {
         var isPressed = IsPressed();
-        if (isPressed && mPressState == PressStates.UnPressed)
+        if (isPressed && (mPressState == PressStates.UnPressed || mPressState == PressStates.Up))
         {
             mPressState = PressStates.Down;
             return;

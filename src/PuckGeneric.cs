@@ -165,7 +165,7 @@ public class PuckGeneric : GenerateBase, IStopable
         SetIgnoreCollision();
 
         InputController.Instance.OnTouchStay -= DoNothing;
-        InputController.Instance.OnTouchUp   -= SetVelocityState;
+        InputController.Instance.OnTouchDown -= SetVelocityState;
         InputController.Instance.OnTouchUp   -= SetMoveState;
 
         // Pucks made during the first generation are never phantoms.
@@ -275,7 +275,7 @@ public class PuckGeneric : GenerateBase, IStopable
 
         IsPhantomState = false;
         InputController.Instance.OnTouchStay -= DoNothing;
-        InputController.Instance.OnTouchUp -= SetVelocityState;
+        InputController.Instance.OnTouchDown -= SetVelocityState;
         InputController.Instance.OnTouchUp -= SetMoveState;
         IsStoped = false;
         IsCanMoving = true;
@@ -513,7 +513,7 @@ public class PuckGeneric : GenerateBase, IStopable
         }
 
         InputController.Instance.OnTouchStay -= DoNothing;
-        InputController.Instance.OnTouchUp   -= SetVelocityState;
+        InputController.Instance.OnTouchDown -= SetVelocityState;
         InputController.Instance.OnTouchUp   -= SetMoveState;
     }
 
@@ -542,7 +542,7 @@ public class PuckGeneric : GenerateBase, IStopable
         Save2Controller.Instance.ResetUndoSaving();
 
         InputController.Instance.OnTouchStay -= DoNothing;
-        InputController.Instance.OnTouchUp   -= SetVelocityState;
+        InputController.Instance.OnTouchDown -= SetVelocityState;
         InputController.Instance.OnTouchUp   -= SetMoveState;
 
         PuckBehaviour = null;
@@ -1368,7 +1368,7 @@ public class PuckGeneric : GenerateBase, IStopable
         }
 
         InputController.Instance.OnTouchStay -= DoNothing;
-        InputController.Instance.OnTouchUp -= SetVelocityState;
+        InputController.Instance.OnTouchDown -= SetVelocityState;
         InputController.Instance.OnTouchUp -= SetMoveState;
 
         LevelGenerator.Instance.OnLoose -= HideLine;
@@ -1411,7 +1411,7 @@ public class PuckGeneric : GenerateBase, IStopable
     private void OnDestroy()
     {
         InputController.Instance.OnTouchStay -= DoNothing;
-        InputController.Instance.OnTouchUp -= SetVelocityState;
+        InputController.Instance.OnTouchDown -= SetVelocityState;
         InputController.Instance.OnTouchUp -= SetMoveState;
 
         LevelGenerator.Instance.OnLoose -= HideLine;

@@ -167,6 +167,25 @@ public class GameTests
     });
 
     [Fact]
+    public void APressOnTheFrameAfterAReleaseTakesAPuckAndOnlyActivePucksInTheirNormalStateListenForPresses() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Round(world, "Normal");
+        PuckGeneric[] pucks = Lay(2, -3, -4, 2, 0, -4, 8, 3, 4);
+
+        // a tap, and on the frame after its release a fling of another puck
+        world.Do(Fmt("press {0} {1}", Camera.main.WorldToScreenPoint(pucks[2].transform.position)), "release", "wait 0.02");
+        Fling(world, pucks[0], -3f, 0);
+        Assert.Equal(PuckState.Move, pucks[0].State);
+
+        world.Do("wait 3.5");
+        Assert.False(pucks[1].gameObject.activeSelf);
+        var down = (Delegate)typeof(InputController).GetField("OnTouchDown", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(InputController.Instance);
+        Assert.Equal(Pieces().OfType<PuckGeneric>().OrderBy(p => p.GetInstanceID()), down.GetInvocationList().Select(d => d.Target).Cast<PuckGeneric>().OrderBy(p => p.GetInstanceID()));
+        Assert.Empty(Debug.Exceptions);
+    });
+
+    [Fact]
     public void SameScorePucksMergeTheScoreDoublesASecondMergeIsACombo() => Isolated.Run(() =>
     {
         using var world = new World();
