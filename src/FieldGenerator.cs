@@ -63,7 +63,7 @@ public class FieldGenerator : MimelixMonoBehaviour {
     }
     void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             // The grid survives scene loads; duplicates in later scenes destroy themselves.

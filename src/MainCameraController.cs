@@ -78,7 +78,7 @@ public class MainCameraController : MimelixMonoBehaviour
 
     void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             DontDestroyOnLoad(this);

@@ -29,7 +29,7 @@ public class MimelixMain : MimelixMonoBehaviour
 
     void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             DontDestroyOnLoad(this);

@@ -334,7 +334,7 @@ public class PuckController: MimelixMonoBehaviour {
     /// Instance getter falls back to a scene search before Awake runs.
     /// </summary>
     void Awake() {
-        if( instance == null ) {
+        if( instance == null || instance == this ) {
             instance = this;
             DontDestroyOnLoad( this );
         } else {

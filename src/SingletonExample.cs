@@ -24,7 +24,7 @@ public class SingletonExample : MimelixMonoBehaviour  {
 
     void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             // Only the first instance survives scene loads.

@@ -25,7 +25,7 @@ public class UndoInternetConnectionController : InternetConnectionController
     /// </summary>
     private void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             DontDestroyOnLoad(this);

@@ -118,7 +118,7 @@ public class UndoTimeMovingController : MimelixMonoBehaviour {
     #region MonoBehaviour
     void Awake() {
         // The first instance persists across scenes; later copies destroy their whole GameObject.
-        if (instance == null) {
+        if (instance == null || instance == this) {
             instance = this;
             DontDestroyOnLoad(this);
         }

@@ -302,7 +302,7 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
     void Awake() {
         // Same persistence rule as the other undo controller: the first instance stays, later
         // copies are destroyed.
-        if (instance == null) {
+        if (instance == null || instance == this) {
             instance = this;
             DontDestroyOnLoad(this);
         }
