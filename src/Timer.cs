@@ -14,6 +14,7 @@ public class Timer : MimelixMonoBehaviour
 	public GameObject Gameplay;
     Rigidbody2D[] mRigidbodys;
     Vector3[] mVector3;
+    bool[] mKinematic;
     Animator[] AnimComponents, ActiveAnimComponents;
     float mTime = 0.033f;
     float mTimer;
@@ -36,6 +37,7 @@ public class Timer : MimelixMonoBehaviour
 
             mRigidbodys = Gameplay.GetComponentsInChildren<Rigidbody2D>();
             mVector3 = new Vector3[mRigidbodys.Length];
+            mKinematic = new bool[mRigidbodys.Length];
 
             int countAnim = 0;
 
@@ -78,14 +80,16 @@ public class Timer : MimelixMonoBehaviour
         {
             if (state == true)
             {
-                // Velocity is saved before setting isKinematic so it can be put back on resume.
+                // Velocity and the kinematic flag are saved before setting isKinematic so they can
+                // be put back on resume.
                 mVector3[j] = mRigidbodys[j].velocity;
+                mKinematic[j] = mRigidbodys[j].isKinematic;
             }
             else
             {
                 mRigidbodys[j].velocity = mVector3[j];
             }
-            if (mRigidbodys[j].isKinematic == !state)
+            if (mRigidbodys[j].isKinematic == !state && !mKinematic[j])
             {
                 mRigidbodys[j].isKinematic = state;
             }

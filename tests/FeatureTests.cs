@@ -53,6 +53,21 @@ public class FeatureTests
     });
 
     [Fact]
+    public void APauseDuringAMergeLeavesThePuckBeingAbsorbedHeldAfterTheResume() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Round(world, "Normal");
+        PuckGeneric[] pucks = Lay(2, -3, 0, 2, 0, 0);
+        Fling(world, pucks[0], -3f, 0);
+        world.Do("wait 0.02");
+        Assert.Equal(PuckState.Destroing, pucks[1].State);
+
+        world.Do("click Button.Pause", "click Button.Pause.Resume");
+        Assert.True(pucks[1].Rigidbody.isKinematic);
+        Assert.Empty(Debug.Exceptions);
+    });
+
+    [Fact]
     public void ResumeIsRefusedWhileThePauseMenuIsOpenAndHomeResetsTheUndoOfferAndLeavesTheGamePausedForPlay() => Isolated.Run(() =>
     {
         using var world = new World();
