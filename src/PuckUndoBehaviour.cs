@@ -26,8 +26,8 @@ public class PuckUndoBehaviour : MimelixMonoBehaviour
     public void Init(Sprite sprite, Vector3 moveFrom, bool phantomState, int score)
     {
         // Fires any pending OnFinish, so re-initialising a piece mid-move still completes the
-        // earlier callback. OnFinish is not cleared, so each later StopMoveBack call invokes it
-        // again.
+        // earlier callback. StopMoveBack clears OnFinish, so a finished move's callback does not
+        // run again.
         StopMoveBack();
 
         IsHaveEquals = false;
@@ -73,7 +73,9 @@ public class PuckUndoBehaviour : MimelixMonoBehaviour
         moveBack = false;
         if (OnFinish != null)
         {
-            OnFinish();
+            Action onFinish = OnFinish;
+            OnFinish = null;
+            onFinish();
         }
     }
 

@@ -53,6 +53,12 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
     }
 
     public void StartLoadUndo() {
+        // An undo whose dummies are still moving is finished first, so its dummies, lists and
+        // callbacks do not mix into this one.
+        if (FinalDummyPucks != null) {
+            ResetCurrentPuxSpriteAndDisableDummy();
+            ResetAll();
+        }
         // Falls back to Save2Controller's last save when nothing usable was passed to Init.
         if (DataOfPreviousMove == null || DataOfPreviousMove.PuckInfo == null || DataOfPreviousMove.PuckInfo.Length == ZERO) {
             DataOfPreviousMove = Save2Controller.Instance.GetLastSave();
@@ -77,7 +83,9 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
         SetDummyPuxInCurrentSituation();                                                                //Dependent equalsObj and anoter pux and add into one array   
 
         ResetCurrentPuxSpriteAndDisable();                                                              //After loading, current save will be lose and current save puzzle will be replaced the after puzzle
-        Save2Controller.Instance.LoadUndo(DisablePuxSprite);                                            //Restore save
+        // The restored pucks are hidden only while dummies still move: moves that ended before the
+        // restore have already run the cleanup that shows the pucks again.
+        Save2Controller.Instance.LoadUndo(() => { if (FinalDummyPucks != null) DisablePuxSprite(); }); //Restore save
 
         // Each dummy reports to OnFinishAllMove when its move ends.
         Lib.ArrayPassingThrough<PuckUndoBehaviour>(FinalDummyPucks, Moving);                 //Dummy puzzle moving to current positions starts
@@ -218,6 +226,8 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
         Debug.LogError("Length = " + pux.Length);
         for (int i = 0; i < pux.Length; i++) {
             pux[i].MySprite.enabled = true;
+        }
+        for (int i = 0; i < FinalDummyPucks.Length; i++) {
             // OnFinish is cleared so a late finish can no longer reach OnFinishAllMove after
             // cleanup.
             FinalDummyPucks[i].OnFinish = null;

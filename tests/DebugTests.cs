@@ -53,4 +53,28 @@ public class DebugTests
         Assert.Equal(saved, Pucks());
         Assert.Empty(Debug.Exceptions);
     });
+
+    [Fact]
+    public void TheStartLoadButtonPressedWhileAnUndosPiecesMoveUndoesOnceMoreAndShowsTheBoard() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Round(world, "Normal");
+        PuckGeneric[] pucks = Lay(2, -3, -5, 4, 0, -5, 16, -2, 5, 32, 2, 5);
+        Fling(world, pucks[0], -3f, 0);
+        world.Do("wait 3.5");
+        // the board that the second fling saves
+        string saved = Pucks();
+        Fling(world, pucks[2], -3f, 0);
+        world.Do("wait 3.5");
+        Fling(world, pucks[1], 0, 3f);
+        world.Do("wait 3.5");
+        GUIController.Instance.RewardType = ButtonsRewardType.UndoReward;
+        Notify("Gameplay.Loose.SecondChance");
+
+        world.Do("wait 0.1", "click StartLoad", "wait 2");
+        Assert.Equal(saved, Pucks());
+        Assert.All(PoolManagerPuck.Instance.GetComponentsInChildren<PuckGeneric>(), p => Assert.True(p.MySprite.enabled));
+        Assert.Empty(PoolManagerPuck.Instance.GetComponentsInChildren<PuckUndoBehaviour>());
+        Assert.Empty(Debug.Exceptions);
+    });
 }
