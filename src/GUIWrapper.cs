@@ -225,6 +225,8 @@ public class GUIWrapper: MimelixMonoBehaviour
 	public TemplateUtNotifier NotifireTimeGeneratingMode;
 	[HideInInspector]
 	public TemplateUtNotifier NotifireSaveCloudAndroid;
+	// The anonymous SaveCloudAndroid handler, kept so that OnDestroy can detach it.
+	private OnNotifyEvent mSaveCloudAndroid;
 	[HideInInspector]
 	public TemplateUtNotifier NotifireGameplayRestart;
 	[HideInInspector]
@@ -699,7 +701,7 @@ public class GUIWrapper: MimelixMonoBehaviour
 		NotifireSaveCloudAndroid = TemplateRoot.Instance.FindTemplate<TemplateUtNotifier>(URLNotifireSaveCloudAndroid);
 		// Android cloud save: the close-undo time is stamped for analytics first, then the user
 		// data is stored, so the stored data includes that stamp.
-		NotifireSaveCloudAndroid.OnNotify += delegate(IParameter parameter) {
+		NotifireSaveCloudAndroid.OnNotify += mSaveCloudAndroid = delegate(IParameter parameter) {
 
 			AnaliticsController.Instance.SetCloseUndoTime();
 			Initializator.Instance.SetUserData();
@@ -812,9 +814,10 @@ public class GUIWrapper: MimelixMonoBehaviour
 	}
 
 	/// <summary>
-	/// Unsubscribes from the notifiers that outlive this object so their events stop calling into a
-	/// destroyed component. Each field is checked for null because OnDestroy can run even if Init
-	/// never ran or a lookup came back empty. Only the handlers listed here are removed.
+	/// Unsubscribes every handler that Init attached from the notifiers and parameters that outlive
+	/// this object, so their events stop calling into a destroyed component and a later Init does
+	/// not add a second copy. Each field is checked for null because OnDestroy can run even if Init
+	/// never ran or a lookup came back empty.
 	/// </summary>
 	void OnDestroy()
 	{
@@ -902,6 +905,126 @@ public class GUIWrapper: MimelixMonoBehaviour
 		if(NotifireTimerMode != null)
 		{
 			NotifireTimerMode.OnNotify -= PlayTimerMode;
+		}
+		if(ParameterBestScore != null)
+		{
+			ParameterBestScore.OnChange -= SaveScoreInCloud;
+		}
+		if(ParameterGameplayWatchAdsForUndo != null)
+		{
+			ParameterGameplayWatchAdsForUndo.OnChange -= CheckUndoForAnalytics;
+		}
+		if(NotifireSaveCloudAndroid != null)
+		{
+			NotifireSaveCloudAndroid.OnNotify -= mSaveCloudAndroid;
+		}
+		if(NotifireGameplayPauseHome != null)
+		{
+			NotifireGameplayPauseHome.OnNotify -= ButtonPauseHome;
+		}
+		if(NotifireShareButtonUndo != null)
+		{
+			NotifireShareButtonUndo.OnNotify -= ButtonShareForUndoDisable;
+		}
+		if(NotifireActivateShareButtonUndo != null)
+		{
+			NotifireActivateShareButtonUndo.OnNotify -= ButtonShareForUndoEnable;
+		}
+		if(NotifireActivateADSButtonUndo != null)
+		{
+			NotifireActivateADSButtonUndo.OnNotify -= ButtonADSForUndoEnable;
+		}
+		if(NotifireADSButtonUndo != null)
+		{
+			NotifireADSButtonUndo.OnNotify -= ButtonADSForUndoDisable;
+		}
+		if(NotifireBarTutorialShowed != null)
+		{
+			NotifireBarTutorialShowed.OnNotify -= SetFinishBarTutorial;
+		}
+		if(NotifireButtonAdsUndo != null)
+		{
+			NotifireButtonAdsUndo.OnNotify -= ButtonAdsUndo;
+		}
+		if(NotifireButtonShareUndo != null)
+		{
+			NotifireButtonShareUndo.OnNotify -= ButtonShareUndo;
+		}
+		if(NotifireButtonBuyUndo != null)
+		{
+			NotifireButtonBuyUndo.OnNotify -= ButtonBuyUndo;
+		}
+		if(NotifireButtonBuyUndoNotResponse != null)
+		{
+			NotifireButtonBuyUndoNotResponse.OnNotify -= ButtonBuyUndoNotResponse;
+		}
+		if(NotifireLoadWindowHide != null)
+		{
+			NotifireLoadWindowHide.OnNotify -= LoadWindowHide;
+		}
+		if(NotifireResetLoadTimeForAdsWindow != null)
+		{
+			NotifireResetLoadTimeForAdsWindow.OnNotify -= ResetLoadTimeForAdsWindow;
+		}
+		if(NotifireSetLocalyDataIntoCloud != null)
+		{
+			NotifireSetLocalyDataIntoCloud.OnNotify -= SetLocalyDataIntoCloud;
+		}
+		if(NotifireClosingLoadCloudEvent != null)
+		{
+			NotifireClosingLoadCloudEvent.OnNotify -= ClosingLoadCloudEvent;
+		}
+		if(NotifireLeaderboardShow != null)
+		{
+			NotifireLeaderboardShow.OnNotify -= LeaderboardShow;
+		}
+		if(NotifireCallUpdate != null)
+		{
+			NotifireCallUpdate.OnNotify -= CallUpdate;
+		}
+		if(NotifireSendFeedbackRateUs != null)
+		{
+			NotifireSendFeedbackRateUs.OnNotify -= SendFeedbackRateUs;
+		}
+		if(NotifireSendFeedback != null)
+		{
+			NotifireSendFeedback.OnNotify -= SendFeedback;
+		}
+		if(NotifireSetSuccessFeedback != null)
+		{
+			NotifireSetSuccessFeedback.OnNotify -= SetSuccessFeedback;
+		}
+		if(NotifireSetFeedbackButtonActive != null)
+		{
+			NotifireSetFeedbackButtonActive.OnNotify -= SetFeedbackButtonActive;
+		}
+		if(NotifireCheckStateFeedbackButton != null)
+		{
+			NotifireCheckStateFeedbackButton.OnNotify -= CheckStateFeedbackButton;
+		}
+		if(NotifireShake != null)
+		{
+			NotifireShake.OnNotify -= Shake;
+		}
+		if(NotifireShuffle != null)
+		{
+			NotifireShuffle.OnNotify -= Shuffle;
+		}
+		if(NotifireSetShake != null)
+		{
+			NotifireSetShake.OnNotify -= SetShake;
+		}
+		if(NotifireSetShuffle != null)
+		{
+			NotifireSetShuffle.OnNotify -= SetShuffle;
+		}
+		if(NotifireCleanScoresForWeek != null)
+		{
+			NotifireCleanScoresForWeek.OnNotify -= CleanScoresForWeek;
+		}
+		if(NotifireHideBorderAndShadow != null)
+		{
+			NotifireHideBorderAndShadow.OnNotify -= HideBorderAndShadow;
 		}
 	}
 

@@ -80,6 +80,22 @@ public class GameTests
     });
 
     [Fact]
+    public void ADestroyedWrapperLeavesNoHandlerOnTheNotifiersAndParametersThatOutliveIt() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        UnityEngine.Object.Destroy(GUIWrapper.Instance);
+        world.Do("wait 0.02");
+
+        FieldInfo notify = typeof(TemplateUtNotifier).GetField("OnNotify", BindingFlags.Instance | BindingFlags.NonPublic);
+        FieldInfo change = typeof(TemplateUtParameter).GetField("OnChange", BindingFlags.Instance | BindingFlags.NonPublic);
+        Delegate[] handlers = TemplateRoot.Instance.GetComponentsInChildren<TemplateBase>(true)
+            .Select(t => (Delegate)(t is TemplateUtNotifier ? notify.GetValue(t) : t is TemplateUtParameter ? change.GetValue(t) : null))
+            .Where(d => d != null).SelectMany(d => d.GetInvocationList()).ToArray();
+        Assert.NotEmpty(handlers);
+        Assert.DoesNotContain(handlers, h => h.Method.DeclaringType == typeof(GUIWrapper) || h.Method.DeclaringType.DeclaringType == typeof(GUIWrapper));
+    });
+
+    [Fact]
     public void PlayFirstShowsTheTutorialWhoseCloseStartsANormalRoundAndLaterGamesStartAtOnce()
     {
         string prefs = "GAME_PREFS=" + World.NewPrefsFile();
