@@ -47,6 +47,7 @@ public class BarController : MimelixMonoBehaviour {
         else if (value == CountForAlmostFullAnimation)
         {
             SetBarCircles();
+			isFullBar = false;
 			isAlmostFullBar = true;
         }
 		else

@@ -106,7 +106,7 @@ public class FieldGenerator : MimelixMonoBehaviour {
 	public NodeInfo GetNodeIndexByPosition (Vector2 pos) {
 		Vector2 j = pos - new Vector2(NodesStartPosition.x, NodesStartPosition.y);
 		j = j / NodeSize;
-		j = new Vector2(j.x + NodeSize / 2, j.y + NodeSize / 2);
+		j = new Vector2(j.x + 0.5f, j.y + 0.5f);
 		int posX = (int)j.x;
 		int posY = (int)j.y;
 		if (posX > GetCountX()|| posX < 0 || posY > GetCountZ() || posY < 0)

@@ -32,4 +32,7 @@ public class PauseButonController : MimelixMonoBehaviour {
         }
         PauseButton.SetActive(true);
     }
+    void OnDestroy (){
+        windows.Remove(this);
+    }
 }

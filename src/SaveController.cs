@@ -261,6 +261,7 @@ public class SaveController : MimelixMonoBehaviour {
                 return;
             }
             data = SaveStringBlitzMode;
+            PuckController.Instance.blitzTimer = GUIWrapper.Instance.ParameterTimerBlitzMode.ValueAsFloat;
 
             SaveScoreBlitzMode = GUIWrapper.Instance.ParameterSaveScoreBlitzMode.ValueAsInteger;
         }

@@ -29,7 +29,8 @@ float WidthOfScroll = 483f;
     private void FindResolution()
     {
         // Aspects must be sorted by ascending CameraAspect, since the first entry above the
-        // current aspect wins. If none matches, scales and mCoef stay unchanged.
+        // current aspect wins. If none matches, scales stay unchanged and mCoef is 1.
+        mCoef = 1;
         for (int i = 0; i < Aspects.Length; i++)
         {
             if (MainCameraController.Instance.GameplayCamera.aspect - Aspects[i].CameraAspect < 0)
@@ -56,15 +57,15 @@ float WidthOfScroll = 483f;
     private void OnEnable()
     {
         // Runs before the null check, so mCoef is set before the width is multiplied. Without a
-        // matching aspect, mCoef stays at its last value, or zero on first enable, which collapses
-        // the width.
+        // matching aspect, mCoef is 1 and the width is kept.
         FindResolution();
         if (mRectTransform == null)
         {
             mRectTransform = GetComponent<RectTransform>();
         }
 
-        // Width is multiplied on every enable, so repeated enables compound the change.
+        // Width is multiplied by the ratio of new to old scale, so a later enable in the same band
+        // keeps it.
         mRectTransform.sizeDelta = new Vector2(mRectTransform.sizeDelta.x * mCoef, mRectTransform.sizeDelta.y);
 
         // Half the gap between the right edges of backFio and this panel. Example: edges 600 and
