@@ -80,6 +80,22 @@ public class GameTests
     });
 
     [Fact]
+    public void ADestroyedWrapperLeavesNoHandlerOnTheNotifiersAndParametersThatOutliveIt() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        UnityEngine.Object.Destroy(GUIWrapper.Instance);
+        world.Do("wait 0.02");
+
+        FieldInfo notify = typeof(TemplateUtNotifier).GetField("OnNotify", BindingFlags.Instance | BindingFlags.NonPublic);
+        FieldInfo change = typeof(TemplateUtParameter).GetField("OnChange", BindingFlags.Instance | BindingFlags.NonPublic);
+        Delegate[] handlers = TemplateRoot.Instance.GetComponentsInChildren<TemplateBase>(true)
+            .Select(t => (Delegate)(t is TemplateUtNotifier ? notify.GetValue(t) : t is TemplateUtParameter ? change.GetValue(t) : null))
+            .Where(d => d != null).SelectMany(d => d.GetInvocationList()).ToArray();
+        Assert.NotEmpty(handlers);
+        Assert.DoesNotContain(handlers, h => h.Method.DeclaringType == typeof(GUIWrapper) || h.Method.DeclaringType.DeclaringType == typeof(GUIWrapper));
+    });
+
+    [Fact]
     public void PlayFirstShowsTheTutorialWhoseCloseStartsANormalRoundAndLaterGamesStartAtOnce()
     {
         string prefs = "GAME_PREFS=" + World.NewPrefsFile();
@@ -163,6 +179,25 @@ public class GameTests
         world.Do("wait 3");
         Assert.Equal(2, Pieces().Length);
         Assert.True(puck.Rigidbody.velocity.magnitude < 1);
+        Assert.Empty(Debug.Exceptions);
+    });
+
+    [Fact]
+    public void APressOnTheFrameAfterAReleaseTakesAPuckAndOnlyActivePucksInTheirNormalStateListenForPresses() => Isolated.Run(() =>
+    {
+        using var world = new World();
+        Round(world, "Normal");
+        PuckGeneric[] pucks = Lay(2, -3, -4, 2, 0, -4, 8, 3, 4);
+
+        // a tap, and on the frame after its release a fling of another puck
+        world.Do(Fmt("press {0} {1}", Camera.main.WorldToScreenPoint(pucks[2].transform.position)), "release", "wait 0.02");
+        Fling(world, pucks[0], -3f, 0);
+        Assert.Equal(PuckState.Move, pucks[0].State);
+
+        world.Do("wait 3.5");
+        Assert.False(pucks[1].gameObject.activeSelf);
+        var down = (Delegate)typeof(InputController).GetField("OnTouchDown", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(InputController.Instance);
+        Assert.Equal(Pieces().OfType<PuckGeneric>().OrderBy(p => p.GetInstanceID()), down.GetInvocationList().Select(d => d.Target).Cast<PuckGeneric>().OrderBy(p => p.GetInstanceID()));
         Assert.Empty(Debug.Exceptions);
     });
 
