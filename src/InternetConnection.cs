@@ -27,7 +27,7 @@ public class InternetConnection : MonoBehaviour {
 
     void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this;
             // Keeps this object through scene loads; later copies destroy themselves so only one

@@ -148,7 +148,7 @@ public class SubmitingFeedbackController : MimelixMonoBehaviour
     }
     void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             //если он не задан, то задаем текущий объект
             instance = this;

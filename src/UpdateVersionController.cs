@@ -57,7 +57,7 @@ public class UpdateVersionController : MonoBehaviour {
 
 	void Awake ()
 	{
-		if (instance == null) {
+		if (instance == null || instance == this) {
 			instance = this;
 			DontDestroyOnLoad (this);            
 		} else if (this != instance) {
