@@ -299,10 +299,11 @@ public class TemplateUtTimer : TemplateBase
                 // rest of its period has passed.
                 RunNextAction();
 
-                DateTime nextPeriodTime = currentTime + (mPeriod - autoStep);
+                TimeSpan restOfPeriod = mPeriod - autoStep;
+                DateTime nextPeriodTime = currentTime + restOfPeriod;
                 SetTime(nextPeriodTime);
 
-                Invoke("AutoRun", (float) (mPeriod - autoStep).TotalSeconds);
+                Invoke("AutoRun", (float) restOfPeriod.TotalSeconds);
             }
             else {
                 TimeSpan delayTime = mTime - currentTime;
