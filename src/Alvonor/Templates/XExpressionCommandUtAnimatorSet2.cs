@@ -3,7 +3,6 @@ namespace Alvonor.Templates
 	using UnityEngine;
     using System.Collections;
     using System.Collections.Generic;
-    using XTSelector = System.Func<Alvonor.Core.XSupercharge>;
 
     using Alvonor.Core;
 

@@ -2,7 +2,6 @@ namespace Alvonor.Templates
 {
     using Alvonor.Core;
     using UnityEngine;
-	using XTSelector = System.Func<Alvonor.Core.XSupercharge>;
 		
 	[XType("PlayerPrefsEncripted")]		
 	public partial class XStoragePlayerPrefsEncripted : MonoBehaviour, XIStorage

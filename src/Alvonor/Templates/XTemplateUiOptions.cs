@@ -3,7 +3,6 @@ namespace Alvonor.Templates
     using Alvonor.Core;
     using UnityEngine;
     using System;
-    using XTSelector = System.Func<Alvonor.Core.XSupercharge>;
     using System.Collections.Generic;
 
     [XType("Ui.Options")]
