@@ -152,23 +152,23 @@ namespace Alvonor.Core {
 				return true;
 			}
 
-			Dictionary<Type, MethodInfo> mis1;
-			if (!XCast.ImplicitConvertionCache.TryGetValue (from, out mis1)) {
-				mis1 = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit" && mi.GetParameters () [0].ParameterType == from).ToDictionary (mi => mi.ReturnType, mi => mi);
+			Dictionary<Type, MethodInfo> methodsFrom;
+			if (!XCast.ImplicitConvertionCache.TryGetValue (from, out methodsFrom)) {
+				methodsFrom = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit" && mi.GetParameters () [0].ParameterType == from).ToDictionary (mi => mi.ReturnType, mi => mi);
 
-				XCast.ImplicitConvertionCache [from] = mis1;
+				XCast.ImplicitConvertionCache [from] = methodsFrom;
 			}
-			Dictionary<Type, MethodInfo> mis2;
-			if (!XCast.ImplicitConvertionToCache.TryGetValue (to, out mis2)) {
-				mis2 = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit" && mi.ReturnType == to).ToDictionary (mi => mi.GetParameters () [0].ParameterType, mi => mi);
+			Dictionary<Type, MethodInfo> methodsTo;
+			if (!XCast.ImplicitConvertionToCache.TryGetValue (to, out methodsTo)) {
+				methodsTo = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Implicit" && mi.ReturnType == to).ToDictionary (mi => mi.GetParameters () [0].ParameterType, mi => mi);
 
-				XCast.ImplicitConvertionToCache [to] = mis2;
+				XCast.ImplicitConvertionToCache [to] = methodsTo;
 			}
 
-			if (mis1.ContainsKey (to)) {
+			if (methodsFrom.ContainsKey (to)) {
 				return true;
 			}
-			if (mis2.ContainsKey (from)) {
+			if (methodsTo.ContainsKey (from)) {
 				return true;
 			}
 
@@ -195,23 +195,23 @@ namespace Alvonor.Core {
 				return true;
 			}
 
-			Dictionary<Type, MethodInfo> mis1;
-			if (!XCast.ExplicitConvertionCache.TryGetValue (from, out mis1)) {
-				mis1 = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit" && mi.GetParameters () [0].ParameterType == from).ToDictionary (mi => mi.ReturnType, mi => mi);
+			Dictionary<Type, MethodInfo> methodsFrom;
+			if (!XCast.ExplicitConvertionCache.TryGetValue (from, out methodsFrom)) {
+				methodsFrom = from.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit" && mi.GetParameters () [0].ParameterType == from).ToDictionary (mi => mi.ReturnType, mi => mi);
 
-				XCast.ExplicitConvertionCache [from] = mis1;
+				XCast.ExplicitConvertionCache [from] = methodsFrom;
 			}
-			Dictionary<Type, MethodInfo> mis2;
-			if (!XCast.ExplicitConvertionToCache.TryGetValue (to, out mis2)) {
-				mis2 = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit" && mi.ReturnType == to).ToDictionary (mi => mi.GetParameters () [0].ParameterType, mi => mi);
+			Dictionary<Type, MethodInfo> methodsTo;
+			if (!XCast.ExplicitConvertionToCache.TryGetValue (to, out methodsTo)) {
+				methodsTo = to.GetMethods (BindingFlags.Static | BindingFlags.Public).Where (mi => mi.Name == "op_Explicit" && mi.ReturnType == to).ToDictionary (mi => mi.GetParameters () [0].ParameterType, mi => mi);
 
-				XCast.ExplicitConvertionToCache [to] = mis2;
+				XCast.ExplicitConvertionToCache [to] = methodsTo;
 			}
 
-			if (mis1.ContainsKey (to)) {
+			if (methodsFrom.ContainsKey (to)) {
 				return true;
 			}
-			if (mis2.ContainsKey (from)) {
+			if (methodsTo.ContainsKey (from)) {
 				return true;
 			}
 
