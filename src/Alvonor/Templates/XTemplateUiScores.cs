@@ -44,16 +44,16 @@ namespace Alvonor.Templates
     
         public override void OnStart()
         {
-            var aa = GetChildrenTemplates<XTemplateUtParameter>();
+            var local = GetChildrenTemplates<XTemplateUtParameter>();
 
-            foreach (var a in aa)
+            foreach (var param in local)
             {
                 // Parameters without a numeric source are left out, so they are never animated.
-                var d = Parent.FindTemplate<XTemplateUtParameter>(a.name, XFindTemplateDirection.Up);
+                var general = Parent.FindTemplate<XTemplateUtParameter>(param.name, XFindTemplateDirection.Up);
 
-                if (d.ValueCanConvertTo<float>())
+                if (general.ValueCanConvertTo<float>())
                 {
-                    mParameters.Add(Reset(new KeyValuePair<XTemplateUtParameter, XTemplateUtParameter>(d, a)));
+                    mParameters.Add(Reset(new KeyValuePair<XTemplateUtParameter, XTemplateUtParameter>(general, param)));
                 }
             }
         }
