@@ -154,13 +154,13 @@ namespace Alvonor.Templates {
 		public VersionGames (string json) {
 			jsonFormat = json;
 			// MiniJSON yields Dictionary<string, object> for objects and List<object> for arrays.
-			var N = Json.Deserialize(json) as Dictionary<string, object>;
+			var data = Json.Deserialize(json) as Dictionary<string, object>;
 			
 			// Goes through ToString because MiniJSON returns integers as long.
-			version = int.Parse(N[JSON_VERSION].ToString()); //Get a version
+			version = int.Parse(data[JSON_VERSION].ToString()); //Get a version
 			
 			// Get collection list
-			List<object> games = N[JSON_COLLECTION] as List<object>;
+			List<object> games = data[JSON_COLLECTION] as List<object>;
 			
 			collection = new List<GameInfo>();
 			
