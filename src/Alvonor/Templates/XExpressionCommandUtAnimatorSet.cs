@@ -228,10 +228,10 @@ namespace Alvonor.Templates
 		}
 
 		//--------------------------------------------------------------------------	
-		private int GetParameterHash(string parameterHash)
+		private int GetParameterHash(string parameterName)
 		{
 			if (mParameterHash.HasValue == false)
-				mParameterHash = Animator.StringToHash(parameterHash);
+				mParameterHash = Animator.StringToHash(parameterName);
 			return mParameterHash.Value;
 		}
 

@@ -458,11 +458,11 @@ namespace Alvonor.Templates
 			}
 		}
 		
-		private int GetParameterHash(string parameterHash)
+		private int GetParameterHash(string parameterName)
 		{
 			if (!mParameterHash.HasValue)
 			{
-				mParameterHash = Animator.StringToHash(parameterHash);
+				mParameterHash = Animator.StringToHash(parameterName);
 			}
 			
 			return mParameterHash.Value;
