@@ -73,7 +73,7 @@ namespace Alvonor.Templates
 						{
 							if (XParameter.ValueCanConvertTo<float>(p.Key))
 							{
-								p.Value.Value = (float)XParameter.ValueConvertTo<float>(p.Key);
+								p.Value.Value = XParameter.ValueConvertTo<float>(p.Key);
 							}
 						}
 					}
