@@ -64,9 +64,7 @@ namespace Alvonor.Core
 				float grad = height/dist;
 
 				// With samples (0,0) and (10,5), position 4 gives 0.5*4+0 = 2.
-				float offset = grad * (position-mPositions[pid])+mHeights[pid];
-
-				return offset;	
+				return grad * (position-mPositions[pid])+mHeights[pid];
 			}
 		}
 

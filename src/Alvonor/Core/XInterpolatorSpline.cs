@@ -69,9 +69,7 @@ namespace Alvonor.Core
 
 				// (1-cos t)/2 eases from 0 to 1. With samples (0,0) and (10,5), position 4 gives
 				// t≈1.257, cos≈0.309, and a height of about 1.73.
-				float offset = mHeights[pid] - (Mathf.Cos(t)-1) * height * 0.5f;
-
-				return offset;
+				return mHeights[pid] - (Mathf.Cos(t)-1) * height * 0.5f;
 			}
 		}
 
