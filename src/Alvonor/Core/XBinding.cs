@@ -352,8 +352,7 @@ namespace Alvonor.Core
 			// Anything other than an object[] becomes null, which only fits a parameterless
 			// constructor.
 			object[] args = tuple.Item2 as object[];
-			object instance = constructor.Invoke(args);
-			return instance;
+			return constructor.Invoke(args);
 		}
 		/// <summary>
 		/// Leaves result unchanged when obj is null. A value of the wrong type throws

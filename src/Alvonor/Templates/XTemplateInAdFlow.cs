@@ -213,9 +213,7 @@ namespace Alvonor.Templates
 
             // ASCII encoding turns any non-ASCII character in a name into '?', so provider names
             // are expected to be plain ASCII.
-            byte[] array = Encoding.ASCII.GetBytes(json.ToCharArray());
-
-            return array;
+            return Encoding.ASCII.GetBytes(json.ToCharArray());
         }
 
         private void OnShowError(string error, ShowState state)

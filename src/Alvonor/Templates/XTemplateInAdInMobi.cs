@@ -381,9 +381,7 @@ namespace Alvonor.Templates
             {
                 if (state == ShowState.Skippable)
                 {
-                    long key = AndroidSkippableId;
-
-                    return InMobiAndroid.getInterstitialState(key.ToString());
+                    return InMobiAndroid.getInterstitialState(AndroidSkippableId.ToString());
                 }
                 else if (state == ShowState.Rewardable)
                 {
