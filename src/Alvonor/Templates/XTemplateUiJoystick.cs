@@ -235,7 +235,7 @@ namespace Alvonor.Templates
 
 							return false;
 						},
-						(exit) => { bool isTrue = true; return exit == isTrue; }),
+						(exit) => { return exit == true; }),
 					() => { IsTweenerAlive = false; }));
 			}
 		}
