@@ -67,7 +67,7 @@ namespace Alvonor.Templates
                     }
                     else
                         // Trigger
-                        hideInteral = HideSpecificMenu( currentMenu, DEFAULT_TRIGGER_HIDE, 0f );
+                        hideInteral = HideSpecificMenu( currentMenu, DEFAULT_TRIGGER_HIDE, DEFAULT_STEP );
                 }
                 // Find group
                 currentMenu = SetCurrentMenu( findMenu.Group, findMenu );
@@ -75,7 +75,7 @@ namespace Alvonor.Templates
                 {
                     // For a clip name, the interval and offset are ignored, because
                     // ShowSpecificMenu only passes them to the animator trigger path.
-                    ShowSpecificMenu( currentMenu, ( string )animationOrTriggerOrStep, 0f, hideInteral );
+                    ShowSpecificMenu( currentMenu, ( string )animationOrTriggerOrStep, DEFAULT_STEP, hideInteral );
                 }
                 else
                 {
@@ -102,7 +102,7 @@ namespace Alvonor.Templates
                     if ( currentMenu.name == menuName )
                         return;
                     // Trigger
-                    hideInteral = HideSpecificMenu( currentMenu, DEFAULT_TRIGGER_HIDE, 0f );
+                    hideInteral = HideSpecificMenu( currentMenu, DEFAULT_TRIGGER_HIDE, DEFAULT_STEP );
                 }
                 // Find group
                 currentMenu = SetCurrentMenu( findMenu.Group, findMenu );
@@ -149,13 +149,13 @@ namespace Alvonor.Templates
 
                     // The hide name may be a clip or a trigger; HideSpecificMenu decides by
                     // resource lookup.
-                    hideInteral = HideSpecificMenu( currentMenu, (string)hideAnimationOrTriggerOrStep, 0f );
+                    hideInteral = HideSpecificMenu( currentMenu, (string)hideAnimationOrTriggerOrStep, DEFAULT_STEP );
                 }
                 // Find group
                 currentMenu = SetCurrentMenu( findMenu.Group, findMenu );
                 if ( currentMenu != null )
                 {
-                    ShowSpecificMenu( currentMenu, (string)showAnimationOrTriggerOrStep, 0f, hideInteral );
+                    ShowSpecificMenu( currentMenu, (string)showAnimationOrTriggerOrStep, DEFAULT_STEP, hideInteral );
                 }
                 else
                 {
@@ -254,12 +254,12 @@ namespace Alvonor.Templates
                 // name is therefore read as the group.
                 if ( mGroups.ContainsKey( ( string )animationOrTriggerOrGroupOrStep ) )
                 {
-                    HideSpecificMenu( mGroups[( string )animationOrTriggerOrGroupOrStep], DEFAULT_TRIGGER_HIDE, 0f );
+                    HideSpecificMenu( mGroups[( string )animationOrTriggerOrGroupOrStep], DEFAULT_TRIGGER_HIDE, DEFAULT_STEP );
                     mGroups.Remove( ( string )animationOrTriggerOrGroupOrStep );
                 }
                 else if ( mGroups.ContainsKey( DEFAULT_GROUP ) )
                 {
-                    HideSpecificMenu( mGroups[DEFAULT_GROUP], ( string )animationOrTriggerOrGroupOrStep, 0f );
+                    HideSpecificMenu( mGroups[DEFAULT_GROUP], ( string )animationOrTriggerOrGroupOrStep, DEFAULT_STEP );
                     mGroups.Remove( DEFAULT_GROUP );
                 }
             }
@@ -293,14 +293,14 @@ namespace Alvonor.Templates
                 // empty, nothing happens and there is no default fallback.
                 if ( mGroups.ContainsKey( triggerOrGroup ) )
                 {
-                    HideSpecificMenu( mGroups[triggerOrGroup], stepOrTrigger.ToString( ), 0f );
+                    HideSpecificMenu( mGroups[triggerOrGroup], stepOrTrigger.ToString( ), DEFAULT_STEP );
                     mGroups.Remove( triggerOrGroup );
                 }
             }
         }
         public static void HideAllMenus( )
         {
-            HideAllMenus( ( object )0f );
+            HideAllMenus( ( object )DEFAULT_STEP );
         }
         public static void HideAllMenus( object stepOrTriggerOrAnimation )
         {
@@ -318,7 +318,7 @@ namespace Alvonor.Templates
             {
                 mGroups.Values.ForEach( v =>
                 {
-                    HideSpecificMenu( v, stepOrTriggerOrAnimation.ToString( ), 0f );
+                    HideSpecificMenu( v, stepOrTriggerOrAnimation.ToString( ), DEFAULT_STEP );
                 } );
                 mGroups.Clear( );
             }
