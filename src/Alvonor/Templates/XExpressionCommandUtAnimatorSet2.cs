@@ -3,7 +3,6 @@ namespace Alvonor.Templates
 	using UnityEngine;
     using System.Collections;
     using System.Collections.Generic;
-    using XTSelector = System.Func<Alvonor.Core.XSupercharge>;
 
     using Alvonor.Core;
 
@@ -459,11 +458,11 @@ namespace Alvonor.Templates
 			}
 		}
 		
-		private int GetParameterHash(string parameterHash)
+		private int GetParameterHash(string parameterName)
 		{
 			if (!mParameterHash.HasValue)
 			{
-				mParameterHash = Animator.StringToHash(parameterHash);
+				mParameterHash = Animator.StringToHash(parameterName);
 			}
 			
 			return mParameterHash.Value;
