@@ -15,9 +15,7 @@ public static class Expression
 
 	public static IExpression Create(TemplateBase template)
 	{
-		ExpressionBase expressionBase = template.gameObject.AddComponent<ExpressionBase>();
-
-		return expressionBase;
+		return template.gameObject.AddComponent<ExpressionBase>();
 	}
 
 	public static void Log(this IExpression expression)
@@ -178,46 +176,39 @@ public static class Expression
 
 		public ExpressionBase CreateBoolean()
 		{
-			ExpressionBase result = mOwner.gameObject.AddComponent<ExpressionBaseConstant>();
-			return result;
+			return mOwner.gameObject.AddComponent<ExpressionBaseConstant>();
 		}
 
 		public ExpressionBase CreateInteger()
 		{
-			ExpressionBase result = mOwner.gameObject.AddComponent<ExpressionBaseConstant>();
-			return result;
+			return mOwner.gameObject.AddComponent<ExpressionBaseConstant>();
 		}
 
 		public ExpressionBase CreateFloat()
 		{
-			ExpressionBase result = mOwner.gameObject.AddComponent<ExpressionBaseConstant>();
-			return result;
+			return mOwner.gameObject.AddComponent<ExpressionBaseConstant>();
 		}
 
 		public ExpressionBase CreateString()
 		{
-			ExpressionBase result = mOwner.gameObject.AddComponent<ExpressionBaseString>();
-			return result;
+			return mOwner.gameObject.AddComponent<ExpressionBaseString>();
 		}
 
 		public ExpressionBase CreateParameter()
 		{
-			ExpressionBase expressionBase = mOwner.gameObject.AddComponent<ExpressionBaseParameter>();
-			return expressionBase;
+			return mOwner.gameObject.AddComponent<ExpressionBaseParameter>();
 		}
 
 		public ExpressionBase CreateCommand()
 		{
 			// Reflection.GetType lower-cases the name, so this lookup ignores case as IsCommand does.
 			Type type = Reflection.GetType("ExpressionCommand" + Current.Replace(".", string.Empty).Trim());
-			ExpressionBase result = mOwner.gameObject.AddComponent(type) as ExpressionBase;
-			return result;
+			return mOwner.gameObject.AddComponent(type) as ExpressionBase;
 		}
 
 		public ExpressionBase CreateArray()
 		{
-			ExpressionBase result = mOwner.gameObject.AddComponent<ExpressionBaseArray>();
-			return result;
+			return mOwner.gameObject.AddComponent<ExpressionBaseArray>();
 		}
 
 		//Private

@@ -77,9 +77,7 @@ public class ExpressionBase : MonoBehaviour, IExpression
     public override string ToString()
     {
         // A missing result or value is printed as an empty string.
-        string result = string.Format("{0}({1})", GetType().Name, Children.Select(c => c.Result == null ? string.Empty : c.Result.Value == null ? string.Empty : c.Result.Value.ToString()).Join(","));
-
-        return result;
+        return string.Format("{0}({1})", GetType().Name, Children.Select(c => c.Result == null ? string.Empty : c.Result.Value == null ? string.Empty : c.Result.Value.ToString()).Join(","));
     }
 
     /// <summary>

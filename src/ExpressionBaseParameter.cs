@@ -20,8 +20,7 @@ public class ExpressionBaseParameter : ExpressionBase
 	public override string ToString()
 	{
 		// A null value is shown as an empty string.
-		string name = string.Format("{0}({1})", GetType().Name, mParameter.Value ?? string.Empty);
-		return name;
+		return string.Format("{0}({1})", GetType().Name, mParameter.Value ?? string.Empty);
 	}
 
 }

@@ -74,7 +74,6 @@ public class ExpressionBaseString : ExpressionBase
     public override string ToString ()
     {
         // A missing child result or value shows as an empty string in the placeholder.
-        string str = string.Format ("{0}({1})", GetType ().Name, (string.Format (mString, Children.Select ((ExpressionBase c) => c.Result == null ? string.Empty : c.Result.Value == null ? string.Empty : c.Result.Value.ToString ()).ToArray ())));
-        return str;
+        return string.Format ("{0}({1})", GetType ().Name, (string.Format (mString, Children.Select ((ExpressionBase c) => c.Result == null ? string.Empty : c.Result.Value == null ? string.Empty : c.Result.Value.ToString ()).ToArray ())));
     }
 }
