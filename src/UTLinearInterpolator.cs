@@ -71,9 +71,7 @@ public class UTLinearInterpolator : UTIInterpolator
 		// infinite or NaN slope.
 		float A = deltaHeigh / deltaPos;
 		// Example: points (0, 0) and (10, 4) at position 5 give A = 0.4 and a height of 2.
-		float Y_ = A * (position - Positions[index]) + Heights[index];
-		
-		return Y_;
+		return A * (position - Positions[index]) + Heights[index];
 	}
 	
 	/// <summary>

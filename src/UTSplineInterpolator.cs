@@ -68,9 +68,7 @@ public class UTSplineInterpolator : UTIInterpolator
         float B = (Mathf.PI * x) / deltaPos;
 		// The curve starts and ends on the two heights with a flat slope at both ends; example:
 		// heights 0 and 4 over 0..10 at position 5 give 2.
-		float Y_ = (Heights[index] - ((Mathf.Cos(B) - 1)) * deltaHeigh / 2);
-		
-		return Y_;
+		return (Heights[index] - ((Mathf.Cos(B) - 1)) * deltaHeigh / 2);
 	}
 	
 	/// <summary>
