@@ -79,8 +79,8 @@ public class ExpressionCommandUtTransformMoveAround : ExpressionCommand
 
         // make movement
         GameObject tweener = new GameObject("MoveTweener");
-        MoveTweener scaler = tweener.AddComponent<MoveTweener>();
-        scaler.Setup(r, t, delay, time);
+        MoveTweener mover = tweener.AddComponent<MoveTweener>();
+        mover.Setup(r, t, delay, time);
     }
     
     private class MoveTweener : MonoBehaviour
