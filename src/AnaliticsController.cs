@@ -412,11 +412,11 @@ public class AnaliticsController : MimelixMonoBehaviour
 			return;
 		}
 		
-		int score = GameSession.ValueAsInteger;
+		int sessions = GameSession.ValueAsInteger;
 		
 		for (int index = 0; index < GameSessionEvent.Length; index++) 
 		{
-			if (GameSessionEvent[index].CountOfSession < score && !GameSessionEvent[index].IsTaken)
+			if (GameSessionEvent[index].CountOfSession < sessions && !GameSessionEvent[index].IsTaken)
 			{
 				AnaliticsTemplate.LogEvent(GameSessionEvent[index].EventName);
 				GameSessionEvent[index].IsTaken = true;
@@ -437,11 +437,11 @@ public class AnaliticsController : MimelixMonoBehaviour
 			return;
 		}
 		
-		int score = GamePlaySession.ValueAsInteger;
+		int sessions = GamePlaySession.ValueAsInteger;
 		
 		for (int index = 0; index < GamePlaySessionEvent.Length; index++) 
 		{
-			if (GamePlaySessionEvent[index].CountOfSession < score && !GamePlaySessionEvent[index].IsTaken)
+			if (GamePlaySessionEvent[index].CountOfSession < sessions && !GamePlaySessionEvent[index].IsTaken)
 			{
 				AnaliticsTemplate.LogEvent(GamePlaySessionEvent[index].EventName);
 				GamePlaySessionEvent[index].IsTaken = true;
@@ -461,11 +461,11 @@ public class AnaliticsController : MimelixMonoBehaviour
 			return;
 		}
 		
-		int score = GamePlaySession.ValueAsInteger;
+		int sessions = GamePlaySession.ValueAsInteger;
 		
 		for (int index = 0; index < GamePlaySessionEvent.Length; index++) 
 		{
-			if (GamePlaySessionEvent[index].CountOfSession < score && !GamePlaySessionEvent[index].IsTaken)
+			if (GamePlaySessionEvent[index].CountOfSession < sessions && !GamePlaySessionEvent[index].IsTaken)
 			{
 				AnaliticsTemplate.LogEvent(GamePlaySessionEvent[index].EventName);
 				GamePlaySessionEvent[index].IsTaken = true;
@@ -521,11 +521,11 @@ public class AnaliticsController : MimelixMonoBehaviour
 			return;
 		}
 
-		int score = AdsShown.ValueAsInteger;
+		int adsShown = AdsShown.ValueAsInteger;
 
 		for (int index = 0; index < AdsDataEvent.Length; index++) 
 		{
-			if (AdsDataEvent[index].AdsShown < score && !AdsDataEvent[index].IsTaken)
+			if (AdsDataEvent[index].AdsShown < adsShown && !AdsDataEvent[index].IsTaken)
 			{
 				AnaliticsTemplate.LogEvent(AdsDataEvent[index].EventName);
 				AdsDataEvent[index].IsTaken = true;
