@@ -143,9 +143,7 @@ public class Initializator : MimelixMonoBehaviour
         var core = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         var activity = core.GetStatic<AndroidJavaObject>("currentActivity");
         var deepLinkClass = new AndroidJavaObject("prirator.mimelix.com.getdeeplink.GetDeepLink");
-        string deepLink = deepLinkClass.Call<string>("GetDeepLink", activity);
-
-        return deepLink;
+        return deepLinkClass.Call<string>("GetDeepLink", activity);
     }
 
     private void ActivateApp()

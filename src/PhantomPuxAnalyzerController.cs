@@ -37,8 +37,7 @@ public class PhantomPuxAnalyzerController : MonoBehaviour {
     }
 
     public void AddCountOfPhantomPuxInSession(int param = 1){
-        int value = CountOfPhantomPuxInSession + param;
-        SetCountOfPhantomPuxInSession(value);
+        SetCountOfPhantomPuxInSession(CountOfPhantomPuxInSession + param);
     }
 
     public void SetCountOfPhantomPuxInSession(int param){
@@ -62,8 +61,7 @@ public class PhantomPuxAnalyzerController : MonoBehaviour {
             return 0;
         }
         // Integer percent truncated toward zero, e.g. 7 blocked out of 30 gives 700 / 30 = 23.
-        int result = CountOfBlockedPux * 100 / CountOfPhantomPuxInSession;
-        return result;
+        return CountOfBlockedPux * 100 / CountOfPhantomPuxInSession;
     }
 
     /// <summary>
