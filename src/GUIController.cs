@@ -47,10 +47,10 @@ public class GUIController : MimelixMonoBehaviour
     public void StartGame()
     {
         // A missing key yields an empty string, so GameSessionCount stays at its current value.
-        string count_1 = PlayerPrefs.GetString(KEY_GAME_SESSION_COUNTER_FOR_SHARING);
-        if (count_1 != null && count_1 != String.Empty)
+        string storedCount = PlayerPrefs.GetString(KEY_GAME_SESSION_COUNTER_FOR_SHARING);
+        if (storedCount != null && storedCount != String.Empty)
         {
-            this.GameSessionCount = Lib.DeserializeString<int>(count_1);
+            this.GameSessionCount = Lib.DeserializeString<int>(storedCount);
         }
     }
 
@@ -143,11 +143,11 @@ public class GUIController : MimelixMonoBehaviour
             AnaliticsController.Instance.PlaySession();
             // Re-enables the animators of every pooled puck and replays their appearance
             // animation, after OffAnimators stopped them.
-            var alls = PoolManagerPuck.Instance.transform.GetComponentsInChildren<PuckGeneric>();
-            for (var i = 0; i < alls.Length; i++)
+            var pucks = PoolManagerPuck.Instance.transform.GetComponentsInChildren<PuckGeneric>();
+            for (var i = 0; i < pucks.Length; i++)
             {
-                alls[i].Animator.enabled = true;
-                alls[i].SelfAnimator.Play("Appearance");
+                pucks[i].Animator.enabled = true;
+                pucks[i].SelfAnimator.Play("Appearance");
             }
 
             // Re-read on every Play, so a success stored elsewhere through PlayerPrefs is picked
@@ -261,13 +261,13 @@ public class GUIController : MimelixMonoBehaviour
     // The 'Game' mode is being set up
     public void SetPauseOff()
     {
-        var mList_1 = FindObjectsOfType<WindowPauseController>();
-        for (var i = 0; i < mList_1.Length; i++)
+        var pauseWindows = FindObjectsOfType<WindowPauseController>();
+        for (var i = 0; i < pauseWindows.Length; i++)
         {
             // Resuming is blocked while any pause window is active and PlayGamesServicesActivating
             // is also active. In that case nothing below runs, including the ResetFirstGame
             // clearing.
-            if (mList_1[i].gameObject.activeSelf && PlayGamesServicesActivating.Instance.gameObject.activeSelf)
+            if (pauseWindows[i].gameObject.activeSelf && PlayGamesServicesActivating.Instance.gameObject.activeSelf)
             {
                 return;
             }
@@ -509,10 +509,10 @@ public class GUIController : MimelixMonoBehaviour
         // even this getter has a side effect.
         get
         {
-            var count = PlayerPrefs.GetString("undoBeforeLoseGame");
-            if (count != null && count != string.Empty)
+            var storedValue = PlayerPrefs.GetString("undoBeforeLoseGame");
+            if (storedValue != null && storedValue != string.Empty)
             {
-                _undoBeforeLoseGame = Lib.DeserializeString<bool>(count);
+                _undoBeforeLoseGame = Lib.DeserializeString<bool>(storedValue);
             }
             else
             {
