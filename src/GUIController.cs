@@ -228,8 +228,7 @@ public class GUIController : MimelixMonoBehaviour
     public void SetSuccessFeedback()
     {
         DoesFeedbackSuccess = true;
-        string count_1 = Lib.SerializeToString(DoesFeedbackSuccess);
-        PlayerPrefs.SetString(KEY_DOES_FEEDBACK_SUCCESS, count_1);
+        PlayerPrefs.SetString(KEY_DOES_FEEDBACK_SUCCESS, Lib.SerializeToString(DoesFeedbackSuccess));
     }
 
     // Press button 'No Ads' on UndoWindow
@@ -523,8 +522,7 @@ public class GUIController : MimelixMonoBehaviour
         }
         set
         {
-            var count = Lib.SerializeToString(value);
-            PlayerPrefs.SetString("undoBeforeLoseGame", count);
+            PlayerPrefs.SetString("undoBeforeLoseGame", Lib.SerializeToString(value));
             _undoBeforeLoseGame = value;
         }
     }
