@@ -1173,8 +1173,7 @@ public class GUIWrapper: MimelixMonoBehaviour
 	/// </summary>
 	private void ButtonShareForUndoDisable(IParameter par)
 	{
-		bool b = true;
-		PlayerPrefs.SetString("KEY_IS_PUX_CAN_MOVING", Lib.SerializeToString(b));
+		PlayerPrefs.SetString("KEY_IS_PUX_CAN_MOVING", Lib.SerializeToString(true));
 
 		GUIController.Instance.SharingEvent();
 	}
@@ -1228,8 +1227,7 @@ public class GUIWrapper: MimelixMonoBehaviour
 	{
 		if(GUIController.Instance.RewardType == ButtonsRewardType.UndoReward)
 		{
-			bool b = true;
-			PlayerPrefs.SetString("KEY_IS_PUX_CAN_MOVING", Lib.SerializeToString(b));
+			PlayerPrefs.SetString("KEY_IS_PUX_CAN_MOVING", Lib.SerializeToString(true));
 
 			// The value is read through ToString and int.Parse, so a stored value that is not an
 			// integer string throws here. There is no lower bound: a counter at 0 becomes -1.
