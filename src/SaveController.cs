@@ -132,8 +132,7 @@ public class SaveController : MimelixMonoBehaviour {
                 timeSpawn[i] = GamePlayObjectsGenerator.Instance.Spawns[i].CurrentTime;
             }
 
-            string data = Lib.SerializeToString(timeSpawn);
-            PlayerPrefs.SetString(MASS_TIME, data);
+            PlayerPrefs.SetString(MASS_TIME, Lib.SerializeToString(timeSpawn));
 
             GUIWrapper.Instance.ParameterSaveScore.Value = SaveScore;
         }
@@ -369,7 +368,6 @@ public class SaveController : MimelixMonoBehaviour {
     /// </summary>
     private string FindPucks() {
         Pux = new List<PuckInfoForSave>();
-        string data;
 
         PuckGeneric[] pux = PoolManagerPuck.Instance.SelfTransform.GetComponentsInChildren<PuckGeneric>();
         for (int i = 0; i < pux.Length; i++) {
@@ -378,9 +376,8 @@ public class SaveController : MimelixMonoBehaviour {
                 Pux.Add(new PuckInfoForSave(pux[i].Score, pux[i].SelfTransform.position, pux[i].CurrentVelocity));
             }
         }
-        data = Lib.SerializeToString(Pux);
 
-        return data;
+        return Lib.SerializeToString(Pux);
     }
 
     private void LoadPucks() {
@@ -453,9 +450,7 @@ public class SaveController : MimelixMonoBehaviour {
         if (PuckController.Instance.PucksCount < 12f && PuckController.Instance.PucksCount > Lib.ONE
             && GUIWrapper.Instance.ParameterScore.ValueAsInteger > 0) {
 
-            bool isPuckCanMoving = true;
-
-            PlayerPrefs.SetString(KEY_IS_PUX_CAN_MOVING, Lib.SerializeToString(isPuckCanMoving));
+            PlayerPrefs.SetString(KEY_IS_PUX_CAN_MOVING, Lib.SerializeToString(true));
         }
     }
 
