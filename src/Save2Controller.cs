@@ -170,8 +170,7 @@ public class Save2Controller : MimelixMonoBehaviour
         {
             GamePlayObjectsGenerator.Instance.SetSecondGenerqating();
 
-            var tmpData = Data_Saver[Data_Saver.Length - 1].LoadData((Data_Saver.Length - 1).ToString());
-            GenerationOfLoadedPux(tmpData, false);
+            GenerationOfLoadedPux(Data_Saver[Data_Saver.Length - 1].LoadData((Data_Saver.Length - 1).ToString()), false);
             ResetEmptySlots();
         }
     }
