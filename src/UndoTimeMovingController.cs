@@ -57,8 +57,7 @@ public class UndoTimeMovingController : MimelixMonoBehaviour {
     /// </summary>
     public Vector3 GetRandomBorderCollision() {
         Vector3[] positions = new Vector3[] { LeftMaxPosition, RightMaxPosition, TopMaxPosition, BottomMaxPosition };
-        Vector3 result = positions[Lib.GetRandomCount(this, ZERO, positions.Length - 1)];
-        return result;
+        return positions[Lib.GetRandomCount(this, ZERO, positions.Length - 1)];
     }
 
     public Vector3 GetRandomXBorderCollision() {
