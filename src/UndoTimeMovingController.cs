@@ -93,8 +93,8 @@ public class UndoTimeMovingController : MimelixMonoBehaviour {
 
         // Top mirrors this downwards. With y = 8, height 1 and scale 2: 8 - (1 + 1.09934) =
         // 5.90066.
-        float newX = pos.y - (bsize.size.y * TopBorder.localScale.y / 2 + DRadius);
-        TopMaxPosition = new Vector3(pos.x, newX, pos.z);
+        float newY = pos.y - (bsize.size.y * TopBorder.localScale.y / 2 + DRadius);
+        TopMaxPosition = new Vector3(pos.x, newY, pos.z);
     }
 
     public void PositionateRight() {
@@ -109,8 +109,8 @@ public class UndoTimeMovingController : MimelixMonoBehaviour {
         Vector3 pos = BottomBorder.position;
         BoxCollider2D bsize = BottomBorder.GetComponent<BoxCollider2D>();
 
-        float newX = pos.y + bsize.size.y * BottomBorder.localScale.y / 2 + DRadius;
-        BottomMaxPosition = new Vector3(pos.x, newX, pos.z);
+        float newY = pos.y + bsize.size.y * BottomBorder.localScale.y / 2 + DRadius;
+        BottomMaxPosition = new Vector3(pos.x, newY, pos.z);
     }
     #endregion
 
