@@ -332,8 +332,7 @@ public class PuckGeneric : GenerateBase, IStopable
 
     public void SetPhantomColor()
     {
-        Color color = new Color(MySprite.color.r, MySprite.color.g, MySprite.color.b, 0.3f);
-        MySprite.color = color;
+        MySprite.color = new Color(MySprite.color.r, MySprite.color.g, MySprite.color.b, 0.3f);
     }
     public void ResetColor()
     {
