@@ -16,7 +16,7 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
     public List<PositionInfo> NotEqualsPrevPuck = new List<PositionInfo>();
     public List<EqualsObject> equalsObj = new List<EqualsObject>();
 
-    private int CounterOfinallAnition;
+    private int CountOfFinishedMoves;
     #endregion
 
     #region Singleton
@@ -248,12 +248,12 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
     /// callback comes and cleanup does not run.
     /// </summary>
     private void OnFinishAllMove() {
-        if (CounterOfinallAnition >= FinalDummyPucks.Length - 1) {
+        if (CountOfFinishedMoves >= FinalDummyPucks.Length - 1) {
             ResetCurrentPuxSpriteAndDisableDummy();
             ResetAll();
         }
         else {
-            CounterOfinallAnition++;
+            CountOfFinishedMoves++;
         }
     }
 
@@ -276,7 +276,7 @@ public class UndoTimeRevertController : MimelixMonoBehaviour {
 
         FinalDummyPucks = null;
 
-        CounterOfinallAnition = 0;
+        CountOfFinishedMoves = 0;
     }
     #endregion
 
