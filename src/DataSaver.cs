@@ -139,8 +139,7 @@ public class DataSaver
     public DataSaver LoadData(string counter)
     {
         Counter = int.Parse(counter);
-        int score = PlayerPrefs.GetInt(KEY_FOR_SAVING_CURRENT_SCORE + counter);
-        CurrentScore = score;
+        CurrentScore = PlayerPrefs.GetInt(KEY_FOR_SAVING_CURRENT_SCORE + counter);
 
         string puxInfo = PlayerPrefs.GetString(KEY_FOR_SAVING_PUX_INFO + counter);
         if (puxInfo != string.Empty)
