@@ -54,10 +54,10 @@ public class TemplateInAnalytics : TemplateBase, IEventSendable
         {
             // The prefix comes from a named parameter template and follows its changes; "0" means
             // no prefix.
-            TemplateUtParameter utTimer = TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(prefixAttr.Value);
-            utTimer.OnChange += HandleOnChange;
+            TemplateUtParameter prefixParameter = TemplateRoot.Instance.FindTemplate<TemplateUtParameter>(prefixAttr.Value);
+            prefixParameter.OnChange += HandleOnChange;
             // Throws if no parameter template has that name.
-            prefix = (utTimer.ValueAsString.CompareTo("0") == 0 ? string.Empty : utTimer.ValueAsString);
+            prefix = (prefixParameter.ValueAsString.CompareTo("0") == 0 ? string.Empty : prefixParameter.ValueAsString);
         }
         else
         {
