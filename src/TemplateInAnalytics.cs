@@ -142,15 +142,13 @@ public class TemplateInAnalytics : TemplateBase, IEventSendable
 
         if (prefix.Length > 0)
         {
-            string s1 = (prefix + DIVIDE_CHAR + eventId);
-            SendEvent(s1, dict);
+            SendEvent(prefix + DIVIDE_CHAR + eventId, dict);
 
             int unPointIndex = prefix.IndexOf(DIVIDE_CHAR);
 
             if (unPointIndex > 0)
             {
-                string s2 = prefix.Remove(unPointIndex) + DIVIDE_CHAR + eventId;
-                SendEvent(s2, dict);
+                SendEvent(prefix.Remove(unPointIndex) + DIVIDE_CHAR + eventId, dict);
             }
 
         }

@@ -33,10 +33,9 @@ public class TemplateOptions : TemplateUiMenu
 
 		foreach (IParameter parameter in mLocalParameters)
         {
-			string name =  parameter.Name;
 			// Each local parameter is bound to the parameter with the same name resolved from the
 			// parent.
-			TemplateUtParameter generalParam = Parent.ResolveTemplate<TemplateUtParameter>(name);
+			TemplateUtParameter generalParam = Parent.ResolveTemplate<TemplateUtParameter>(parameter.Name);
 
 			mGeneralParameters.Add(generalParam);
 
