@@ -49,11 +49,11 @@ public class TemplateOptions : TemplateUiMenu
 		{
             // A cache copy holds the value as it was when the screen opened, so Cancel can restore
             // it.
-            ParameterBase base_ = new ParameterBase() { Name = parameter.Name};
+            ParameterBase cacheParameter = new ParameterBase() { Name = parameter.Name};
 
-			mCacheParameters.Add(base_);
+			mCacheParameters.Add(cacheParameter);
 			
-            BindingManual bindingManualr = new BindingManual(parameter, base_);
+            BindingManual bindingManualr = new BindingManual(parameter, cacheParameter);
 
 			mChacheBindings.Add(bindingManualr);
 			 
