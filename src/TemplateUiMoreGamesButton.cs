@@ -19,12 +19,12 @@ public class TemplateUiMoreGamesButton : TemplateUiButton
     {
 		base.OnSetup(tag);
 
-		UTXmlParser.Attribute graterThanAttr =base.Tag.FindAttribute("next");
-		if (graterThanAttr!=null)
+		UTXmlParser.Attribute nextAttr =base.Tag.FindAttribute("next");
+		if (nextAttr!=null)
 		{
 			// A "next" value that does not parse as a boolean throws; without it the button steps
 			// backwards.
-			this.next= graterThanAttr.Value.AsBoolean().Value;
+			this.next= nextAttr.Value.AsBoolean().Value;
 		}
 
 		if (this.Parent is TemplateUiMoreGames)
