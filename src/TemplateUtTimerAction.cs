@@ -31,9 +31,9 @@ public class TemplateUtTimerAction : TemplateBase
             mStorage = mTimer.Storage;
         }
 
-        Attribute attributeOnStart = Tag.FindAttribute("action");
-        if (attributeOnStart != null) {
-            mAction = Expression.Create(this, attributeOnStart.Value);
+        Attribute attributeAction = Tag.FindAttribute("action");
+        if (attributeAction != null) {
+            mAction = Expression.Create(this, attributeAction.Value);
         } else {
             Alvonor.Core.XLog.OutError(
                 "TemplateUtTimerAction - parameter reqired: action");
