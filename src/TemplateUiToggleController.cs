@@ -27,16 +27,16 @@ public class TemplateUiToggleController : TemplateBase
 		button = GetComponent<Button>();
 		button.onClick.AddListener(Switch);
 
-		var attribute = tag.FindAttribute("onpresson");
-		if (attribute != null)
+		var onPressOnAttribute = tag.FindAttribute("onpresson");
+		if (onPressOnAttribute != null)
 		{
-			expressionOn = Expression.Create(this, attribute.Value);
+			expressionOn = Expression.Create(this, onPressOnAttribute.Value);
 		}
 
-		var attribute2 = tag.FindAttribute("onpressoff");
-		if (attribute2 != null)
+		var onPressOffAttribute = tag.FindAttribute("onpressoff");
+		if (onPressOffAttribute != null)
 		{
-			expressionOff = Expression.Create(this, attribute2.Value);
+			expressionOff = Expression.Create(this, onPressOffAttribute.Value);
 		}
 
 		var parameterAttributeImageon = tag.FindAttribute("imageon");
