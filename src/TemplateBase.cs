@@ -60,7 +60,7 @@ public abstract class TemplateBase : MonoBehaviour
                 if (prefab == null)
                     continue;
                 prefab.SetActive(false);
-                GameObject instance = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation) as GameObject;
+                GameObject instance = Instantiate(prefab, prefab.transform.position, prefab.transform.rotation);
                 // Copying parent and scale keeps the clone placed like the prefab, since
                 // Instantiate alone does not parent it.
                 instance.transform.parent = prefab.transform.parent;

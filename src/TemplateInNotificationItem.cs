@@ -39,13 +39,13 @@ public class TemplateInNotificationItem : TemplateBase
     {
         // Random.Range with ints excludes the max, so every index is valid; no messages makes this
         // throw.
-        TemplateInNotificationItemMessage message = (TemplateInNotificationItemMessage)messages.ElementAt(UnityEngine.Random.Range(0, messages.Count));
+        TemplateInNotificationItemMessage message = messages.ElementAt(UnityEngine.Random.Range(0, messages.Count));
         ajc.CallStatic("sendNotification", new object[] { NOTIFICATION_NAME, NOTIFICATION_TITLE, message.Message, message.Hash, Id, 0, activity });
     }
 
     public void Notify(AndroidJavaObject ajc, string activity)
     {
-        TemplateInNotificationItemMessage message = (TemplateInNotificationItemMessage)messages.ElementAt(UnityEngine.Random.Range(0, this.messages.Count));
+        TemplateInNotificationItemMessage message = messages.ElementAt(UnityEngine.Random.Range(0, this.messages.Count));
         // The delay goes out as whole seconds, so 01:30:00 becomes 5400.
         ajc.CallStatic("sendNotification", new object[] { NOTIFICATION_NAME, NOTIFICATION_TITLE, message.Message, message.Hash, Id, (int)alertTime.TotalSeconds, activity });
     }
