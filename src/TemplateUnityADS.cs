@@ -47,7 +47,6 @@ public class TemplateUnityADS : TemplateBase
 
 	AdsShowController adsShowController;
 
-	static Action<ShowResult> mv;
 	bool IsTestMode = true;
 
 	public override void OnSetup(Tag tag)
