@@ -1,7 +1,7 @@
 namespace Belravel
 {
     /// <summary>
-    /// An item of the debug screen Test (src/Test.2.cs).
+    /// An item of the debug screen InternetConnectionTest (src/InternetConnectionTest.cs).
     /// </summary>
     public class aaaa
     {

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
-public class Test : MimelixMonoBehaviour
+public class InternetConnectionTest : MimelixMonoBehaviour
 {
 
     private aaaa[] test = {new aaaa(), new aaaa(), new aaaa()};
