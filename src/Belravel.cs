@@ -3,7 +3,7 @@ namespace Belravel
     /// <summary>
     /// An item of the debug screen InternetConnectionTest (src/InternetConnectionTest.cs).
     /// </summary>
-    public class aaaa
+    public class TestItem
     {
         public void OK()
         {

@@ -9,7 +9,7 @@ using Random = UnityEngine.Random;
 public class InternetConnectionTest : MimelixMonoBehaviour
 {
 
-    private aaaa[] test = {new aaaa(), new aaaa(), new aaaa()};
+    private TestItem[] test = {new TestItem(), new TestItem(), new TestItem()};
 
     private string s1 = "ok";
 
