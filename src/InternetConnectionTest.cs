@@ -9,25 +9,25 @@ using Random = UnityEngine.Random;
 public class InternetConnectionTest : MimelixMonoBehaviour
 {
 
-    private TestItem[] test = {new TestItem(), new TestItem(), new TestItem()};
+    private TestItem[] items = {new TestItem(), new TestItem(), new TestItem()};
 
-    private string s1 = "ok";
+    private string buttonLabel = "ok";
 
     private string s2 = "ok";
 
     private void OnGUI()
     {
         // OnGUI runs several times per frame, but the button returns true only on the click.
-        if (GUI.Button(new Rect(0, 0, 200, 60), s1))
+        if (GUI.Button(new Rect(0, 0, 200, 60), buttonLabel))
         {
             Lib.CheckInternetConnection(this,SomeCheckInternetConnection);
         }
     }
 
-    private void SomAction(int a)
+    private void ConfirmItem(int index)
     {
-        // a must be 0 to 2, else IndexOutOfRangeException.
-        test[a].OK();
+        // index must be 0 to 2, else IndexOutOfRangeException.
+        items[index].OK();
     }
 
 
