@@ -20,7 +20,7 @@ public class PoolManager : MimelixMonoBehaviour
 
             // Only the first prefab's component type is checked; the type must match T exactly,
             // and subclasses do not count.
-            var mComponent =(MimelixMonoBehaviour)Pools[i].Prefabs[0].GetComponent<MimelixMonoBehaviour>();
+            var mComponent =Pools[i].Prefabs[0].GetComponent<MimelixMonoBehaviour>();
             if (mComponent.GetType() == typeof(T))
             {
 				return (T)GetActiveObject(Pools[i]);
@@ -55,7 +55,7 @@ public class PoolManager : MimelixMonoBehaviour
     {
         // Picks a pool at random, with no weighting by size.
         int r = UnityEngine.Random.Range(0, Pools.Length);
-        return (MimelixMonoBehaviour)GetActiveObject(Pools[r]);
+        return GetActiveObject(Pools[r]);
     }
 
     /// <returns>The object by hash.</returns>
@@ -66,7 +66,7 @@ public class PoolManager : MimelixMonoBehaviour
         {
             if (Pools[j].Hash == hash)
             {
-                return (MimelixMonoBehaviour)GetActiveObject(Pools[j]);
+                return GetActiveObject(Pools[j]);
             }
         }
 
@@ -167,9 +167,9 @@ public class PoolManager : MimelixMonoBehaviour
         }
 
         int r = UnityEngine.Random.Range(0, pool.Prefabs.Length);
-        GameObject temp = (GameObject)UnityEngine.Object.Instantiate(pool.Prefabs[r]);
+        GameObject temp = UnityEngine.Object.Instantiate(pool.Prefabs[r]);
         MimelixMonoBehaviour parent = temp.GetComponent<MimelixMonoBehaviour>();
-        pool.Objects.Add(parent as MimelixMonoBehaviour);
+        pool.Objects.Add(parent);
 
         // New objects start inactive under this manager before Init runs.
         parent.gameObject.SetActive(false);
@@ -181,7 +181,7 @@ public class PoolManager : MimelixMonoBehaviour
             call.Init();
         }
 
-        return parent as MimelixMonoBehaviour;
+        return parent;
     }
 
 }
