@@ -152,14 +152,12 @@ public class EdgeGenerator : MimelixMonoBehaviour {
 		LeftBottomCornerOfScreen = MainCameraController.Instance.GameplayCamera.ScreenToWorldPoint(new Vector3(0,0,0));
 		// Converts a screen percentage into world units by measuring from the screen corner, so 50
 		// gives half the visible width.
-		float temp = (LeftBottomCornerOfScreen - (Vector2)MainCameraController.Instance.GameplayCamera.ScreenToWorldPoint(new Vector3(Screen.width / 100f * x, 0, 0))).magnitude;
-		return temp;
+		return (LeftBottomCornerOfScreen - (Vector2)MainCameraController.Instance.GameplayCamera.ScreenToWorldPoint(new Vector3(Screen.width / 100f * x, 0, 0))).magnitude;
 	}
 	
 	float FindTricknessOfEdgeY (float y) {
 		LeftBottomCornerOfScreen = MainCameraController.Instance.GameplayCamera.ScreenToWorldPoint(new Vector3(0,0,0));
-		float temp = (LeftBottomCornerOfScreen - (Vector2)MainCameraController.Instance.GameplayCamera.ScreenToWorldPoint(new Vector3(0, Screen.height / 100f * y, 0))).magnitude;
-		return temp;
+		return (LeftBottomCornerOfScreen - (Vector2)MainCameraController.Instance.GameplayCamera.ScreenToWorldPoint(new Vector3(0, Screen.height / 100f * y, 0))).magnitude;
 	} 
 	
 	void Awake()

@@ -68,15 +68,13 @@ public static class Lib
 	{
 		// The float range includes both ends, so the result is between floatValue - value and
 		// floatValue + value.
-		float result = UnityEngine.Random.Range(floatValue - value, floatValue + value);
-		return result;
+		return UnityEngine.Random.Range(floatValue - value, floatValue + value);
 	}
 
 	public static int RandomizePlusMinusValue(this int intValue, int value)
 	{
 		// The int range leaves out the top value: 10 with value 2 gives 8 to 11, never 12.
-		int result = UnityEngine.Random.Range(intValue - value, intValue + value);
-		return result;
+		return UnityEngine.Random.Range(intValue - value, intValue + value);
 	}
 
 	public static void ArrayPassingThrough<T>(this T[] mass, Action<int> action)
@@ -100,15 +98,13 @@ public static class Lib
 	public static int GetRandomCount(this MimelixMonoBehaviour mono, int min, int max)
 	{
 		// The int Range leaves out the top value, so max + 1 lets max itself be picked.
-		int result = UnityEngine.Random.Range(min, max + 1);
-		return result;
+		return UnityEngine.Random.Range(min, max + 1);
 	}
 
 	//public method to get a random value (IN FLOAT TYPE, INCLUDED MIN AND MAX)
 	public static float GetRandomCount(this MimelixMonoBehaviour mono, float min, float max)
 	{
-		float result = UnityEngine.Random.Range(min, max);
-		return result;
+		return UnityEngine.Random.Range(min, max);
 	}
 
 	// знаковый угол в градусах между двумя векторами относительно нормали

@@ -129,8 +129,7 @@ public class FieldGenerator : MimelixMonoBehaviour {
 	}
 
 	public NodeInfo GetNodeIndexByPosition (float x, float z) {
-		Vector2 j = new Vector2(x, z);
-		return GetNodeIndexByPosition(j);
+		return GetNodeIndexByPosition(new Vector2(x, z));
 	}
 	private void Generate () {
 		// The outer ring is left out: columns start at 1 and rows skip the first and last, so

@@ -122,8 +122,7 @@ public class LevelGenerator : MimelixMonoBehaviour
                 var randomCountMax = levelData.Objects[i].CountMax;
                 // The int Range excludes the max, so +1 makes CountMax inclusive. For example, Min
                 // 2 and Max 4 gives 2, 3 or 4.
-                var randomCount = UnityEngine.Random.Range(randomCountMin, randomCountMax + 1);
-                return randomCount;
+                return UnityEngine.Random.Range(randomCountMin, randomCountMax + 1);
             }
         }
         return 0;
@@ -131,8 +130,7 @@ public class LevelGenerator : MimelixMonoBehaviour
 
     public int GetPrefabsPoolCount(string hash)
     {
-        var levelData = GetLevelObjectData();
-        return GetPrefabsPoolCountByHash(hash, levelData);
+        return GetPrefabsPoolCountByHash(hash, GetLevelObjectData());
     }
 
     public int GetPrefabsRandomCount(string hash)
