@@ -135,18 +135,18 @@ public class PoolManager : MimelixMonoBehaviour
 	protected MimelixMonoBehaviour GetActiveObject(Pool pool)
 	{
         MimelixMonoBehaviour pObject;
-		var ids = new List<MimelixMonoBehaviour>();
+		var inactiveObjects = new List<MimelixMonoBehaviour>();
 		for (var i = 0; i < pool.Objects.Count; i++)
 		{
 			if (pool.Objects[i].gameObject.activeSelf == false)
 			{
-				ids.Add(pool.Objects[i]);
+				inactiveObjects.Add(pool.Objects[i]);
 			}
 		}
-		if (ids.Count > 0)
+		if (inactiveObjects.Count > 0)
 		{
 			// A random inactive object is picked, not the first one.
-			pObject = ids[UnityEngine.Random.Range(0, ids.Count)];
+			pObject = inactiveObjects[UnityEngine.Random.Range(0, inactiveObjects.Count)];
 			pObject.gameObject.SetActive(true);
 
 			return pObject;
@@ -167,21 +167,21 @@ public class PoolManager : MimelixMonoBehaviour
         }
 
         int r = UnityEngine.Random.Range(0, pool.Prefabs.Length);
-        GameObject temp = UnityEngine.Object.Instantiate(pool.Prefabs[r]);
-        MimelixMonoBehaviour parent = temp.GetComponent<MimelixMonoBehaviour>();
-        pool.Objects.Add(parent);
+        GameObject clone = UnityEngine.Object.Instantiate(pool.Prefabs[r]);
+        MimelixMonoBehaviour pObject = clone.GetComponent<MimelixMonoBehaviour>();
+        pool.Objects.Add(pObject);
 
         // New objects start inactive under this manager before Init runs.
-        parent.gameObject.SetActive(false);
-        parent.transform.parent = this.SelfTransform;
+        pObject.gameObject.SetActive(false);
+        pObject.transform.parent = this.SelfTransform;
 
-        if (parent is IInit)
+        if (pObject is IInit)
         {
-            var call = (IInit)parent;
+            var call = (IInit)pObject;
             call.Init();
         }
 
-        return parent;
+        return pObject;
     }
 
 }
