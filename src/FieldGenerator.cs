@@ -118,8 +118,8 @@ public class FieldGenerator : MimelixMonoBehaviour {
 
 	public int GetXIndexByPos (Vector2 pos)
 	{
-		int y = FindNearInt((pos.x - NodeStartOfScreen.x) / (mNodeSizeInUnite.x*2f)); 
-		return y - 1;
+		int x = FindNearInt((pos.x - NodeStartOfScreen.x) / (mNodeSizeInUnite.x*2f)); 
+		return x - 1;
 	}
 
 	public int GetYIndexByPosition (Vector2 pos)
