@@ -13,7 +13,7 @@ public class Timer : MimelixMonoBehaviour
     public float time;
 	public GameObject Gameplay;
     Rigidbody2D[] mRigidbodys;
-    Vector3[] mVector3;
+    Vector3[] mVelocities;
     bool[] mKinematic;
     Animator[] AnimComponents, ActiveAnimComponents;
     float mTime = 0.033f;
@@ -36,7 +36,7 @@ public class Timer : MimelixMonoBehaviour
             AnimComponents = Gameplay.GetComponentsInChildren<Animator>();
 
             mRigidbodys = Gameplay.GetComponentsInChildren<Rigidbody2D>();
-            mVector3 = new Vector3[mRigidbodys.Length];
+            mVelocities = new Vector3[mRigidbodys.Length];
             mKinematic = new bool[mRigidbodys.Length];
 
             int countAnim = 0;
@@ -82,12 +82,12 @@ public class Timer : MimelixMonoBehaviour
             {
                 // Velocity and the kinematic flag are saved before setting isKinematic so they can
                 // be put back on resume.
-                mVector3[j] = mRigidbodys[j].velocity;
+                mVelocities[j] = mRigidbodys[j].velocity;
                 mKinematic[j] = mRigidbodys[j].isKinematic;
             }
             else
             {
-                mRigidbodys[j].velocity = mVector3[j];
+                mRigidbodys[j].velocity = mVelocities[j];
             }
             if (mRigidbodys[j].isKinematic == !state && !mKinematic[j])
             {
