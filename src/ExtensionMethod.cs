@@ -77,9 +77,9 @@ public static class Lib
 		return UnityEngine.Random.Range(intValue - value, intValue + value);
 	}
 
-	public static void ArrayPassingThrough<T>(this T[] mass, Action<int> action)
+	public static void ArrayPassingThrough<T>(this T[] array, Action<int> action)
 	{
-		for (var j = 0; j < mass.Length; j++)
+		for (var j = 0; j < array.Length; j++)
 		{
 			action(j);
 		}
@@ -120,40 +120,40 @@ public static class Lib
 		InternetConnection.Instance.CheckInternetConnection(action);
 	}
 
-	public static void Lerp(this Transform position, Vector3 v3, float speed)
+	public static void Lerp(this Transform transform, Vector3 target, float speed)
 	{
 		// This moves a fixed fraction of the remaining gap each frame, so it slows down near the
 		// target and only approaches it.
-		position.position = Vector3.Lerp(position.position, v3, Time.deltaTime * speed);
+		transform.position = Vector3.Lerp(transform.position, target, Time.deltaTime * speed);
 	}
 
-	public static void Slerp(this Transform position, Vector3 v3, float speed)
+	public static void Slerp(this Transform transform, Vector3 target, float speed)
 	{
-		position.position = Vector3.Slerp(position.position, v3, Time.deltaTime * speed);
+		transform.position = Vector3.Slerp(transform.position, target, Time.deltaTime * speed);
 	}
 
 	/// <summary>
 	/// Divides by distance so the step is about speed * deltaTime units, a steady speed; zero
 	/// distance returns first to avoid dividing by zero.
 	/// </summary>
-	public static void LerpEvenly(this Transform position, Vector3 v3, float speed)
+	public static void LerpEvenly(this Transform transform, Vector3 target, float speed)
 	{
-		float distance = (position.position - v3).magnitude;
+		float distance = (transform.position - target).magnitude;
 		if (distance <= 0f)
 		{
 			return;
 		}
-		position.position = Vector3.Lerp(position.position, v3, Time.deltaTime * speed / distance);
+		transform.position = Vector3.Lerp(transform.position, target, Time.deltaTime * speed / distance);
 	}
 
-	public static void SlerpEvenly(this Transform position, Vector3 v3, float speed)
+	public static void SlerpEvenly(this Transform transform, Vector3 target, float speed)
 	{
-		float distance = (position.position - v3).magnitude;
+		float distance = (transform.position - target).magnitude;
 		if (distance <= 0f)
 		{
 			return;
 		}
-		position.position = Vector3.Slerp(position.position, v3, Time.deltaTime * speed / distance);
+		transform.position = Vector3.Slerp(transform.position, target, Time.deltaTime * speed / distance);
 	}
 }
 
