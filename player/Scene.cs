@@ -49,7 +49,7 @@ public static partial class Scene
     {
         GameObject game = Find("Game");
         Obj(game, "TEST", typeof(TEST));
-        Obj(game, "Test", typeof(InternetConnectionTest));
+        Obj(game, "Test", typeof(Test));
     }
 
     /// <summary>What starts the game, made last so that it starts last (Scene.Game.cs).</summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
-public class InternetConnectionTest : MimelixMonoBehaviour
+public class Test : MimelixMonoBehaviour
 {
 
     private TestItem[] items = {new TestItem(), new TestItem(), new TestItem()};

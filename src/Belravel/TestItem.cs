@@ -1,7 +1,7 @@
 namespace Belravel
 {
     /// <summary>
-    /// An item of the debug screen InternetConnectionTest (src/InternetConnectionTest.cs).
+    /// An item of the debug screen Test (src/InternetConnectionTest.cs).
     /// </summary>
     public class TestItem
     {
